@@ -1,0 +1,100 @@
+using GALMEZA.CommonModels.Extensions;
+using GALMEZA.Vision.DB;
+using GALMEZA.Vision.DB.Properties;
+using System;
+
+namespace GALMEZA.Vision.Core.Extensions
+{
+    public static class PreprocessMethodExtensions
+    {
+        /// <summary>
+        /// Gives the localized display name for a preprocess step. None gives an empty string.
+        /// </summary>
+        public static string GetName(this PreprocessMethod preprocessMethod)
+        {
+            // A type with no case here shows its enum name and a reminder text instead of
+            // throwing, so a new PreprocessType still displays but needs entries added in both
+            // methods.
+            return preprocessMethod.Type switch
+            {
+                PreprocessType.None => "",
+                PreprocessType.ExtractPlane => Properties.Resource.PreprocessNameExtractPlane,
+                PreprocessType.Grayscale => Properties.Resource.PreprocessNameGrayscale,
+                PreprocessType.Binarize => Properties.Resource.PreprocessNameBinarize,
+                PreprocessType.BCG => Properties.Resource.PreprocessNameBCG,
+                PreprocessType.Denoise => Properties.Resource.PreprocessNameDenoise,
+                PreprocessType.Morphological => Properties.Resource.PreprocessNameMorphological,
+                PreprocessType.Bitwise => Properties.Resource.PreprocessNameBitwise,
+                PreprocessType.Comparison => Properties.Resource.PreprocessNameComparison,
+                PreprocessType.MathOperation => Properties.Resource.PreprocessNameMathOperation,
+                PreprocessType.AdvancedMorpho => Properties.Resource.PreprocessNameAdvMorpho,
+                PreprocessType.EdgeDetection => Properties.Resource.PreprocessNameEdgeDetection,
+                PreprocessType.ImageTransform => Properties.Resource.PreprocessNameImageTransform,
+                PreprocessType.Sharpen => Properties.Resource.PreprocessNameSharpen,
+                PreprocessType.HistEqualization => Properties.Resource.PreprocessNameHistEqualization,
+                PreprocessType.BCGPerChannel => Properties.Resource.PreprocessNameBCGperChannel,
+                PreprocessType.ColorThreshold => Properties.Resource.PreprocessNameColorThreshold,
+                PreprocessType.GrayThreshold => Properties.Resource.PreprocessNameGrayThreshold,
+                PreprocessType.Thinning => Properties.Resource.PreprocessNameThinning,
+                PreprocessType.LocalVarianceThreshold => Properties.Resource.PreprocessNameLocalVarianceThreshold,
+                PreprocessType.BCG_Legacy => Properties.Resource.PreprocessNameBCGLegacy,
+                PreprocessType.BCGPerChannelLegacy => Properties.Resource.PreprocessNameBCGPerChannelLegacy,
+                PreprocessType.Normalization => Properties.Resource.PreprocessNameNormalization,
+                PreprocessType.HysteresisThreshold => Properties.Resource.PreprocessNameHysteresisTreshold,
+                PreprocessType.AdaptiveThreshold => Properties.Resource.PreprocessNameAdaptiveThreshold,
+                PreprocessType.AdaptiveHistEqualization => Properties.Resource.PreprocessNameAdaptiveHistogramEqualization,
+                PreprocessType.SkewCorrection => Properties.Resource.PreprocessNameSkewCorrection,
+                PreprocessType.UnsharpMasking => Properties.Resource.PreprocessNameUnsharpMasking,
+                PreprocessType.AdaptiveDenoise => Properties.Resource.PreprocessNameAdaptiveDenoise,
+                PreprocessType.BilateralDenoise => Properties.Resource.PreprocessNameBilateralDenoise,
+                PreprocessType.DCTDenoise => Properties.Resource.PreprocessNameDctDenoise,
+                _ => $"{preprocessMethod.Type} (add in PreprocessMethodExtensions.cs)",
+            };
+        }
+
+        /// <summary>
+        /// Gives the localized description for a preprocess step. Unlike GetName, None returns the
+        /// fixed untranslated text "None" rather than an empty string.
+        /// </summary>
+        public static string GetDescription(this PreprocessMethod preprocessMethod)
+        {
+            // The cases must track those in GetName. A type added to only one method shows the
+            // fallback text in the other.
+            return preprocessMethod.Type switch
+            {
+                PreprocessType.None => "None",
+                PreprocessType.ExtractPlane => Properties.Resource.PreprocessDescExtractPlane,
+                PreprocessType.Grayscale => Properties.Resource.PreprocessDescGrayscale,
+                PreprocessType.Binarize => Properties.Resource.PreprocessDescBinarize,
+                PreprocessType.BCG => Properties.Resource.PreprocessDescBCG,
+                PreprocessType.Denoise => Properties.Resource.PreprocessDescDenoise,
+                PreprocessType.Morphological => Properties.Resource.PreprocessDescMorphological,
+                PreprocessType.Bitwise => Properties.Resource.PreprocessDescBitwise,
+                PreprocessType.Comparison => Properties.Resource.PreprocessDescComparison,
+                PreprocessType.MathOperation => Properties.Resource.PreprocessDescMathOperation,
+                PreprocessType.AdvancedMorpho => Properties.Resource.PreprocessDescAdvMorpho,
+                PreprocessType.EdgeDetection => Properties.Resource.PreprocessDescEdgeDetection,
+                PreprocessType.ImageTransform => Properties.Resource.PreprocessDescImageTransform,
+                PreprocessType.Sharpen => Properties.Resource.PreprocessDescSharpen,
+                PreprocessType.HistEqualization => Properties.Resource.PreprocessDescHistEqualization,
+                PreprocessType.BCGPerChannel => Properties.Resource.PreprocessDescBCGPerChannel,
+                PreprocessType.ColorThreshold => Properties.Resource.PreprocessDescColorThreshold,
+                PreprocessType.GrayThreshold => Properties.Resource.PreprocessDescGrayThreshold,
+                PreprocessType.Thinning => Properties.Resource.PreprocessDescThinning,
+                PreprocessType.LocalVarianceThreshold => Properties.Resource.PreprocessDescLocalVarianceThreshold,
+                PreprocessType.BCG_Legacy => Properties.Resource.PreprocessDescBCGLegacy,
+                PreprocessType.BCGPerChannelLegacy => Properties.Resource.PreprocessDescBCGPerChannelLegacy,
+                PreprocessType.Normalization => Properties.Resource.PreprocessDescNormalization,
+                PreprocessType.HysteresisThreshold => Properties.Resource.PreprocessDescHysteresisThreshold,
+                PreprocessType.AdaptiveThreshold => Properties.Resource.PreprocessDescAdaptiveThreshold,
+                PreprocessType.AdaptiveHistEqualization => Properties.Resource.PreprocessDescAdaptiveHistogramEqualization,
+                PreprocessType.SkewCorrection => Properties.Resource.PreprocessDescSkewCorrection,
+                PreprocessType.UnsharpMasking => Properties.Resource.PreprocessDescUnsharpMasking,
+                PreprocessType.AdaptiveDenoise => Properties.Resource.PreprocessDescAdaptiveDenoise,
+                PreprocessType.BilateralDenoise => Properties.Resource.PreprocessDescBilateralDenoise,
+                PreprocessType.DCTDenoise => Properties.Resource.PreprocessDescDctDenoise,
+                _ => $"{preprocessMethod.Type} (add in PreprocessMethodExtensions.cs)",
+            };
+        }
+    }
+}

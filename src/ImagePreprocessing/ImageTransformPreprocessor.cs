@@ -1,0 +1,48 @@
+using Emgu.CV;
+using Emgu.CV.CvEnum;
+using GALMEZA.Mathematics;
+using GALMEZA.Vision.Core.ImageProcessing;
+using GALMEZA.Vision.Core.Models;
+using GALMEZA.Vision.DB.Interfaces;
+using System;
+using System.Runtime.Versioning;
+
+namespace GALMEZA.Vision.Core.ImagePreprocessing
+{
+    [SupportedOSPlatform("Windows")]
+    public class ImageTransformPreprocessor : ImagePreprocessor<ImageTransformParameters>
+    {
+        /// <summary>
+        /// Both flips together are one combined call, so at most one flip call runs before rotation
+        /// and scaling.
+        /// </summary>
+        protected override Mat PreprocessImage(Mat source, ImageTransformParameters parameters, IRoiDefinition? roi = default)
+        {
+            // 镜像翻转（须在缩放/旋转前执行）
+            if (parameters.FlipHorizontal && parameters.FlipVertical)
+                source = GALMEZAImaging.ImageFlipHorizontalVertical(source);
+            else if (parameters.FlipHorizontal)
+                source = GALMEZAImaging.ImageFlipHorizontal(source);
+            else if (parameters.FlipVertical)
+                source = GALMEZAImaging.ImageFlipVertical(source);
+
+            double scale = parameters.Scale;
+            // The angle is passed through GetFormattedAngleTo360 before the zero test below.
+            double rotationAngle = GeometryUtilities.GetFormattedAngleTo360(parameters.AngleRotation);
+
+            // Fill colour values are clamped to the byte range, so 300 becomes 255 and -5 becomes
+            // 0.
+            byte outlierB = (byte)Math.Clamp((int)parameters.OutlierRedValue, 0, 255);
+            byte outlierG = (byte)Math.Clamp((int)parameters.OutlierGreenValue, 0, 255);
+            byte outlierR = (byte)Math.Clamp((int)parameters.OutlierBlueValue, 0, 255);
+
+            // Only an angle of exactly 0 with a scale of exactly 1 skips resampling and returns
+            // the source, flipped or not. A scale of 1.0001 still goes through ImageRotation.
+            if (rotationAngle == 0 && scale == 1)
+                return source;
+            return GALMEZAImaging.ImageRotation(source,
+           rotationAngle, scale,
+           outlierB, outlierG, outlierR);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using GALMEZA.Vision.Core.Models;
+using System.Runtime.Versioning;
+
+namespace GALMEZA.Vision.Core.ImageProcessing;
+
+/// <summary>
+/// Feature matching with SIFT parameters; all behaviour comes from the base class.
+/// </summary>
+[SupportedOSPlatform("Windows")]
+public class SIFTFeatureMatchProcessor : FeatureMatchProcessorBase<SIFTFeatureMatchParameters>
+{
+}

@@ -1,0 +1,12 @@
+using GALMEZA.Vision.Core.Models;
+
+namespace GALMEZA.Vision.Core.Interfaces;
+
+public interface ITemplateMatchParameters
+{
+    TemplateMatchNormedType MatchType { get; }
+    /// <summary>
+    /// The only setter, so Percentage can change after the parameters are built.
+    /// </summary>
+    double Percentage { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace GALMEZA.Vision.Core.Models;
+
+public enum EdgePitchType : int
+{
+    /// <summary>
+    /// Gap is 0 and therefore the default pitch type.
+    /// </summary>
+    Gap,
+    Center
+}

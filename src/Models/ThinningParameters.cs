@@ -1,0 +1,60 @@
+using GALMEZA.CommonModels;
+using GALMEZA.CommonModels.Parameter;
+using GALMEZA.Extensions;
+using GALMEZA.Vision.DB;
+using System;
+using System.Collections.Generic;
+using Emgu.CV.XImgproc;
+
+namespace GALMEZA.Vision.Core.Models
+{
+    public class ThinningParameters : VisionPreprocessParameters
+    {
+        #region constants
+
+        public const ThinningTypes TypeDefaultValue = ThinningTypes.ZhangSuen;
+        public const int TypePosition = 0;
+        #endregion
+        #region public properties
+
+        #region dynamic
+
+        public ThinningTypes Type { get; protected set; }
+
+        public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;
+
+        #endregion
+
+        #endregion
+
+        #region Constructor
+
+        public ThinningParameters() : base()
+        {
+            Type = TypeDefaultValue;
+        }
+
+        #endregion
+
+        #region static
+
+        public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
+            new List<ParameterBase>()
+            {
+                {new ParameterBase("operation",DataType.UINT,TypeDefaultValue, null, null,ParityType.None,true,typeof(ThinningTypes))},
+            };
+
+        #endregion
+
+        #region protected methods
+
+        protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
+        {
+            // Index 0 must match TypePosition, the only catalog entry.
+            Type = paramList[0].Value.Parse<ThinningTypes>();
+        }
+
+        #endregion
+
+    }
+}

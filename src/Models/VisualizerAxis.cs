@@ -1,0 +1,10 @@
+namespace GALMEZA.Vision.Core.Models;
+
+/// <summary>
+/// Selects horizontal (XAxis) or vertical (YAxis); XAxis is the default value.
+/// </summary>
+public enum VisualizerAxis
+{
+    XAxis,
+    YAxis
+}

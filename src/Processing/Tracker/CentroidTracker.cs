@@ -1,0 +1,218 @@
+using GALMEZA.Extensions;
+using GALMEZA.Mathematics;
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace GALMEZA.Vision.Core.Processing.Tracker
+{
+    public class CentroidTracker
+    {
+        private readonly Dictionary<int, ObjectTracked> TrackedObjects = [];
+        private readonly int MaxFramesDisappeared;
+        private int NextTrackedID;
+
+        public CentroidTracker(int maxFramesDisappeared = 50)
+        {
+            NextTrackedID = 0;
+            MaxFramesDisappeared = maxFramesDisappeared;
+        }
+
+        public void Register(IEnumerable<Point> centroids)
+        {
+            foreach (Point centroid in centroids)
+                Register(centroid);
+        }
+
+        public void Register(Point centroid)
+        {
+            // IDs only increase and are never reused after deregistration.
+            ObjectTracked newObject = new(NextTrackedID++, centroid, 0);
+
+            if (TrackedObjects.ContainsKey(newObject.ID))
+                throw new InvalidOperationException($"ID '{newObject.ID}' already exist");
+
+            TrackedObjects.Add(newObject.ID, newObject);
+        }
+
+        public void Deregister(IEnumerable<int> ids)
+        {
+            if (ids.Any() == false)
+                return;
+
+            foreach (int id in ids)
+                Deregister(id);
+        }
+
+        public void Deregister(int id)
+        {
+            if (TrackedObjects.ContainsKey(id) == false)
+                return;
+
+            TrackedObjects.Remove(id);
+        }
+
+        public void Update(List<Rectangle> boundingBoxes)
+        {
+            // With no detections every tracked object ages by one frame; an object is dropped only
+            // once its count exceeds the limit, so with the default of 50 it survives 50 empty
+            // frames and is removed on the 51st.
+            if (boundingBoxes.Any() == false)
+            {
+                List<int> disappeared = [];
+
+                foreach (KeyValuePair<int, ObjectTracked> trackedObject in TrackedObjects)
+                {
+                    ObjectTracked trackedValue = trackedObject.Value;
+                    int framesDisappeared = ++trackedValue.FramesDisappeared;
+
+                    if (framesDisappeared > MaxFramesDisappeared)
+                        disappeared.Add(trackedObject.Key);
+                }
+
+                Deregister(disappeared);
+                return;
+            }
+
+            List<Point> inputCentroids = [];
+
+            foreach (Rectangle boxes in boundingBoxes)
+                inputCentroids.Add(GetCentroid(boxes));
+
+            // The first non-empty frame registers every detection with a fresh ID and no matching.
+            if (TrackedObjects.Any() == false)
+            {
+                Register(inputCentroids);
+                return;
+            }
+
+            double[,] D = GetEuclideanDistances(inputCentroids, TrackedObjects.Values.Select(x => x.Centroid));
+
+            // Rows are input centroids and columns are tracked objects, in dictionary enumeration
+            // order; the row index is later used to pick a tracked ID, so the roles are swapped
+            // relative to the matrix.
+            var rows = GetMinValuesIndicesPerRowSorted(D);
+            // Reorders the already sorted row list by the same row minima; it does not compute
+            // column minima.
+            var cols = GetMinValuesIndicesPerRowSorted(D, rows);
+
+            HashSet<int> usedRows = [];
+            HashSet<int> usedCols = [];
+
+            // Each pair below is (sorted row, its entry at the same position of the second sort),
+            // not a per-row nearest column; used row and column sets keep a row or centroid from
+            // being matched twice.
+            rows.IterateAction(cols, (row, col) => UpdateTrackedObject(row, col, usedRows, usedCols, inputCentroids));
+        }
+
+        private void UpdateTrackedObject(int row, int col, HashSet<int> usedRows, HashSet<int> usedCols, List<Point> inputCentroids)
+        {
+            if (usedRows.Contains(row) || usedCols.Contains(col))
+                return;
+
+            // Keys are listed again per call so the row index maps to the same enumeration order
+            // used to build the distance matrix; rows beyond the tracked count are skipped.
+            var trackedObjetIDs = TrackedObjects.Keys.ToList();
+
+            if (row >= trackedObjetIDs.Count)
+            {
+                Console.WriteLine($"Error: row '{row}' > keys.Count '{trackedObjetIDs.Count}'");
+                return;
+            }
+
+            int trackedObjectID = trackedObjetIDs[row];
+
+            if (TrackedObjects.ContainsKey(trackedObjectID) == false)
+            {
+                Console.WriteLine($"Tracked objects does not contain key {trackedObjectID}");
+                return;
+            }
+
+            ObjectTracked trackedObject = TrackedObjects.GetValueOrDefault(trackedObjectID);
+
+            // Actualiza el centroide del objeto a la nueva posición
+            trackedObject.Centroid = inputCentroids[col];
+            trackedObject.FramesDisappeared = 0;
+
+            // Marca estas filas/columnas como usadas
+            usedRows.Add(row);
+            usedCols.Add(col);
+        }
+
+        /// <summary>
+        /// Sorts the row indices of a 2D rectangular array by the minimum value of each row.
+        /// Example, if row 0 has values (5, 2, 9, 1), its minimum value used for sorting is 1.
+        /// </summary>
+        private static List<int> GetMinValuesIndicesPerRowSorted(double[,] D, List<int>? rowIndices = null)
+        {
+            int nRow = D.GetLength(0);
+            int nCol = D.GetLength(1);
+
+            int[] indices = new int[nRow];
+
+            // A supplied index list is used only when it covers every row; otherwise the
+            // zero-filled array is kept.
+            if (rowIndices != null && rowIndices.Count >= nRow)
+                indices = rowIndices.ToArray();
+
+            List<double> rows = [];
+            List<double> minValues = [];
+
+            for (int i = 0; i < nRow; i++)
+            {
+                for (int j = 0; j < nCol; j++)
+                    rows.Add(D[i, j]);
+
+                minValues.Add(rows.Min());
+                indices[i] = rowIndices == null ? i : indices[i];
+
+                rows.Clear();
+            }
+
+            // Sorting a copy of the minima carries the indices along, so the result lists rows
+            // from the smallest minimum to the largest.
+            Array.Sort([.. minValues], indices);
+
+            return [.. indices];
+        }
+
+        private static double[,] GetEuclideanDistances(IEnumerable<Point> inputCentroids, IEnumerable<Point> currentCentroids)
+        {
+            int rows = inputCentroids.Count();
+            int cols = currentCentroids.Count();
+
+            var distances = new double[rows, cols];
+
+            for (int i = 0; i < rows; i++)
+            {
+                for (int j = 0; j < cols; j++)
+                {
+                    double distance = GetEuclideanDistance(inputCentroids.ElementAt(i), currentCentroids.ElementAt(j));
+                    distances[i, j] = distance;
+                }
+            }
+
+            return distances;
+        }
+
+        private static double GetEuclideanDistance(Point p1, Point p2) => GeometryUtilities.GetDistanceBetweenPoints(p1.ToFloatPoint(), p2.ToFloatPoint());
+
+        private static Point GetCentroid(Rectangle rect)
+        {
+            var left = rect.X;
+            var right = rect.X + rect.Width;
+
+            var upper = rect.Y;
+            var lower = rect.Y + rect.Height;
+
+            // Integer division happens before the conversion to double, so halves truncate: a box
+            // at X 3 with Width 4 gives centre 5, and X 3 Width 3 gives 4.
+            double x = (left + right) / 2;
+            double y = (upper + lower) / 2;
+
+            return new Point((int)x, (int)y);
+        }
+    }
+}
