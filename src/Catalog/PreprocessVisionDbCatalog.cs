@@ -441,7 +441,7 @@ public class PreprocessVisionDbCatalog : SingleVisionDbCatalogBase<PreprocessMet
         foreach (var parameter in parameters)
         {
             var value = explicitParamValues != null && explicitParamValues.TryGetValue(parameter.Name, out var vExplicit) 
-                ? ConvertParamValueToString(vExplicit, parameter.DataType)
+                ? ParameterBase.ConvertParamValueToString(vExplicit, parameter.DataType)
                 : ParameterBase.GetParameterInitialValue(parameter);
             
             // The value carries no parameter or preprocess link and both ids are 0, so its meaning
@@ -486,7 +486,7 @@ public class PreprocessVisionDbCatalog : SingleVisionDbCatalogBase<PreprocessMet
             string value;
             if (explicitParamValues != null && explicitParamValues.TryGetValue(param.Name, out var vExplicit))
             {
-                value = ConvertParamValueToString(vExplicit, param.DataType);
+                value = ParameterBase.ConvertParamValueToString(vExplicit, param.DataType);
             }
             else
             {

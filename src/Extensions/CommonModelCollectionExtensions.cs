@@ -72,6 +72,15 @@ namespace GALMEZA.Vision.Core.Extensions
                 yield return point.ToFloatPoint();
             }
         }
+
+        /// <summary>
+        /// The point minus another, coordinate by coordinate: the offset from
+        /// <paramref name="other"/> to <paramref name="point"/>.
+        /// </summary>
+        public static Point Substract(this Point point, Point other)
+        {
+            return new Point(point.X - other.X, point.Y - other.Y);
+        }
     }
 
     public static class SizeExtensions

@@ -1,4 +1,5 @@
 using GALMEZA.Vision.DB;
+using GALMEZA.Vision.Models;
 
 namespace GALMEZA.Vision.Core.Extensions
 {

@@ -49,7 +49,7 @@ public static class BitmapMergeUtilities
         // With several chunks the outside-ROI handling was already chosen when the manager was
         // built, so the copy is taken unchanged. Applying the condition again here would use only
         // the last chunk's mask.
-        return global.GetBitmapCopy(count > 1 ? DataOutsideRoiCondition.StayUnchanged : baseMaskApplication);
+        return global.GetBitmapCopy(count > 1 ? DataOutsideRoiCondition.FullSize : baseMaskApplication);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ public static class BitmapMergeUtilities
             }
         }
 
-        return global.GetImageCopy(count > 1 ? DataOutsideRoiCondition.StayUnchanged : baseMaskApplication);
+        return global.GetImageCopy(count > 1 ? DataOutsideRoiCondition.FullSize : baseMaskApplication);
     }
 
     /// <summary>
@@ -93,9 +93,9 @@ public static class BitmapMergeUtilities
     {
         return baseMaskApplication switch
         {
-            DataOutsideRoiCondition.StayUnchanged => new ImageRoiManager<Bgr, byte>(baseBitmap, false),
-            DataOutsideRoiCondition.BlackImage => new ImageRoiManager<Bgr, byte>(baseBitmap.Size),
-            DataOutsideRoiCondition.CropImage => throw new ArgumentException("Cannot apply cropped roi application if there is more than one roi definitions.", nameof(baseMaskApplication)),
+            DataOutsideRoiCondition.FullSize => new ImageRoiManager<Bgr, byte>(baseBitmap, false),
+            DataOutsideRoiCondition.RoiOnlyFullSize => new ImageRoiManager<Bgr, byte>(baseBitmap.Size),
+            DataOutsideRoiCondition.RoiOnly => throw new ArgumentException("Cannot apply cropped roi application if there is more than one roi definitions.", nameof(baseMaskApplication)),
             _ => throw new ArgumentException("Data Outside Roi condition is not implemented.", nameof(baseMaskApplication)),
         };
     }
@@ -106,9 +106,9 @@ public static class BitmapMergeUtilities
     {
         return baseMaskApplication switch
         {
-            DataOutsideRoiCondition.StayUnchanged => new ImageRoiManager<TColor, TDepth>(baseImage, false),
-            DataOutsideRoiCondition.BlackImage => new ImageRoiManager<TColor, TDepth>(baseImage.Size),
-            DataOutsideRoiCondition.CropImage => throw new ArgumentException("Cannot apply cropped roi application if there is more than one roi definitions.", nameof(baseMaskApplication)),
+            DataOutsideRoiCondition.FullSize => new ImageRoiManager<TColor, TDepth>(baseImage, false),
+            DataOutsideRoiCondition.RoiOnlyFullSize => new ImageRoiManager<TColor, TDepth>(baseImage.Size),
+            DataOutsideRoiCondition.RoiOnly => throw new ArgumentException("Cannot apply cropped roi application if there is more than one roi definitions.", nameof(baseMaskApplication)),
             _ => throw new ArgumentException("Data Outside Roi condition is not implemented.", nameof(baseMaskApplication)),
         };
     }

@@ -282,8 +282,8 @@ namespace GALMEZA.Vision.Core.Helpers
                 typeof(Emgu.CV.XImgproc.ThinningTypes),
                 new List<ObjectWrapperModel>
                 {
-                    new ObjectWrapperModel("Zhang-Suen", (byte)Emgu.CV.XImgproc.ThinningTypes.ZHANGSUEN),
-                    new ObjectWrapperModel("Guo-Hall", (byte)Emgu.CV.XImgproc.ThinningTypes.GUOHALL),
+                    new ObjectWrapperModel("Zhang-Suen", (byte)Emgu.CV.XImgproc.ThinningTypes.ZhangSuen),
+                    new ObjectWrapperModel("Guo-Hall", (byte)Emgu.CV.XImgproc.ThinningTypes.GuoHall),
                 });
 
             _preprocessParamTypeMapper.Add(

@@ -290,7 +290,7 @@ namespace GALMEZA.Vision.Core.Helpers
         {
             if (parameter is null) { throw new ArgumentNullException(nameof(parameter)); }
             // Only Selectable parameters carry a choice list; other data types are left untouched.
-            if (parameter.DataType != DataType.Selectable) { return false; }
+            if (parameter.DataType != DataType.Enum) { return false; }
 
             var enumSourceTypeName = parameter.EnumSource;
             // Null, empty or whitespace-only EnumSource means the parameter has no list source,

@@ -153,7 +153,7 @@ public class ImageMultiPreprocessor<TColor, TDepth>
         // stages.
         var roiDefinitions = roiData.Definitions.ToList();
 
-        using var roiManager = new ImageRoiManager<TColor, TDepth>(source, drawSource: false);
+        using var roiManager = new ImageRoiManager<TColor, TDepth>(source, generateCopy: true);
 
         // Collect each ROI's cropped copy and its independent preprocess list sequentially
         // (roiManager walks shared state). The actual preprocessing then fans out in parallel below.
@@ -238,7 +238,7 @@ public class ImageMultiPreprocessor<TColor, TDepth>
                 preprocessorServiceContainer, applicableRoi);
         }
 
-        return imageToProcessor.ToImage<TColor, TDepth>(allowDispose: false);
+        return imageToProcessor.ToImage<TColor, TDepth>(tryShareData: false);
     }
 
     private static Mat NewPreprocessImage(Mat source, IPreprocessModel singlePreprocess,

@@ -208,7 +208,7 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
     {
         // The input mat itself is returned, so ownership stays with the caller.
         if (roi is null) return source;
-        var roiOnlySecondaryImage = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(allowDispose: false), roi);
+        var roiOnlySecondaryImage = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(tryShareData: false), roi);
         return roiOnlySecondaryImage.GetRoiOnlyCopy().Mat;
     }
 

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Runtime.Versioning;
 using Emgu.CV;
 using Emgu.CV.Structure;
+using GALMEZA.Vision.Core.Extensions;
 using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.Core.Utilities;

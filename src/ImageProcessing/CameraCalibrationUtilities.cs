@@ -277,7 +277,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             var tmpObjectPointsArray = objectPointArrayList.ToArray();
             var tmpPointsImageListArray = pointsImageList.ToArray();
             // Cannot pass directly the List<T>, it will throw too many similar overloads possible.
-            double error = CvInvoke.CalibrateCamera(tmpObjectPointsArray, tmpPointsImageListArray, imageSize, cameraMatrixImg, distortionCoeffs, calibType,
+            double error = CvInvoke.CalibrateCamera(tmpObjectPointsArray, tmpPointsImageListArray, imageSize, cameraMatrixImg, distortionCoeffs, (CalibType)calibType,
                                                     mCvTermCriteria ?? _defailtTermCriteria, out Mat[] rtVecsRotationVectors, out Mat[] rtVecsTranslationVectors);
 
             var meanErros = new List<double>();
@@ -405,12 +405,12 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         {
             if (flipX)
             {
-                source = source.ImageFlipHorizontal(Inter.Linear);
+                source = source.ImageFlipHorizontal();
             }
 
             if (flipY)
             {
-                source = source.ImageFlipVertical(Inter.Linear);
+                source = source.ImageFlipVertical();
             }
 
             return source;

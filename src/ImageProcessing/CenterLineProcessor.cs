@@ -55,7 +55,7 @@ public class CenterLineProcessor : PointerProcessorBase<CenterLineParameters>
         {
             throw new InvalidOperationException($"Could not find any annulus ROI for the process.");
         }
-        var pointerRoiSource = GetRoiPreprocessedImage<Bgr, byte>(processModel, annulusRoi);
+        var pointerRoiSource = GetRoiPreprocessedImage(processModel, annulusRoi);
         // Without Canny the image passes through unchanged, so the Hough detector then runs on the
         // preprocessed colour crop.
         var pointerThresholdImg = GetCannyImage(pointerRoiSource, parameters); //If canny is requested, it will be applied, else it will be the same image

@@ -58,9 +58,7 @@ public class ContourBlobCountProcessor : BlobCountProcessorBase<ContourBlobCount
             (false, true) => source.Mat.LocateBlobsMinRectArea(out detectedBlobs, out contours, lineColor, 
                 lineThickness, maxBlobsAllowed),
             (false, false) => source.Mat.LocateBlobs(out detectedBlobs, out contours, lineColor, 
-                lineThickness, maxBlobsAllowed),
-            _ => throw new InvalidOperationException(
-                $"Apply canny : {applyCanny}, minAreaRect: {getMinAreaRectangle}")
+                lineThickness, maxBlobsAllowed)
         };
         // Only when asked; count steps keep the 90 degree rotation format.
         if (use45degreesRange) AdaptRotationTo45DegreesRange(ref detectedBlobs);

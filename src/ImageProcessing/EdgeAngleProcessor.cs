@@ -36,7 +36,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// Gets the ExplicitDataOutsideRoiCondition.
         /// </summary>
         public override DataOutsideRoiCondition? ExplicitDataOutsideRoiCondition =>
-            DataOutsideRoiCondition.NoRestrictions;
+            DataOutsideRoiCondition.FullSize;
 
         /// <inheritdoc />
         public override Boolean IsObjectManagerRequired => false;
@@ -106,7 +106,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             // disposeObject false keeps auxImage alive after conversion, since it may still be the
             // caller's resImage buffer when nothing was drawn.
-            return new ProcessRangeResult<Double>(this.ProcessType, auxImage.ToImage<Bgr, Byte>(disposeObject: false), angleMin, angleMax, detectedAngle, visionObjects, resultDetails);
+            return new ProcessRangeResult<Double>(this.ProcessType, auxImage.ToImage<Bgr, Byte>(tryShareData: false), angleMin, angleMax, detectedAngle, visionObjects, resultDetails);
         }
 
         /// <summary>

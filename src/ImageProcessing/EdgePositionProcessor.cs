@@ -28,7 +28,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
 		public override bool IsObjectManagerRequired => true;
 
-		public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.NoCrop;
+		public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.None;
 
 		public override bool PreserveObjectIndexProperty => true;
 
@@ -105,7 +105,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
 			var result = new ProcessRangeResult<double>(ProcessType,
 				edgeDrawn.ToImage<Emgu.CV.Structure.Bgr, byte>(), intensity,
-				sensitivity, roundedPosition, message: $"Edge found at: {roundedPosition}.");
+				sensitivity, roundedPosition, details: $"Edge found at: {roundedPosition}.");
 
 			return result;
 		}

@@ -27,7 +27,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
 		public override bool IsObjectManagerRequired => true;
 
-		public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.NoCrop;
+		public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.None;
 
 		public override bool PreserveObjectIndexProperty => true;
 
@@ -114,7 +114,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 			var roundedEdgeDistance = Math.Round(distance, EdgeWidthDecimalPrecision);
 			var edgeWidthResult = new ProcessRangeResult<double>(ProcessType,
 				resultImage, minWidth, maxWidth, roundedEdgeDistance,
-				message: $"Edge Width: {roundedEdgeDistance} px.");
+				details: $"Edge Width: {roundedEdgeDistance} px.");
 			return edgeWidthResult;
 		}
 

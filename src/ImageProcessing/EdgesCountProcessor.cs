@@ -99,7 +99,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 // "Found Edge 1".
                 VisionObject edgeVisObject = new VisionObject(
                     index: i,
-                    description: $"Found Edge {i+1}",
+                    name: $"Found Edge {i+1}",
                     new EdgePositionInfo(currentEdge));
                 
                 visionObjects.Add(edgeVisObject);

@@ -53,14 +53,14 @@ public abstract class FeatureMatchProcessorBase<TFeatureMatchParameters> : RoiSe
 
         if (!found)
         {
-            return new FailProcessResult(ProcessType, resImage, msg: matchDetails);
+            return new FailProcessResult(ProcessType, resImage, details: matchDetails);
         }
 
         // A match that reports Found but has no enclosing points still fails, because there would
         // be no shape to register.
         if (enclosingPoints == null || !enclosingPoints.Any())
         {
-            return new FailProcessResult(ProcessType, resImage, msg: "Could not get object enclosing points properly.");
+            return new FailProcessResult(ProcessType, resImage, details: "Could not get object enclosing points properly.");
         }
 
         //Adjust to object points location
@@ -74,7 +74,7 @@ public abstract class FeatureMatchProcessorBase<TFeatureMatchParameters> : RoiSe
 
     private IProcessResult GenerateMinProcessResult(Image<Bgr, byte> resImage, int minValidKeyPoints, int keyPointsCount, string? details = null)
     {
-        return new MinProcessResult<int>(ProcessType, resImage, minValidKeyPoints, keyPointsCount, true, msg: details ?? $"Matching points found: {keyPointsCount}.");
+        return new MinProcessResult<int>(ProcessType, resImage, minValidKeyPoints, keyPointsCount, true, details: details ?? $"Matching points found: {keyPointsCount}.");
     }
 
     /// <summary>

@@ -9,6 +9,7 @@ using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using GALMEZA.Mathematics;
+using GALMEZA.Vision.Core.Extensions;
 using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.ImageProcessing.Helpers;
 using GALMEZA.Vision.Core.Models;
@@ -178,7 +179,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             //Get source blobs regardless of allowing / forbidding catch or not
             var lastUsableImage = GetRoiPreprocessedImage(processModel, templateRoiDefinition, null,
-                DataOutsideRoiCondition.Black, Source, offsetedPoint);
+                DataOutsideRoiCondition.RoiOnly, Source, offsetedPoint);
 
             ContourBlobCountProcessor.LocateBlobsThroughContours(lastUsableImage, parameters,
                 out var unrotatedSourceBlobCounts, out _, true);
@@ -270,7 +271,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             var rotatedImage =
                 GALMEZAImaging.ImageRotation(Source, blobCountsRotation);
             var rotatedROi = GetRoiPreprocessedImage(processModel, sourceRoiDefinition, null,
-                DataOutsideRoiCondition.Black,
+                DataOutsideRoiCondition.RoiOnly,
                 rotatedImage);
 
             //Compare template in rotated zones

@@ -516,7 +516,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
         private static VectorOfVectorOfPoint GetContours(Mat source, IContourDetectionParameters parameters, out Mat hierarchy)
         {
-            var retrievalMode = parameters.ContourType;
+            var retrievalMode = (RetrType)parameters.ContourType;
             // A contour type outside the retrieval modes is rejected here before any contour
             // search.
             if (!Enum.IsDefined(typeof(RetrType), retrievalMode))

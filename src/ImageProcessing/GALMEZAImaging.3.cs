@@ -281,7 +281,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             var destination = new Mat(source.Size, source.Depth, 1);
             // blockSize must be odd and greater than 1. The compensation value is subtracted from
             // the local mean.
-            CvInvoke.AdaptiveThreshold(source, destination, 255, thresholdType, ThresholdType.Binary, blockSize, compensationValue);
+            CvInvoke.AdaptiveThreshold(source, destination, 255, (Emgu.CV.CvEnum.AdaptiveThresholdType)thresholdType, ThresholdType.Binary, blockSize, compensationValue);
             return destination;
         }
 
@@ -489,7 +489,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             input.CopyTo(outputMat);
             // Each pixel becomes one sample row whose channels are its features.
             outputMat = outputMat.Reshape(input.NumberOfChannels, outputMat.Rows * outputMat.Cols);
-            outputMat.ConvertTo(outputMat, DepthType.Cv64F);
+            outputMat.ConvertTo(outputMat, DepthType.Cv32F);
             return outputMat;
         }
 
@@ -546,7 +546,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             else { throw new InvalidOperationException($"Invalid channel number '{channelNumber}' for a comparison operation."); }
         }
 
-        public static Mat FindPatternMatch(Mat source, Mat template, double threshold, out TemplateMatchInfo matchResults, TemplateMatchNormedType matchMethod = TemplateMatchNormedType.Ccoeff)
+        public static Mat FindPatternMatch(this Mat source, Mat template, double threshold, out TemplateMatchInfo matchResults, TemplateMatchNormedType matchMethod = TemplateMatchNormedType.Ccoeff)
         {
             if (source == null) { throw new ArgumentNullException(nameof(source)); }
             if (template == null) throw new ArgumentNullException(nameof(template));
@@ -623,7 +623,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             return new(maxVal, maxLoc);
         }
 
-        public static Mat LocateBlobsCanny(Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int kernelSize = 3, int cannyLowerThreshold = 50, int cannyUpperThreshold = 100, bool useL2Gradient = false, int thickness = 2, int maxBlobsAllowed = 50)
+        public static Mat LocateBlobsCanny(this Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int kernelSize = 3, int cannyLowerThreshold = 50, int cannyUpperThreshold = 100, bool useL2Gradient = false, int thickness = 2, int maxBlobsAllowed = 50)
         {
             if (source == null) { throw new ArgumentNullException(nameof(source)); }
             // External retrieval returns only outer contours, so holes inside a blob are never
@@ -635,7 +635,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             return result;
         }
 
-        public static Mat LocateBlobs(Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int thickness = 2, int maxBlobsAllowed = 150)
+        public static Mat LocateBlobs(this Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int thickness = 2, int maxBlobsAllowed = 150)
         {
             if (source == null) { throw new ArgumentNullException(nameof(source)); }
             contours = GetContoursPreProcessed(source, RetrType.External, out _);
@@ -674,7 +674,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             }
         }
 
-        public static Mat LocateBlobsMinRectAreaCanny(Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int kernelSize = 3, int cannyLowerThreshold = 50, int cannyUpperThreshold = 100, bool useL2Gradient = false, int thickness = 2, int maxBlobsAllowed = 50)
+        public static Mat LocateBlobsMinRectAreaCanny(this Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int kernelSize = 3, int cannyLowerThreshold = 50, int cannyUpperThreshold = 100, bool useL2Gradient = false, int thickness = 2, int maxBlobsAllowed = 50)
         {
             contours = GetContoursCanny(source, RetrType.External, kernelSize, cannyLowerThreshold, cannyUpperThreshold, useL2Gradient, out _);
             blobLocations = new List<VisionObject>();

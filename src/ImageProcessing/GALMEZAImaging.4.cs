@@ -43,7 +43,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="maxBlobsAllowed">Number of blobs allowed to be detected.</param>
         /// <param name="blobLocations">List of blob locations and parameters detected if found any. Else, an empty list.</param>
         /// <returns>Original image with rotated rectangles where blobs were detected.</returns>
-        public static Mat LocateBlobsMinRectArea(Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int thickness = 2, int maxBlobsAllowed = 50)
+        public static Mat LocateBlobsMinRectArea(this Mat source, out List<VisionObject> blobLocations, out VectorOfVectorOfPoint contours, Color blobOutline, int thickness = 2, int maxBlobsAllowed = 50)
         {
             contours = GetContoursPreProcessed(source, RetrType.External, out var _);
             blobLocations = new List<VisionObject>();
@@ -268,7 +268,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="rangeToExclude">Optional range to exclude all color values that lie inside it.</param>
         /// <param name="hsvDetectionResult">Info about how many pixels were found with the range mask.</param>
         /// <returns>Contours deteceted matrix.</returns>
-        public static Mat FilterImageByColor(Mat source, HSVRange ranges, out HSVDetectionResult hsvDetectionResult, ColorValidRangeType type = ColorValidRangeType.InsideRange, HSVRange? rangeToExclude = null)
+        public static Mat FilterImageByColor(this Mat source, HSVRange ranges, out HSVDetectionResult hsvDetectionResult, ColorValidRangeType type = ColorValidRangeType.InsideRange, HSVRange? rangeToExclude = null)
         {
             if (source is null)
             {
@@ -435,9 +435,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// </summary>
         /// <param name="expectedColor">Expected color instance. It can be found globally, at the recipe level or below based on the TestDetectionType enum value.</param>
         /// <returns>Expected color as RGB in HSV format.</returns>
-        internal static HSV ToComputableHsv(GALMEZA.Vision.DB.Color expectedColor)
+        internal static HSV ToComputableHsv(Color expectedColor)
         {
-            return ToHSVBase(expectedColor.Red, expectedColor.Green, expectedColor.Blue, false);
+            return ToHSVBase(expectedColor.R, expectedColor.G, expectedColor.B, false);
         }
 
         /// <summary>
@@ -519,7 +519,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="min">The min intensity to be check. Can range from 0 to 255.</param>
         /// <param name="max">The max intensity to be check. Can range from 0 to 255.</param>
         /// <returns>Image intensity detected.</returns>
-        public static double GetImageIntensityOG(Mat source, double min, double max)
+        public static double GetImageIntensityOG(this Mat source, double min, double max)
         {
             if (source is null)
             {
@@ -563,7 +563,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// </summary>
         /// <param name="source">The input source image. It can be grayscale or multichannel.</param>
         /// <returns>Image intensity computed.</returns>
-        public static double GetBlobImageIntensity(Mat source)
+        public static double GetBlobImageIntensity(this Mat source)
         {
             if (source is null)
             {
@@ -591,7 +591,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="maxIntensity">Max threshold value.</param>
         /// <param name="intensityResult">Intensity info result.</param>
         /// <returns>Mask with pixels detected as image resulting.</returns>
-        public static Mat FilterByIntensity(Mat source, int minIntensity, int maxIntensity, out ImageIntensityResult intensityResult)
+        public static Mat FilterByIntensity(this Mat source, int minIntensity, int maxIntensity, out ImageIntensityResult intensityResult)
         {
             // The conversion is applied unconditionally, so callers should pass a multichannel
             // image here.
@@ -784,7 +784,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 source = GetGrayscaleImage(source);
             }
 
-            var circles = CvInvoke.HoughCircles(source, houghMode, dp, minDistance, upperThreshold, centerThreshold, minRadius, maxRadius).ToList();
+            var circles = CvInvoke.HoughCircles(source, (HoughModes)houghMode, dp, minDistance, upperThreshold, centerThreshold, minRadius, maxRadius).ToList();
 
             Mat results = source.Clone();
 
@@ -873,7 +873,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="corners">Corners detected and saved into a Point list if found successful (Empty list otherwise).</param>
         /// <param name="circleRadius">Heat map circles radius to be shown on the corner points if detected.</param>
         /// <returns>The source image with heat-map drawings on the detected corners if found successful.</returns>
-        public static Mat FindChessboardCorners(Mat source, Size patternSize, out bool success, out List<Point> corners, int circleRadius = 20)
+        public static Mat FindChessboardCorners(this Mat source, Size patternSize, out bool success, out List<Point> corners, int circleRadius = 20)
         {
             Mat results = source.Clone();
 

@@ -365,7 +365,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             };
         }
 
-        public static Mat DrawDistanceArrow<TEdgeLineData>(Mat source, IEnumerable<TEdgeLineData> edges, Color color, int thickness = 1)
+        public static Mat DrawDistanceArrow<TEdgeLineData>(this Mat source, IEnumerable<TEdgeLineData> edges, Color color, int thickness = 1)
     where TEdgeLineData : class, IEdgeLineData
         {
             // When nothing is drawable, the input instance itself is returned, not a copy.
@@ -476,7 +476,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             return true;
         }
 
-        public static Mat DrawGenericEdges<TEdgeLineData>(Mat source, IEnumerable<TEdgeLineData> edges, Color color, int thickness, bool isDashedLine = false)
+        public static Mat DrawGenericEdges<TEdgeLineData>(this Mat source, IEnumerable<TEdgeLineData> edges, Color color, int thickness, bool isDashedLine = false)
             where TEdgeLineData : class, IEdgeLineData
         {
             if (source is null)

@@ -105,7 +105,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             sum.ConvertTo(dest, DepthType.Cv8U, 1.0 / 3.0);
         } // GetMeanIntensityChannel
 
-        public static Mat GetGrayscaleImage(Mat source)
+        public static Mat GetGrayscaleImage(this Mat source)
         {
             if (source.NumberOfChannels == 1)
             {
@@ -345,7 +345,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             return new((int)Math.Round(averageBrightness), averageContrast, averageGamma);
         } // GetBCGaverageParameters
 
-        public static Mat CropMat(Mat source, Rectangle roi)
+        public static Mat CropMat(this Mat source, Rectangle roi)
         {
             // The result is a view sharing memory with the source; writes to it appear in the
             // source, and the rectangle must lie inside the image.
@@ -393,7 +393,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <summary>Applica denoise smooth tramite normalized box filter</summary>
         /// <param name="source"></param>
         /// <param name="kernelSize"></param>
-        public static Mat DenoiseNormalizedBoxFilterImage(Mat source, int kernelSize)
+        public static Mat DenoiseNormalizedBoxFilterImage(this Mat source, int kernelSize)
         {
             ArgumentNullException.ThrowIfNull(source, nameof(source));
             if (kernelSize <= 0)

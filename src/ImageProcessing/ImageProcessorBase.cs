@@ -19,6 +19,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.Versioning;
 using ImageExtensions = GALMEZA.Vision.Core.Extensions.ImageExtensions;
+using GALMEZA.Vision.Core.Extensions;
 
 
 namespace GALMEZA.Vision.Core.ImageProcessing;
@@ -642,7 +643,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
 
         // Names are compared ordinally, so the match is case-sensitive. This returns null when no
         // parameter has the name, and GetPreprocessParamValue turns that into an exception.
-        var paramValue = preprocess.PreprocessParamValues.FirstOrDefault(p => p.ParameterKey.Name.Equals(paramName, StringComparison.Ordinal));
+        var paramValue = preprocess.PreprocessParamValues.FirstOrDefault(p => p.PreprocessParameter.Name.Equals(paramName, StringComparison.Ordinal));
         return paramValue;
     }
 
@@ -782,7 +783,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
     protected Image<Bgr, byte> GetRoiPreprocessedImage(IProcessModel processModel,
                                                        IRoiDefinition roi,
                                                        List<IPreprocessModel> extraPreprocesses = null,
-                                                       DataOutsideRoiCondition roiCondition = DataOutsideRoiCondition.Empty,
+                                                       DataOutsideRoiCondition roiCondition = DataOutsideRoiCondition.RoiOnly,
                                                        Image<Bgr, byte> explicitImage = null,
                                                        Point? offset = null)
     {

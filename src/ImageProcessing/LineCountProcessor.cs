@@ -49,6 +49,6 @@ public class LineCountProcessor : RoiSeparableImageProcessorBase<LineCountParame
         var mat = GALMEZAImaging.FastLineDetection(sourceModel.Image.Mat, parameters.LineColor, parameters, out var foundLines);
         visionObjects.RegisterRange(foundLines, sourceModel.Roi);
         return new ProcessRangeResult<uint>(ProcessType, mat.ToImage<Bgr, byte>(), (uint)parameters.MinCount,
-            (uint)parameters.MaxCount, (uint)foundLines.Count, msg: $"Object Count: {visionObjects.Count}.");
+            (uint)parameters.MaxCount, (uint)foundLines.Count, details: $"Object Count: {visionObjects.Count}.");
     }
 }

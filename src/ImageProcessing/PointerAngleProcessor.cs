@@ -8,6 +8,7 @@ using Emgu.CV.Structure;
 using GALMEZA.Vision.Core.ImageProcessing.Helpers;
 using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Models;
+using GALMEZA.Vision.Core.Utilities.ROI;
 using GALMEZA.Vision.DB;
 using GALMEZA.Vision.Models;
 using GALMEZA.Vision.Models.ProcessResults;
@@ -57,7 +58,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
     /// With DisplayLines on, data outside the ROI is painted so the overlay lines stay visible;
     /// otherwise the ROI's own mask setting applies.
     /// </summary>
-    public override DataOutsideRoiCondition ProcessRoiCondition => Parameters.DisplayLines ? DataOutsideRoiCondition.Paint : ProcessModel.Roi.MaskAplication;
+    public override DataOutsideRoiCondition ProcessRoiCondition => Parameters.DisplayLines ? DataOutsideRoiCondition.FullSize : ProcessModel.Roi.MaskAplication;
     public override string LineName => PointerLineFoundName;
     public override int DecimalsToRoundObjectData => _decimalsToRound;
     public override bool PreserveObjectIndexProperty => false;
@@ -81,7 +82,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
         // reported as a pass.
         if (chapletRoi == null)
         {
-            return GetCurrentProcessResult(true, msg: "Pointer Line found.");
+            return GetCurrentProcessResult(true, details: "Pointer Line found.");
         }
 
         //Gets previous result line
@@ -130,7 +131,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
     /// </returns>
     private Image<Bgr, byte> GetPointerData(IProcessModel processModel, IHoughLinesParameters parameters, IRoiDefinition pointerRoi, out LineSegment2D pointerLineFound, out VisionObjectSet pointerLineFoundObj)
     {
-        var pointerRoiImgSource = GetRoiPreprocessedImage<Bgr, byte>(processModel, pointerRoi);
+        var pointerRoiImgSource = GetRoiPreprocessedImage(processModel, pointerRoi);
         return GetCenterLine(parameters, pointerRoi, pointerRoiImgSource, out pointerLineFound, out pointerLineFoundObj);
     }
     
@@ -177,7 +178,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
         {
             chapletPreprocessModels.Add(GenerateMorphologicalPreprocess(MorphologicalOperation.Dilatation, 3));
         }
-        chapletRoiImg = GetRoiPreprocessedImage<Bgr,byte>(processModel, chapletRoi, chapletPreprocessModels);
+        chapletRoiImg = GetRoiPreprocessedImage(processModel, chapletRoi, chapletPreprocessModels);
 
         //Format source
         var matSource = chapletRoiImg.Mat;

@@ -76,7 +76,7 @@ public class TextRecognitionProcessor : RoiSeparableImageProcessorBase<TextRecog
             _ => $"Text found: \"{textFound}\"."
         };
         // Comparison ignores case both for plain text and for regex matching.
-        var processResult = new ProcessTextRecognitionResult(ProcessType, textMat.ToImage<Bgr, byte>(false), textFound, expectedText, useRegex, message: message);
+        var processResult = new ProcessTextRecognitionResult(ProcessType, textMat.ToImage<Bgr, byte>(false), textFound, expectedText, useRegex, details: message);
         processResult.SetRegexCompareOptions(RegexOptions.IgnoreCase);
         processResult.SetCompareOptions(StringComparison.OrdinalIgnoreCase);
         return processResult;
@@ -89,7 +89,7 @@ public class TextRecognitionProcessor : RoiSeparableImageProcessorBase<TextRecog
 
         // Optional image rotation even before OCR technique is applied
         ImageRotationType imageRotationType = parameters.RotationType;
-        if (imageRotationType != ImageRotationType.NoRotation)
+        if (imageRotationType != ImageRotationType.None)
         {
             // Rotation is applied here so both the direct and the per-blob paths read the same
             // rotated image.
@@ -120,7 +120,7 @@ public class TextRecognitionProcessor : RoiSeparableImageProcessorBase<TextRecog
     {
         // SingleLine mode treats the whole region as one line of text, which suits a single
         // printed label.
-        return GALMEZAImaging.OCR(source, whiteListData, parameters.EngineMode, parameters.Language, pageSegmentationMode: OCR.PageSegMode.SingleLine).Trim();
+        return GALMEZAImaging.OCR(source, whiteListData, parameters.EngineMode, parameters.Language, pageSegMode: OCR.PageSegMode.SingleLine).Trim();
     }
 
     private static bool GetTextFromOCRAndBlobs(TextRecognitionParameters parameters, Mat source, ImageCharWhiteListData whiteListData, out string textFound)
@@ -132,7 +132,7 @@ public class TextRecognitionProcessor : RoiSeparableImageProcessorBase<TextRecog
         var stringBuilder = new StringBuilder();
 
         // Get blobs
-        GALMEZAImaging.LocateBlobsCanny(source, out List<VisionObject> blobLocations, out _);
+        GALMEZAImaging.LocateBlobsCanny(source, out List<VisionObject> blobLocations, out _, Color.Red);
 
         // Check if number of blobs equals expected number of characters
         if (blobLocations.Count != charsToFind)
@@ -154,7 +154,7 @@ public class TextRecognitionProcessor : RoiSeparableImageProcessorBase<TextRecog
             Mat textCrop = GALMEZAImaging.CropMat(source, rectangle);
 
             // Get char from crop
-            string charText = GALMEZAImaging.OCR(textCrop, whiteListData, parameters.EngineMode, parameters.Language, pageSegmentationMode: OCR.PageSegMode.SingleChar).Trim();
+            string charText = GALMEZAImaging.OCR(textCrop, whiteListData, parameters.EngineMode, parameters.Language, pageSegMode: OCR.PageSegMode.SingleChar).Trim();
 
             // Check if text could not be found or it's more than one character
             if (string.IsNullOrWhiteSpace(charText))

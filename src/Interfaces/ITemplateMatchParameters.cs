@@ -2,7 +2,7 @@ using GALMEZA.Vision.Core.Models;
 
 namespace GALMEZA.Vision.Core.Interfaces;
 
-public interface ITemplateMatchParameters
+public interface ITemplateMatchParameters : IVisionProcessParameters
 {
     TemplateMatchNormedType MatchType { get; }
     /// <summary>

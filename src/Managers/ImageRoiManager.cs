@@ -215,7 +215,7 @@ namespace GALMEZA.Vision.Core.Managers
         /// <param name="newRoi"></param>
         public void SetNewRoi(Rectangle newRoi, Point? offset = default, double? rotation = default)
         {
-            SetNewRoi(new RectangularRoiDefinition(newRoi), offset, rotation);
+            SetNewRoi(new RectangularRoiDefinition(newRoi, 0), offset, rotation);
         }
 
         /// <summary>

@@ -124,13 +124,13 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase>  ParameterCatalogStatic = new List<ParameterBase>(ParametersCatalogBase)
         {
-            new ParameterBase("descriptorType", DataType.ENUM,(byte)DescriptorTypeDefaultValue, typeOfEnum:typeof(AKAZEDescriptorType), position:DescriptorTypePosition),
-            new ParameterBase("descriptorSize", DataType.INT,DescriptorSizeDefaultValue, minValue:0, maxValue:int.MaxValue, position:DescriptorSizePosition),
-            new ParameterBase("descriptorChannels", DataType.INT,DescriptorChannelsDefaultValue, minValue:1, maxValue:3, position:DescriptorChannelsPosition),
-            new ParameterBase("threshold", DataType.DOUBLE,ThresholdDefaultValue, minValue:ThresholdDefaultValue, maxValue:1.0, position:ThresholdPosition),
-            new ParameterBase("octaves", DataType.INT,OctavesDefaultValue, minValue:2, maxValue:10, position:OctavesPosition),
-            new ParameterBase("octaveLayers", DataType.INT,OctaveLayersDefaultValue, minValue:2, maxValue:10, position:OctaveLayersPosition),
-            new ParameterBase("diffusivityType", DataType.ENUM,(byte)DiffusivityDefaultValue, typeOfEnum:typeof(KAZEDiffusivity), position:DiffusivityPosition),        
+            new ParameterBase("descriptorType", DataType.Enum,(byte)DescriptorTypeDefaultValue, enumType:typeof(AKAZEDescriptorType), position:DescriptorTypePosition),
+            new ParameterBase("descriptorSize", DataType.Int32,DescriptorSizeDefaultValue, minValue:0, maxValue:int.MaxValue, position:DescriptorSizePosition),
+            new ParameterBase("descriptorChannels", DataType.Int32,DescriptorChannelsDefaultValue, minValue:1, maxValue:3, position:DescriptorChannelsPosition),
+            new ParameterBase("threshold", DataType.Double,ThresholdDefaultValue, minValue:ThresholdDefaultValue, maxValue:1.0, position:ThresholdPosition),
+            new ParameterBase("octaves", DataType.Int32,OctavesDefaultValue, minValue:2, maxValue:10, position:OctavesPosition),
+            new ParameterBase("octaveLayers", DataType.Int32,OctaveLayersDefaultValue, minValue:2, maxValue:10, position:OctaveLayersPosition),
+            new ParameterBase("diffusivityType", DataType.Enum,(byte)DiffusivityDefaultValue, enumType:typeof(KAZEDiffusivity), position:DiffusivityPosition),        
         };
 
         /// <summary>

@@ -36,8 +36,8 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("contrastLimit", DataType.DOUBLE, ContrastLimitDefaultValue, 0.1, 200.0, ParityType.NONE, true, position: ContrastLimitPosition),
-            new ParameterBase("blockSize", DataType.INTEGER, BlockSizeDefaultValue, 0b10, 1000, ParityType.NONE, true, position: BlockSizePosition)
+            new ParameterBase("contrastLimit", DataType.Double, ContrastLimitDefaultValue, 0.1, 200.0, ParityType.None, true, position: ContrastLimitPosition),
+            new ParameterBase("blockSize", DataType.Int32, BlockSizeDefaultValue, 0b10, 1000, ParityType.None, true, position: BlockSizePosition)
         };
 
         /// <summary>

@@ -66,9 +66,9 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("adaptiveThreshType", DataType.ENUM, ThresholdTypeDefaultValue, enumType: typeof(AdaptiveThresholdType)),
-            new ParameterBase("blockSize", DataType.INTEGER, BlockSizeDefaultValue, BlockSizeMinValue, BlockSizeMaxValue, ParityType.ODD, true, position: BlocKSizePosition),
-            new ParameterBase("compensationValue", DataType.INTEGER, CompensationValueDefaultValue, CompensationMinValue, CompensationMaxValue, ParityType.NONE, true, position: CompensationValuePosition)
+            new ParameterBase("adaptiveThreshType", DataType.Enum, ThresholdTypeDefaultValue, enumType: typeof(AdaptiveThresholdType)),
+            new ParameterBase("blockSize", DataType.Int32, BlockSizeDefaultValue, BlockSizeMinValue, BlockSizeMaxValue, ParityType.Odd, true, position: BlocKSizePosition),
+            new ParameterBase("compensationValue", DataType.Int32, CompensationValueDefaultValue, CompensationMinValue, CompensationMaxValue, ParityType.None, true, position: CompensationValuePosition)
         };
 
         /// <summary>

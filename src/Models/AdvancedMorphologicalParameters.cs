@@ -77,17 +77,17 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("operation", DataType.ENUM, OperationDefaultValue, enumType: typeof(AdvancedMorphoOperation)),
-            new ParameterBase("applyCanny", DataType.BOOLEAN, ApplyCannyDefaultValue, position: ApplyCannyPosition),
+            new ParameterBase("operation", DataType.Enum, OperationDefaultValue, enumType: typeof(AdvancedMorphoOperation)),
+            new ParameterBase("applyCanny", DataType.Boolean, ApplyCannyDefaultValue, position: ApplyCannyPosition),
             // Even though this is defined as a byte[3,7] value, it has THREE values. Each value must be odd.
-            new ParameterBase("kernelSize", DataType.BYTE, 3, 3, 7, ParityType.ODD, position: CannyKernelSizePosition),
+            new ParameterBase("kernelSize", DataType.Byte, 3, 3, 7, ParityType.Odd, position: CannyKernelSizePosition),
             // Primary morphological open operator in actuality
             // this is a maximum surface area limit of particles to be removed
-            new ParameterBase("blobAreaLimit", DataType.INTEGER, BlobAreaLimitDefaultValue, 0, short.MaxValue, ParityType.NONE, position: BlobAreaLimitPosition),
-            new ParameterBase("cannyLowThresh", DataType.BYTE, 50, byte.MinValue, byte.MaxValue, ParityType.NONE, position: CannyLowerThresholdPosition),
-            new ParameterBase("cannyUpThresh", DataType.BYTE, 100, byte.MinValue, byte.MaxValue, ParityType.NONE, position: CannyUpperThresholdPosition),
-            new ParameterBase("cannyUseL2Gradient", DataType.BOOLEAN, false, position: CannyUseL2GradientPosition),
-            new ParameterBase("contourType", DataType.ENUM, ContourType.External, enumType: typeof(ContourType), position: ContourTypePosition)
+            new ParameterBase("blobAreaLimit", DataType.Int32, BlobAreaLimitDefaultValue, 0, short.MaxValue, ParityType.None, position: BlobAreaLimitPosition),
+            new ParameterBase("cannyLowThresh", DataType.Byte, 50, byte.MinValue, byte.MaxValue, ParityType.None, position: CannyLowerThresholdPosition),
+            new ParameterBase("cannyUpThresh", DataType.Byte, 100, byte.MinValue, byte.MaxValue, ParityType.None, position: CannyUpperThresholdPosition),
+            new ParameterBase("cannyUseL2Gradient", DataType.Boolean, false, position: CannyUseL2GradientPosition),
+            new ParameterBase("contourType", DataType.Enum, ContourType.External, enumType: typeof(ContourType), position: ContourTypePosition)
         };
 
         /// <summary>

@@ -91,9 +91,9 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("brightness", DataType.INTEGER, BrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue),
-            new ParameterBase("contrast", DataType.DOUBLE, ContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: ContrastPosition),
-            new ParameterBase("gamma", DataType.DOUBLE, GammaDefaultValue, GammaMinValue, GammaMaxValue, position: GammaPosition)
+            new ParameterBase("brightness", DataType.Int32, BrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue),
+            new ParameterBase("contrast", DataType.Double, ContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: ContrastPosition),
+            new ParameterBase("gamma", DataType.Double, GammaDefaultValue, GammaMinValue, GammaMaxValue, position: GammaPosition)
         };
 
         /// <summary>

@@ -182,15 +182,15 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("redBrightness", DataType.INTEGER, RedBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue),
-            new ParameterBase("redContrast", DataType.DOUBLE, RedContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: RedContrastPosition),
-            new ParameterBase("redGamma", DataType.DOUBLE, RedGammaDefaultValue, GammaMinValue, GammaMaxValue, position: RedGammaPosition),
-            new ParameterBase("greenBrightness", DataType.INTEGER, GreenBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue, position: GreenBrightnessPosition),
-            new ParameterBase("greenContrast", DataType.DOUBLE, GreenContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: GreenContrastPosition),
-            new ParameterBase("greenGamma", DataType.DOUBLE, GreenGammaDefaultValue, GammaMinValue, GammaMaxValue, position: GreenGammaPosition),
-            new ParameterBase("blueBrightness", DataType.INTEGER, BlueBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue, position: BlueBrightnessPosition),
-            new ParameterBase("blueContrast", DataType.DOUBLE, BlueContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: BlueContrastPosition),
-            new ParameterBase("blueGamma", DataType.DOUBLE, BlueGammaDefaultValue, GammaMinValue, GammaMaxValue, position: BlueGammaPosition)
+            new ParameterBase("redBrightness", DataType.Int32, RedBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue),
+            new ParameterBase("redContrast", DataType.Double, RedContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: RedContrastPosition),
+            new ParameterBase("redGamma", DataType.Double, RedGammaDefaultValue, GammaMinValue, GammaMaxValue, position: RedGammaPosition),
+            new ParameterBase("greenBrightness", DataType.Int32, GreenBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue, position: GreenBrightnessPosition),
+            new ParameterBase("greenContrast", DataType.Double, GreenContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: GreenContrastPosition),
+            new ParameterBase("greenGamma", DataType.Double, GreenGammaDefaultValue, GammaMinValue, GammaMaxValue, position: GreenGammaPosition),
+            new ParameterBase("blueBrightness", DataType.Int32, BlueBrightnessDefaultValue, BrightnessMinValue, BrightnessMaxValue, position: BlueBrightnessPosition),
+            new ParameterBase("blueContrast", DataType.Double, BlueContrastDefaultValue, ContrastMinValue, ContrastMaxValue, position: BlueContrastPosition),
+            new ParameterBase("blueGamma", DataType.Double, BlueGammaDefaultValue, GammaMinValue, GammaMaxValue, position: BlueGammaPosition)
         };
 
         /// <summary>

@@ -66,9 +66,9 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>()
         {
-            new ParameterBase("kernelSize", DataType.BYTE, KernelSizeDefaultValue, KernelSizeMinValue, KernelSizeMaxValue),
-            new ParameterBase("sigmaColor", DataType.DOUBLE, SigmaColorDefaultValue, SigmaMinValue, SigmaMaxValue, position: SigmaColorPosition),
-            new ParameterBase("sigmaSpace", DataType.DOUBLE, SigmaSpaceDefaultValue, SigmaMinValue, SigmaMaxValue, position: SigmaSpacePosition)
+            new ParameterBase("kernelSize", DataType.Byte, KernelSizeDefaultValue, KernelSizeMinValue, KernelSizeMaxValue),
+            new ParameterBase("sigmaColor", DataType.Double, SigmaColorDefaultValue, SigmaMinValue, SigmaMaxValue, position: SigmaColorPosition),
+            new ParameterBase("sigmaSpace", DataType.Double, SigmaSpaceDefaultValue, SigmaMinValue, SigmaMaxValue, position: SigmaSpacePosition)
         };
 
         /// <summary>

@@ -59,40 +59,40 @@ public class BitwiseParameters : VisionPreprocessParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
         [
             new ParameterBase(name: "operation",
-                paramType: DataType.ComboBox,
+                dataType: DataType.Enum,
                 defaultValue: OperationDefaultValue,
                 enumType: typeof(BitwiseOperation),
                 position: OperationPosition
             ),
             new ParameterBase(name: "bitmap2",
-                paramType: DataType.Imagepath,
+                dataType: DataType.Imagepath,
                 defaultValue: BitmapPathDefaultValue,
                 position: BitmapPathPosition
             ),
             new ParameterBase(name: "UsePixelValue",
-                paramType: DataType.Boolean,
+                dataType: DataType.Boolean,
                 defaultValue: UsePixelValueDefaultValue,
                 position: UsePixelValuePosition
             ),
             new ParameterBase(name: "Red",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: RedDefaultValue,
-                minimum: (byte)0,
-                maximum: (byte)255,
+                minValue: (byte)0,
+                maxValue: (byte)255,
                 position: RedPosition
             ),
             new ParameterBase(name: "Green",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: GreenDefaultValue,
-                minimum: (byte)0,
-                maximum: (byte)255,
+                minValue: (byte)0,
+                maxValue: (byte)255,
                 position: GreenPosition
             ),
             new ParameterBase(name: "Blue",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: BlueDefaultValue,
-                minimum: (byte)0,
-                maximum: (byte)255,
+                minValue: (byte)0,
+                maxValue: (byte)255,
                 position: BluePosition
             )
         ];

@@ -22,51 +22,51 @@ namespace GALMEZA.Vision.Core.Models
             new ParameterBase
             (
                 name:"kernelSize",
-                type: DataType.Int32,
+                dataType: DataType.Int32,
                 defaultValue: 3,
-                minimum: 3,
-                maximum: 7,
-                parity:ParityType.Odd,
-                isExposed: true,
-                order:CannyKernelSizePosition
+                minValue: 3,
+                maxValue: 7,
+                parityType:ParityType.Odd,
+                canBeModified: true,
+                position:CannyKernelSizePosition
             ),
             new ParameterBase
             (
                 name:"cannyLowerThreshold",
-                type: DataType.Int32,
+                dataType: DataType.Int32,
                 defaultValue: 50,
-                minimum: 0,
-                maximum: 500,
-                parity: ParityType.None,
-                isExposed: true,
-                order:CannyLowerThresholdPosition
+                minValue: 0,
+                maxValue: 500,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:CannyLowerThresholdPosition
             ),
             new ParameterBase(
                 name:"cannyUpperThreshold",
-                type: DataType.Int32,
+                dataType: DataType.Int32,
                 defaultValue: 100,
-                minimum: 0,
-                maximum: 500,
-                parity: ParityType.None,
-                isExposed: true,
-                order:CannyUpperThresholdPosition
+                minValue: 0,
+                maxValue: 500,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:CannyUpperThresholdPosition
             ),
             new ParameterBase(
                 name:"cannyUseL2Gradient",
-                type: DataType.Bool,
+                dataType: DataType.Boolean,
                 defaultValue: false,
-                minimum: null,
-                maximum: null,
-                parity: ParityType.None,
-                isExposed: true,
-                order:CannyUseL2GradientPosition
+                minValue: null,
+                maxValue: null,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:CannyUseL2GradientPosition
             ),
             new ParameterBase(
                 name:"applyCanny",
-                type:DataType.Bool,
+                dataType:DataType.Boolean,
                 defaultValue: ApplyCannyDefaultValue,
-                isExposed:true,
-                order:ApplyCannyPosition
+                canBeModified:true,
+                position:ApplyCannyPosition
             )
         };
         /// <summary>
@@ -159,32 +159,32 @@ namespace GALMEZA.Vision.Core.Models
             new ParameterBase
             (
                 name:nameof(Min),
-                type: DataType.Byte,
+                dataType: DataType.Byte,
                 defaultValue: MinDefaultValue,
-                minimum: 0,
-                maximum: byte.MaxValue,
-                parity: ParityType.None,
-                isExposed: true,
-                order:MinPosition
+                minValue: 0,
+                maxValue: byte.MaxValue,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:MinPosition
             ),
             new ParameterBase
             (
                 name:nameof(Max),
-                type: DataType.Byte,
+                dataType: DataType.Byte,
                 defaultValue: MaxDefaultValue,
-                minimum: 0,
-                maximum:byte.MaxValue,
-                parity:ParityType.None,
-                isExposed: true,
-                order:MaxPosition
+                minValue: 0,
+                maxValue:byte.MaxValue,
+                parityType:ParityType.None,
+                canBeModified: true,
+                position:MaxPosition
             ),
             new ParameterBase
             (
                 name:"Use Background",
-                type:DataType.Bool,
+                dataType:DataType.Boolean,
                 defaultValue: UseBackgroundDefaultValue,
-                isExposed:true,
-                order:UseBackgroundPosition
+                canBeModified:true,
+                position:UseBackgroundPosition
             )
         };
         /// <summary>
@@ -239,7 +239,7 @@ namespace GALMEZA.Vision.Core.Models
             return new BlobIntensityParameters(this);
         }
     }
-    public abstract class BlobDetectionParametersBase : VisionProcessParameters
+    public abstract class BlobDetectionParametersBase : VisionProcessParameters, Interfaces.IBlobDetectionParameters
     {
         public bool ShowIndices { get; protected set; }
         public const bool ShowIndicesDefaultValue = false;
@@ -287,67 +287,67 @@ namespace GALMEZA.Vision.Core.Models
             new ParameterBase
             (
                 name:"ShowIndexes",
-                type: DataType.Bool,
+                dataType: DataType.Boolean,
                 defaultValue: ShowIndicesDefaultValue,
-                minimum: null,
-                maximum: null,
-                parity: ParityType.None,
-                isExposed: true,
-                order:ShowIndicesPosition
+                minValue: null,
+                maxValue: null,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:ShowIndicesPosition
             ),
             new ParameterBase
             (
                 name:"getMinAreaRect",
-                type:DataType.Bool,
+                dataType:DataType.Boolean,
                 defaultValue:GetMinAreaRectangleDefaultValue,
-                isExposed:true,
-                order:GetMinAreaRectanglePosition
+                canBeModified:true,
+                position:GetMinAreaRectanglePosition
             ),
             new ParameterBase
             (
                 name:"maxBlobsAllowed",
-                type: DataType.Int32,
+                dataType: DataType.Int32,
                 defaultValue: MaxBlobsAllowedDefaultValue,
-                minimum: 0,
-                maximum: 5000,
-                parity: ParityType.None,
-                isExposed: true,
-                order:MaxBlobsAllowedPosition
+                minValue: 0,
+                maxValue: 5000,
+                parityType: ParityType.None,
+                canBeModified: true,
+                position:MaxBlobsAllowedPosition
             ),
             new ParameterBase
             (
                 name:"MinCount",
-                type: DataType.UInt32,
+                dataType: DataType.UInt32,
                 defaultValue: ExpectedMinDefaultValue,
-                minimum: 0,
-                maximum: uint.MaxValue,
-                parity: ParityType.FailLess,
-                isExposed: true,
+                minValue: 0,
+                maxValue: uint.MaxValue,
+                parityType: ParityType.GreaterThan,
+                canBeModified: true,
                 isRequired:true,
-                order:ExpectedMinPosition
+                position:ExpectedMinPosition
             ),
             new ParameterBase
             (
                 name:"MaxCount",
-                type: DataType.UInt32,
+                dataType: DataType.UInt32,
                 defaultValue: ExpectedMaxDefaultValue,
-                minimum: 0,
-                maximum: uint.MaxValue,
-                parity: ParityType.FailGreater,
-                isExposed: true,
+                minValue: 0,
+                maxValue: uint.MaxValue,
+                parityType: ParityType.LessThan,
+                canBeModified: true,
                 isRequired:true,
-                order:ExpectedMaxPosition
+                position:ExpectedMaxPosition
             ),
             new ParameterBase
             (
                 name:"sweepDirection",
-                type:DataType.Enumeration,
+                dataType:DataType.Enum,
                 defaultValue:(int)SweepDirectionDefaultValue,
-                minimum:0,
-                maximum:4,
-                isExposed:true,
-                membership:typeof(BlobCountSweepMode),
-                order:SweepDirectionPosition
+                minValue:0,
+                maxValue:4,
+                canBeModified:true,
+                enumType:typeof(BlobCountSweepMode),
+                position:SweepDirectionPosition
             ),
 
         };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GALMEZA.CommonModels;
 using GALMEZA.CommonModels.Parameter;
 using GALMEZA.Vision.DB;
 using GALMEZA.Extensions;

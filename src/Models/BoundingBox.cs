@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Linq;
 
 using PointD = GALMEZA.CommonModels.Geometry.PointD;
+using GALMEZA.Vision.Core.Extensions;
 
 namespace GALMEZA.Vision.Core.Models {
     // Implements the properties required by a Bounding Box

@@ -35,9 +35,9 @@ public class BrightnessRejectionParameters : VisionProcessParameters
     
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
-        new("minBrightness", Int32, MinDefaultValue, MinDefaultValue, MaxDefaultValue, valuePosition: MinValuePosition),
-        new("maxBrightness", Int32, MaxDefaultValue, MinDefaultValue, MaxDefaultValue, valuePosition: MaxValuePosition),
-        new("maxPixelCount", Int32, MaxPixelCountDefaultValue, MinDefaultValue, 10000000, readOnly:true, valuePosition: MaxPixelCountPosition),
+        new("minBrightness", DataType.Int32, MinDefaultValue, MinDefaultValue, MaxDefaultValue, position: MinValuePosition),
+        new("maxBrightness", DataType.Int32, MaxDefaultValue, MinDefaultValue, MaxDefaultValue, position: MaxValuePosition),
+        new("maxPixelCount", DataType.Int32, MaxPixelCountDefaultValue, MinDefaultValue, 10000000, canBeModified:false, position: MaxPixelCountPosition),
     };
     
     public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;

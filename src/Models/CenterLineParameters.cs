@@ -40,10 +40,10 @@ namespace GALMEZA.Vision.Core.Models
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
       new List<ParameterBase>(ParameterCatalogBase)
       {
-        new ParameterBase("kernelSize", DataType.unsignedInteger, 3, 3, 7, ParityType.odd, order: KernelSizePosition),
-        new ParameterBase("cannyLowThresh", DataType.unsignedInteger, 50, byte.MinValue, byte.MaxValue, order: CannyLowerThresholdPosition),
-        new ParameterBase("cannyUpThresh", DataType.unsignedInteger, 100, byte.MinValue, byte.MaxValue, order: CannyUpperThresholdPosition),
-        new ParameterBase("cannyUseL2Gradient", DataType.boolean, false, order: CannyUseL2GradientPosition)
+        new ParameterBase("kernelSize", DataType.UInt32, 3, 3, 7, ParityType.Odd, position: KernelSizePosition),
+        new ParameterBase("cannyLowThresh", DataType.UInt32, 50, byte.MinValue, byte.MaxValue, position: CannyLowerThresholdPosition),
+        new ParameterBase("cannyUpThresh", DataType.UInt32, 100, byte.MinValue, byte.MaxValue, position: CannyUpperThresholdPosition),
+        new ParameterBase("cannyUseL2Gradient", DataType.Boolean, false, position: CannyUseL2GradientPosition)
       };
 
     /// <summary>

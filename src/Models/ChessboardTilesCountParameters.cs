@@ -30,9 +30,9 @@ public class ChessboardTilesCountParameters : VisionProcessParameters
     
     public static readonly List<ParameterBase> ParameterCatalogStatic = new()
     {
-        new ("rowsExpected", Int32, ExpectedRowsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, valuePosition: ExpectedRowsPosition),
-        new ("colsExpected", Int32, ExpectedColumnsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, valuePosition: ExpectedColumnsPosition),
-        new ("circleRadius", Int32, CircleRadiusDefaultValue, 1, byte.MaxValue, valuePosition: CircleRadiusPosition),
+        new ("rowsExpected", DataType.Int32, ExpectedRowsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, position: ExpectedRowsPosition),
+        new ("colsExpected", DataType.Int32, ExpectedColumnsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, position: ExpectedColumnsPosition),
+        new ("circleRadius", DataType.Int32, CircleRadiusDefaultValue, 1, byte.MaxValue, position: CircleRadiusPosition),
     };
     
     public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;

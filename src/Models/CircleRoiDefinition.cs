@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using GALMEZA.Vision.Core.Extensions;
 
 namespace GALMEZA.Vision.Core.Models
 {

@@ -119,31 +119,31 @@ public class ColorFilteredBCGparameters : VisionPreprocessParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
     [
         new(name: "HUELimits",
-            paramType: DataType.ColorHSV,
+            dataType: DataType.ColorHSV,
             defaultValue: new Tuple<int, int, int, int, int, int>(DefaultMinHue, DefaultMaxHue, DefaultMinSaturation, DefaultMaxSaturation, DefaultMinValue, DefaultMaxValue),
-            minimum: MinimalHSVvalue,
-            maximum: MaximalHSVvalue,
+            minValue: MinimalHSVvalue,
+            maxValue: MaximalHSVvalue,
             position: HSVrangePosition
         ),
         new(name: "brightness",
-            paramType: DataType.Integer,
+            dataType: DataType.Int32,
             defaultValue: BrightnessDefaultValue,
-            minimum: BrightnessMinValue,
-            maximum: BrightnessMaxValue,
+            minValue: BrightnessMinValue,
+            maxValue: BrightnessMaxValue,
             position: BrightnessPosition
         ),
         new(name: "contrast",
-            paramType: DataType.Double,
+            dataType: DataType.Double,
             defaultValue: ContrastDefaultValue,
-            minimum: ContrastMinValue,
-            maximum: ContrastMaxValue,
+            minValue: ContrastMinValue,
+            maxValue: ContrastMaxValue,
             position: ContrastPosition
         ),
         new(name: "gamma",
-            paramType: DataType.Double,
+            dataType: DataType.Double,
             defaultValue: GammaDefaultValue,
-            minimum: GammaMinValue,
-            maximum: GammaMaxValue,
+            minValue: GammaMinValue,
+            maxValue: GammaMaxValue,
             position: GammaPosition
         )
     ];

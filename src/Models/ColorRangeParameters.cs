@@ -68,17 +68,17 @@ public class ColorRangeParameters : VisionPreprocessParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
     [
         new(name: "HUELimits",
-            paramType: DataType.ColorHSV,
+            dataType: DataType.ColorHSV,
             defaultValue: new Tuple<int, int, int, int, int, int>(DefaultMinHue, DefaultMaxHue, DefaultMinSaturation, DefaultMaxSaturation, DefaultMinValue, DefaultMaxValue),
-            minimum: MinimalHSVvalue,
-            maximum: MaximalHSVvalue,
+            minValue: MinimalHSVvalue,
+            maxValue: MaximalHSVvalue,
             position: HSVrangePosition
         ),
         new(name: "colorValidRangeType",
-            paramType: DataType.ComboBox,
+            dataType: DataType.Enum,
             defaultValue: ApplicationTypeDefaultValue,
-            minimum: (int)ColorValidRangeType.InsideRange,
-            maximum: (int)ColorValidRangeType.OutsideRange,
+            minValue: (int)ColorValidRangeType.InsideRange,
+            maxValue: (int)ColorValidRangeType.OutsideRange,
             enumType: typeof(ColorValidRangeType),
             position: ApplicationTypePosition
         )

@@ -39,9 +39,9 @@ public class ColorRejectionParameters : VisionProcessParameters
     
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
-        new ("maxPixelCount", Int32, MaxPixelCountDefaultValue, 0, 10000000, readOnly:true, valuePosition: MaxPixelCountPosition),
-        new ("HUELimits", HslRange, new System.Tuple<int, int, int, int, int, int>(DefaultMinHue, DefaultMaxHue,
-            DefaultMinSaturation, DefaultMaxSaturation, DefaultMinValue, DefaultMaxValue), 0, 360, valuePosition: HSVrangePosition)
+        new ("maxPixelCount", DataType.Int32, MaxPixelCountDefaultValue, 0, 10000000, canBeModified:false, position: MaxPixelCountPosition),
+        new ("HUELimits", ColorHSV, new System.Tuple<int, int, int, int, int, int>(DefaultMinHue, DefaultMaxHue,
+            DefaultMinSaturation, DefaultMaxSaturation, DefaultMinValue, DefaultMaxValue), 0, 360, position: HSVrangePosition)
     };
     
     public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GALMEZA.CommonModels;
 using GALMEZA.CommonModels.Parameter;
 using GALMEZA.Extensions;
 using GALMEZA.Vision.DB;
@@ -80,16 +81,16 @@ namespace GALMEZA.Vision.Core.Models
             = new List<ParameterBase>()
             {
                 // Constructor: name, dataType, defaultValue, minValue, maxValue, parityType, canBeModified, enumType, mustBeUnique, hasDynamicRange, ignoredValue 
-                new ParameterBase("RedLower", DataType.Byte, RedLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, RedLowerValuePosition),
-                new ParameterBase("RedUpper", DataType.Byte, RedUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, RedUpperValuePosition),
+                new ParameterBase("RedLower", DataType.Byte, RedLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, RedLowerValuePosition),
+                new ParameterBase("RedUpper", DataType.Byte, RedUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, RedUpperValuePosition),
 
-                new ParameterBase("GreenLower", DataType.Byte, GreenLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, GreenLowerValuePosition),
-                new ParameterBase("GreenUpper", DataType.Byte, GreenUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, GreenUpperValuePosition),
+                new ParameterBase("GreenLower", DataType.Byte, GreenLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, GreenLowerValuePosition),
+                new ParameterBase("GreenUpper", DataType.Byte, GreenUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, GreenUpperValuePosition),
 
-                new ParameterBase("BlueLower", DataType.Byte, BlueLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, BlueLowerValuePosition),
-                new ParameterBase("BlueUpper", DataType.Byte, BlueUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.Null, true, null, false, false, null, BlueUpperValuePosition),
+                new ParameterBase("BlueLower", DataType.Byte, BlueLowerValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, BlueLowerValuePosition),
+                new ParameterBase("BlueUpper", DataType.Byte, BlueUpperValueDefaultValue, MinThresholdValue, MaxThresholdValue, ParityType.None, true, null, false, false, null, BlueUpperValuePosition),
 
-                new ParameterBase("InvertValues", DataType.Bit, InvertValuesDefaultValue, null, null, ParityType.Null, true, null, false, false, null, InvertValuesPosition)
+                new ParameterBase("InvertValues", DataType.Boolean, InvertValuesDefaultValue, null, null, ParityType.None, true, null, false, false, null, InvertValuesPosition)
             };
 
         /// <inheritdoc/>

@@ -56,30 +56,30 @@ public class ComparisonPreprocessParameters : VisionPreprocessParameters, IPixel
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
         [
             new ParameterBase(name: "operation",
-                paramType: DataType.ComboBox,
+                dataType: DataType.Enum,
                 defaultValue: OperationDefaultValue,
                 enumType: typeof(ComparisonOperation),
                 position: OperationPosition
             ),
             new ParameterBase(name: "Red",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: RedDefaultValue,
-                minimum: ChannelMinValue,
-                maximum: ChannelMaxValue,
+                minValue: ChannelMinValue,
+                maxValue: ChannelMaxValue,
                 position: RedPosition
             ),
             new ParameterBase(name: "Green",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: GreenDefaultValue,
-                minimum: ChannelMinValue,
-                maximum: ChannelMaxValue,
+                minValue: ChannelMinValue,
+                maxValue: ChannelMaxValue,
                 position: GreenPosition
             ),
             new ParameterBase(name: "Blue",
-                paramType: DataType.ByteInteger,
+                dataType: DataType.Byte,
                 defaultValue: BlueDefaultValue,
-                minimum: ChannelMinValue,
-                maximum: ChannelMaxValue,
+                minValue: ChannelMinValue,
+                maxValue: ChannelMaxValue,
                 position: BluePosition
             )
         ];

@@ -1,3 +1,4 @@
+using GALMEZA.CommonModels;
 using GALMEZA.CommonModels.Parameter;
 using GALMEZA.Extensions;
 using GALMEZA.Vision.Core.Interfaces;
@@ -66,12 +67,12 @@ public class ContourBlobCountParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>(BlobCatalogBase)
             {
-                new("applyCanny", DataType.BOOL, true, position: ApplyCannyPosition),
-                new("kernelSize", DataType.INT, 3, 3, 7, ParityType.ODD, position: KernelSizePosition),
-                new("cannyLowerThreshold", DataType.INT, 50, 0, 500, position: CannyLowerThresholdPosition),
-                new("cannyUpperThreshold", DataType.INT, 100, 0, 500, position: CannyUpperThresholdPosition),
-                new("cannyUseL2Gradient", DataType.BOOL, false, position: CannyUseL2GradientPosition),
-                new("lineThickness", DataType.INT, 3, 1, 15, ParityType.ODD, position: LineThicknessPosition)
+                new("applyCanny", DataType.Boolean, true, position: ApplyCannyPosition),
+                new("kernelSize", DataType.Int32, 3, 3, 7, ParityType.Odd, position: KernelSizePosition),
+                new("cannyLowerThreshold", DataType.Int32, 50, 0, 500, position: CannyLowerThresholdPosition),
+                new("cannyUpperThreshold", DataType.Int32, 100, 0, 500, position: CannyUpperThresholdPosition),
+                new("cannyUseL2Gradient", DataType.Boolean, false, position: CannyUseL2GradientPosition),
+                new("lineThickness", DataType.Int32, 3, 1, 15, ParityType.Odd, position: LineThicknessPosition)
             };
 
     /// <summary>

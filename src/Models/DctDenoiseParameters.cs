@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GALMEZA.CommonModels;
 using GALMEZA.CommonModels.Parameter;
 using GALMEZA.Extensions;
 using GALMEZA.Vision.DB;
@@ -46,7 +47,7 @@ namespace GALMEZA.Vision.Core.Models
             {
                 // Constructor: name, dataType, defaultValue, minValue, maxValue, parityType, canBeModified, enumType, mustBeUnique, hasDynamicRange, ignoredValue 
                 new ParameterBase("blockSize", DataType.Byte, BlockSizeDefaultValue, BlockSizeMinValue, BlockSizeMaxValue, ParityType.Square, true, null, false, false, null, BlockSizePosition),
-                new ParameterBase("sigma", DataType.Double, SigmaDefaultValue, SigmaMinValue, SigmaMaxValue, ParityType.Null, true, null, false, false, null, SigmaPosition)
+                new ParameterBase("sigma", DataType.Double, SigmaDefaultValue, SigmaMinValue, SigmaMaxValue, ParityType.None, true, null, false, false, null, SigmaPosition)
             };
 
         /// <inheritdoc/>

@@ -40,14 +40,14 @@ public class DenoiseParameters : VisionPreprocessParameters
     /// </summary>
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = [
         new ParameterBase(name: "kernelSize",
-            paramType: DataType.ByteInteger,
+            dataType: DataType.Byte,
             defaultValue: KernelSizeDefaultValue,
-            minimum: KernelSizeMinValue,
-            maximum: KernelSizeMaxValue,
-            parity: ParityType.Odd,
+            minValue: KernelSizeMinValue,
+            maxValue: KernelSizeMaxValue,
+            parityType: ParityType.Odd,
             position: KernelSizePosition),
         new ParameterBase(name: "intensity",
-            paramType: DataType.ComboBox,
+            dataType: DataType.Enum,
             defaultValue: IntensityTypeDefaultValue,
             enumType: typeof(BlurFilterIntensity),
             position: IntensityTypePosition)];

@@ -4,7 +4,6 @@ using System.Drawing;
 using static GALMEZA.CommonModels.DataType;
 using static GALMEZA.CommonModels.ParityType;
 using static GALMEZA.Extensions.ParsingExtensions;
-using static GALMEZA.Vision.Core.Models.EdgeDetectionParametersBase;
 
 using GALMEZA.CommonModels;
 using GALMEZA.CommonModels.Parameter;
@@ -62,15 +61,15 @@ public class EdgeAngleParameters : VisionProcessParameters, IProjectedEdgeDetect
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
         // Detection
-        new ("scanDirection", DirectionType, OrientationDefaultValue, valueType: typeof(EdgeScanDirection), valuePosition:OrientationPosition),
-        new ("windowSize", Int32, FilterWidthDefaultValue, 0, 100, valuePosition:FilterWidthPosition),
-        new ("sensitivity", Float64, EdgeSensitivityDefaultValue, 1, 100, valuePosition:EdgeSensitivityPosition),
-        new ("minEdgeValue", Float64, LowerEdgeIntensityDefaultValue, 1, 255, valuePosition:LowerEdgeIntensityPosition),
-        new ("edgeDirection", DirectionType, DirectionDefaultValue, valueType: typeof(EdgeTransitionDirections), valuePosition:DirectionPosition),
-        new ("drawEdges", Boolean, DrawEdgesDefaultValue, valuePosition:DrawEdgesPosition),
-        new ("lineThickness", Int32, LineThicknessDefaultValue, 1, 5, Odd, valuePosition:LineThicknessPosition),
-        new ("MinAngle", Float64, MinAngleDefaultValue, -180, 180, readOnly:true, valuePosition:MinAnglePosition),
-        new ("MaxAngle", Float64, MaxAngleDefaultValue, -180, 180, readOnly:true, valuePosition:MaxAnglePosition),
+        new ("scanDirection", DataType.Enum, OrientationDefaultValue, enumType: typeof(EdgeScanDirection), position:OrientationPosition),
+        new ("windowSize", DataType.Int32, FilterWidthDefaultValue, 0, 100, position:FilterWidthPosition),
+        new ("sensitivity", DataType.Double, EdgeSensitivityDefaultValue, 1, 100, position:EdgeSensitivityPosition),
+        new ("minEdgeValue", DataType.Double, LowerEdgeIntensityDefaultValue, 1, 255, position:LowerEdgeIntensityPosition),
+        new ("edgeDirection", DataType.Enum, DirectionDefaultValue, enumType: typeof(EdgeTransitionDirections), position:DirectionPosition),
+        new ("drawEdges", DataType.Boolean, DrawEdgesDefaultValue, position:DrawEdgesPosition),
+        new ("lineThickness", DataType.Int32, LineThicknessDefaultValue, 1, 5, Odd, position:LineThicknessPosition),
+        new ("MinAngle", DataType.Double, MinAngleDefaultValue, -180, 180, canBeModified:false, position:MinAnglePosition),
+        new ("MaxAngle", DataType.Double, MaxAngleDefaultValue, -180, 180, canBeModified:false, position:MaxAnglePosition),
     };
     
     public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;

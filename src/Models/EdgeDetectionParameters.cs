@@ -8,6 +8,7 @@ namespace GALMEZA.Vision.Core.Models
     public int CannyIterations { get; set; }
     public int CannyLowerThreshold { get; set; }
     public int CannyUpperThreshold { get; set; }
+    public bool CannyUseL2Gradient { get; set; }
     /// <summary>
     /// The defaults keep the upper Canny threshold at twice the lower one: 50 and 100, with a 3
     /// kernel and one iteration.

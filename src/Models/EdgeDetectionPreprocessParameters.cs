@@ -72,44 +72,44 @@ public class EdgeDetectionPreprocessParameters : VisionPreprocessParameters
             ParityType.None,
             true,
             typeof(EdgeDetectionOperation),
-            valuePosition: OperationPosition),
+            position: OperationPosition),
         
         new("kernelSize",
-            DataType.Integer,
+            DataType.Int32,
             KernelSizeDefaultValue,
             KernelSizeMinValue,
             KernelSizeMaxValue,
             ParityType.Odd,
             true,
             null,
-            valuePosition: KernelSizePosition),
+            position: KernelSizePosition),
         
         new("iterations",
-            DataType.Integer,
+            DataType.Int32,
             IterationsDefaultValue,
             1,
             byte.MaxValue,
             ParityType.None,
             true,
-            valuePosition: IterationsPosition),
+            position: IterationsPosition),
 
         new("cannyLowThresh",
-            DataType.Integer,
+            DataType.Int32,
             50,
             byte.MinValue,
             byte.MaxValue,
             ParityType.None,
             true,
-            valuePosition: CannyLowerThresholdPosition),
+            position: CannyLowerThresholdPosition),
 
         new("cannyUpThresh",
-            DataType.Integer,
+            DataType.Int32,
             100,
             byte.MinValue,
             byte.MaxValue,
             ParityType.None,
             true,
-            valuePosition: CannyUpperThresholdPosition),
+            position: CannyUpperThresholdPosition),
 
         new("cannyUseL2Gradient",
             DataType.Boolean,
@@ -118,7 +118,7 @@ public class EdgeDetectionPreprocessParameters : VisionPreprocessParameters
             null,
             ParityType.None,
             true,
-            valuePosition: CannyUseL2GradientPosition)
+            position: CannyUseL2GradientPosition)
     };
     #endregion
 

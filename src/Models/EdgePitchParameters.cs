@@ -184,7 +184,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "windowSize",
                                                                                                        DataType
-                                                                                                          .NaturalNumber,
+                                                                                                          .UInt32,
                                                                                                        FilterWidthDefaultValue,
                                                                                                        0,
                                                                                                        100,
@@ -198,7 +198,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "sensitivity",
                                                                                                        DataType
-                                                                                                          .PositiveRealNumber,
+                                                                                                          .Double,
                                                                                                        EdgeSensitivityDefaultValue,
                                                                                                        1,
                                                                                                        100,
@@ -212,7 +212,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "minEdgeValue",
                                                                                                        DataType
-                                                                                                          .PositiveRealNumber,
+                                                                                                          .Double,
                                                                                                        LowerEdgeIntensityDefaultValue,
                                                                                                        1,
                                                                                                        255,
@@ -241,7 +241,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "maxEdgeCount",
                                                                                                        DataType
-                                                                                                          .NaturalNumber,
+                                                                                                          .UInt32,
                                                                                                        MaxEdgeCountDefaultValue,
                                                                                                        1,
                                                                                                        50000,
@@ -285,7 +285,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "MinCount",
                                                                                                        DataType
-                                                                                                          .NaturalNumber,
+                                                                                                          .UInt32,
                                                                                                        MinCountDefaultValue,
                                                                                                        0,
                                                                                                        50000,
@@ -299,7 +299,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "MaxCount",
                                                                                                        DataType
-                                                                                                          .NaturalNumber,
+                                                                                                          .UInt32,
                                                                                                        MaxCountDefaultValue,
                                                                                                        0,
                                                                                                        50000,
@@ -313,7 +313,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "minPitch",
                                                                                                        DataType
-                                                                                                          .PositiveRealNumber,
+                                                                                                          .Double,
                                                                                                        MinPitchDefaultValue,
                                                                                                        0,
                                                                                                        2000,
@@ -327,7 +327,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "maxPitch",
                                                                                                        DataType
-                                                                                                          .PositiveRealNumber,
+                                                                                                          .Double,
                                                                                                        MaxPitchDefaultValue,
                                                                                                        0,
                                                                                                        2000,
@@ -341,7 +341,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "drawEdges",
                                                                                                        DataType
-                                                                                                          .Bool,
+                                                                                                          .Boolean,
                                                                                                        DrawEdgesDefaultValue,
                                                                                                        null,
                                                                                                        null,
@@ -355,7 +355,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                    new ParameterBase(
                                                                                                        "lineThickness",
                                                                                                        DataType
-                                                                                                          .NaturalNumber,
+                                                                                                          .UInt32,
                                                                                                        LineThicknessDefaultValue,
                                                                                                        1,
                                                                                                        5,

@@ -46,7 +46,7 @@ namespace GALMEZA.Vision.Core.Models
         {
             // An offset moves the position only along the projection's own axis: X for
             // projection_x, otherwise Y. For example, an offset of (5, 7) on projection_x adds 5.
-            Position += Projection == ImageProjection.projection_x ? offset.X : offset.Y;
+            Position += Projection == ImageProjection.Horizontal ? offset.X : offset.Y;
 
             base.AddOffset(offset);
         }

@@ -140,19 +140,19 @@ public class EdgePositionParameters : VisionProcessParameters, IProjectedEdgeDet
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
             new ParameterBase("scanDirection",
-                DataType.ENUM,EdgeScanDirection.LeftToRight,position:OrientationPosition, typeOfEnum:typeof(EdgeScanDirection)),
-            new ParameterBase("windowSize", DataType.INT, FilterWidthDefaultValue, minValue:0,
+                DataType.Enum,EdgeScanDirection.LeftToRight,position:OrientationPosition, enumType:typeof(EdgeScanDirection)),
+            new ParameterBase("windowSize", DataType.Int32, FilterWidthDefaultValue, minValue:0,
                 maxValue: 100,position:FilterWidthPosition),
-            new ParameterBase("sensitivity", DataType.DOUBLE, EdgeSensitivityDefaultValue, minValue:1,
+            new ParameterBase("sensitivity", DataType.Double, EdgeSensitivityDefaultValue, minValue:1,
                 maxValue: 100, position:EdgeSensitivityPosition),
-            new ParameterBase("minEdgeValue", DataType.DOUBLE, LowerEdgeIntensityDefaultValue,
+            new ParameterBase("minEdgeValue", DataType.Double, LowerEdgeIntensityDefaultValue,
                 minValue: 1, maxValue: 255,position:LowerEdgeIntensityPosition),
-            new ParameterBase("edgeDirection", DataType.ENUM,DirectionDefaultValue,position:DirectionPosition, typeOfEnum:typeof(EdgeTransitionDirections)),
-            new ParameterBase("minPosition", DataType.DOUBLE, MinPositionDefaultValue, minValue:0, maxValue: 50000, position: MinPositionPosition, specialCategory:IntervalEndPoint.MIN),
-            new ParameterBase("maxPosition", DataType.DOUBLE, MaxPositionDefaultValue, minValue:0, maxValue: 50000, position: MaxPositionPosition, specialCategory:IntervalEndPoint.MAX),
-            new ParameterBase("drawEdges", DataType.BOOL, DrawEdgesDefaultValue, position: DrawEdgesPosition),
-            new ParameterBase("lineThickness", DataType.INT, LineThicknessDefaultValue, minValue:1,
-                maxValue: 5, parityType:ParityType.ODD, position:LineThicknessPosition)
+            new ParameterBase("edgeDirection", DataType.Enum,DirectionDefaultValue,position:DirectionPosition, enumType:typeof(EdgeTransitionDirections)),
+            new ParameterBase("minPosition", DataType.Double, MinPositionDefaultValue, minValue:0, maxValue: 50000, position: MinPositionPosition, specialCategory:IntervalEndPoint.MIN),
+            new ParameterBase("maxPosition", DataType.Double, MaxPositionDefaultValue, minValue:0, maxValue: 50000, position: MaxPositionPosition, specialCategory:IntervalEndPoint.MAX),
+            new ParameterBase("drawEdges", DataType.Boolean, DrawEdgesDefaultValue, position: DrawEdgesPosition),
+            new ParameterBase("lineThickness", DataType.Int32, LineThicknessDefaultValue, minValue:1,
+                maxValue: 5, parityType:ParityType.Odd, position:LineThicknessPosition)
         };
 
     /// <summary>

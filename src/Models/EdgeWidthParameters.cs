@@ -187,30 +187,30 @@ public class EdgeWidthParameters : VisionProcessParameters, IProjectedEdgeDetect
     /// </remarks>
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
-        new ParameterBase("scanDirection", DataType.ENUM,EdgeScanDirection.LeftToRight,
-            position: OrientationPosition, typeOfEnum: typeof(EdgeScanDirection)),
-        new ParameterBase("windowSize", DataType.INT, FilterWidthDefaultValue, minValue: 0,
+        new ParameterBase("scanDirection", DataType.Enum,EdgeScanDirection.LeftToRight,
+            position: OrientationPosition, enumType: typeof(EdgeScanDirection)),
+        new ParameterBase("windowSize", DataType.Int32, FilterWidthDefaultValue, minValue: 0,
             maxValue: 100, position: FilterWidthPosition),
-        new ParameterBase("sensitivity", DataType.DOUBLE, EdgeSensitivityDefaultValue, minValue: 1,
+        new ParameterBase("sensitivity", DataType.Double, EdgeSensitivityDefaultValue, minValue: 1,
             maxValue: 100, position: EdgeSensitivityPosition),
-        new ParameterBase("minEdgeValue", DataType.DOUBLE, LowerEdgeIntensityDefaultValue,
+        new ParameterBase("minEdgeValue", DataType.Double, LowerEdgeIntensityDefaultValue,
             minValue: 1, maxValue: 255, position: LowerEdgeIntensityPosition),
-        new ParameterBase("edgeDirection", DataType.ENUM,DirectionDefaultValue,
-            position: DirectionPosition, typeOfEnum: typeof(EdgeTransitionDirections)),
-        new ParameterBase("maxEdgeCount", DataType.INT  , 100, 2, 50000,
+        new ParameterBase("edgeDirection", DataType.Enum,DirectionDefaultValue,
+            position: DirectionPosition, enumType: typeof(EdgeTransitionDirections)),
+        new ParameterBase("maxEdgeCount", DataType.Int32  , 100, 2, 50000,
             position: MaxEdgesAllowedPosition),
-        new ParameterBase("edgeSelectionMode", DataType.ENUM  , EdgeWidthSelectionMode.OuterGap,
-            position: SelectionModePosition, typeOfEnum: typeof(EdgeWidthSelectionMode)),
-        new ParameterBase("startIndex", DataType.INT  , 0, 0, 1000,
+        new ParameterBase("edgeSelectionMode", DataType.Enum  , EdgeWidthSelectionMode.OuterGap,
+            position: SelectionModePosition, enumType: typeof(EdgeWidthSelectionMode)),
+        new ParameterBase("startIndex", DataType.Int32  , 0, 0, 1000,
             position: StartIndexPosition),
-        new ParameterBase("finishIndex", DataType.INT  , 1, 0, 1000,
+        new ParameterBase("finishIndex", DataType.Int32  , 1, 0, 1000,
             position: FinishIndexPosition),
-        new ParameterBase("minWidth", DataType.DOUBLE, MinWidthDefaultValue, minValue: 0, maxValue: 50000,
+        new ParameterBase("minWidth", DataType.Double, MinWidthDefaultValue, minValue: 0, maxValue: 50000,
             position: MinWidthPosition, specialCategory:IntervalEndPoint.MIN),
-        new ParameterBase("maxWidth", DataType.DOUBLE, MaxWidthDefaultValue,minValue:0,maxValue:50000, position:MaxWidthPosition,specialCategory:IntervalEndPoint.MAX),
-        new ParameterBase("drawEdges", DataType.BOOL, DrawEdgesDefaultValue, position: DrawEdgesPosition),
-        new ParameterBase("lineThickness", DataType.INT, LineThicknessDefaultValue, minValue:1,
-            maxValue: 5, parityType:ParityType.ODD, position:LineThicknessPosition)
+        new ParameterBase("maxWidth", DataType.Double, MaxWidthDefaultValue,minValue:0,maxValue:50000, position:MaxWidthPosition,specialCategory:IntervalEndPoint.MAX),
+        new ParameterBase("drawEdges", DataType.Boolean, DrawEdgesDefaultValue, position: DrawEdgesPosition),
+        new ParameterBase("lineThickness", DataType.Int32, LineThicknessDefaultValue, minValue:1,
+            maxValue: 5, parityType:ParityType.Odd, position:LineThicknessPosition)
     };
 
     /// <summary>

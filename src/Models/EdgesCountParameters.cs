@@ -141,7 +141,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        OrientationPosition),
                                                                                                    new ParameterBase(
                                                                                                        "windowSize",
-                                                                                                       DataType.NaturalNumber,
+                                                                                                       DataType.UInt32,
                                                                                                        FilterWidthDefaultValue,
                                                                                                        0,
                                                                                                        100,
@@ -154,7 +154,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        FilterWidthPosition),
                                                                                                    new ParameterBase(
                                                                                                        "sensitivity",
-                                                                                                       DataType.PositiveRealNumber,
+                                                                                                       DataType.Double,
                                                                                                        EdgeSensitivityDefaultValue,
                                                                                                        1,
                                                                                                        100,
@@ -167,7 +167,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        EdgeSensitivityPosition),
                                                                                                    new ParameterBase(
                                                                                                        "minEdgeValue",
-                                                                                                       DataType.PositiveRealNumber,
+                                                                                                       DataType.Double,
                                                                                                        LowerEdgeIntensityDefaultValue,
                                                                                                        1,
                                                                                                        255,
@@ -193,7 +193,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        DirectionPosition),
                                                                                                    new ParameterBase(
                                                                                                        "maxEdgeCount",
-                                                                                                       DataType.NaturalNumber,
+                                                                                                       DataType.UInt32,
                                                                                                        MaxEdgesAllowedDefaultValue,
                                                                                                        2,
                                                                                                        50000,
@@ -206,7 +206,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        MaxEdgesAllowedPosition),
                                                                                                    new ParameterBase(
                                                                                                        "minEdgesCountRange",
-                                                                                                       DataType.NaturalNumber,
+                                                                                                       DataType.UInt32,
                                                                                                        MinEdgeCountDefaultValue,
                                                                                                        0,
                                                                                                        50000,
@@ -219,7 +219,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        MinEdgeCountPosition),
                                                                                                    new ParameterBase(
                                                                                                        "maxEdgesCountRange",
-                                                                                                       DataType.NaturalNumber,
+                                                                                                       DataType.UInt32,
                                                                                                        MaxEdgeCountDefaultValue,
                                                                                                        0,
                                                                                                        50000,
@@ -232,7 +232,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        MaxEdgeCountPosition),
                                                                                                    new ParameterBase(
                                                                                                        "drawEdges",
-                                                                                                       DataType.Bool,
+                                                                                                       DataType.Boolean,
                                                                                                        DrawEdgesDefaultValue,
                                                                                                        null,
                                                                                                        null,
@@ -245,7 +245,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        DrawEdgesPosition),
                                                                                                    new ParameterBase(
                                                                                                        "lineThickness",
-                                                                                                       DataType.NaturalNumber,
+                                                                                                       DataType.UInt32,
                                                                                                        LineThicknessDefaultValue,
                                                                                                        1,
                                                                                                        5,

@@ -23,8 +23,8 @@ public class ExtractPlaneParameters : VisionPreprocessParameters
             "ep_plane",
             DataType.Enum,
             defaultValue: BackplaneType.Value,
-            type: typeof(BackplaneType),
-            CanBeNull: false,
+            enumType: typeof(BackplaneType),
+            canBeNull: false,
             position: BackplaneTypePosition)
         ];
 

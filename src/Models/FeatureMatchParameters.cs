@@ -113,9 +113,9 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>(ParametersCatalogBase)
         {
-            new ParameterBase("threshold",DataType.Int, defaultValue: ThresholdDefaultValue, minValue: 1, maxValue: 10, positionREMOVE: ThresholdPosition),
-            new ParameterBase("octaves",DataType.Int, defaultValue: OctavesDefaultValue, minValue: 1, maxValue: 10, positionREMOVE: OctavesPosition),
-            new ParameterBase("patternScale",DataType.Int, defaultValue: PatternScaleDefaultValue, minValue: 1, maxValue: 10, positionREMOVE: PatternScalePosition)
+            new ParameterBase("threshold",DataType.Int32, defaultValue: ThresholdDefaultValue, minValue: 1, maxValue: 10, position: ThresholdPosition),
+            new ParameterBase("octaves",DataType.Int32, defaultValue: OctavesDefaultValue, minValue: 1, maxValue: 10, position: OctavesPosition),
+            new ParameterBase("patternScale",DataType.Int32, defaultValue: PatternScaleDefaultValue, minValue: 1, maxValue: 10, position: PatternScalePosition)
         };
 
         #endregion Fields
@@ -232,11 +232,11 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>(ParametersCatalogBase)
         {
-            new ParameterBase("numberOfFeatures",DataType.Int, defaultValue: NumberOfFeaturesDefaultValue, minValue: 0, maxValue: int.MaxValue, readOnly: true, positionREMOVE: NumberOfFeaturesPosition),
-            new ParameterBase("octaveLayers",DataType.Int, defaultValue: OctavesDefaultValue, minValue: 1, maxValue: 10, positionREMOVE: OctavesPosition),
-            new ParameterBase("contrastThreshold",DataType.Float, defaultValue: ContrastThresholdDefaultValue, minValue: 0.01, maxValue: 10, positionREMOVE: ContrastThresholdPosition),
-            new ParameterBase("edgeThreshold",DataType.Float, defaultValue: EdgeThresholdDefaultValue, minValue: 1.0, maxValue: 255.0, positionREMOVE: EdgeThresholdPosition),
-            new ParameterBase("sigma",DataType.Float, defaultValue: SigmaDefaultValue, minValue: 0.1, maxValue: 10.0, positionREMOVE: SigmaPosition)
+            new ParameterBase("numberOfFeatures",DataType.Int32, defaultValue: NumberOfFeaturesDefaultValue, minValue: 0, maxValue: int.MaxValue, canBeModified: false, position: NumberOfFeaturesPosition),
+            new ParameterBase("octaveLayers",DataType.Int32, defaultValue: OctavesDefaultValue, minValue: 1, maxValue: 10, position: OctavesPosition),
+            new ParameterBase("contrastThreshold",DataType.Double, defaultValue: ContrastThresholdDefaultValue, minValue: 0.01, maxValue: 10, position: ContrastThresholdPosition),
+            new ParameterBase("edgeThreshold",DataType.Double, defaultValue: EdgeThresholdDefaultValue, minValue: 1.0, maxValue: 255.0, position: EdgeThresholdPosition),
+            new ParameterBase("sigma",DataType.Double, defaultValue: SigmaDefaultValue, minValue: 0.1, maxValue: 10.0, position: SigmaPosition)
         };
 
         #endregion Fields

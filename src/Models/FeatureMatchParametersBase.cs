@@ -135,15 +135,15 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         protected static readonly IEnumerable<ParameterBase> ParametersCatalogBase = new List<ParameterBase>()
         {
-            new ParameterBase("minKeyPointsCount", DataType.INT, MinKeyPointsDefaultValue, 1, int.MaxValue,
+            new ParameterBase("minKeyPointsCount", DataType.Int32, MinKeyPointsDefaultValue, 1, int.MaxValue,
                 position: MinKeyPointsPosition, specialCategory: IntervalEndPoint.MIN),
-            new ParameterBase("uniquenessThreshold", DataType.DOUBLE, UniquenessThresholdDefaultValue, 0, 1,
+            new ParameterBase("uniquenessThreshold", DataType.Double, UniquenessThresholdDefaultValue, 0, 1,
                 position: UniquenessThresholdPosition),
-            new ParameterBase("scaleIncrement", DataType.DOUBLE, ScaleIncrementDefaultValue,
+            new ParameterBase("scaleIncrement", DataType.Double, ScaleIncrementDefaultValue,
                 minValue: 1, maxValue: 10, position: ScaleIncrementPosition),
-            new ParameterBase("rotationBins", DataType.INT, RotationBinsDefaultValue, minValue: 1,
+            new ParameterBase("rotationBins", DataType.Int32, RotationBinsDefaultValue, minValue: 1,
                 maxValue: 30, position: RotationBinsPosition),
-            new ParameterBase("ransacThreshold", DataType.DOUBLE, RansacThresholdDefaultValue, minValue: 1,
+            new ParameterBase("ransacThreshold", DataType.Double, RansacThresholdDefaultValue, minValue: 1,
                 maxValue: 10, position: RansacThresholdPosition),
 
         };

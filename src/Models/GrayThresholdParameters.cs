@@ -72,22 +72,22 @@ public class GrayThresholdParameters : VisionPreprocessParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
         new(nameof(LowerThreshold),
-            DataType.Integer,
+            DataType.Int32,
             LowerThresholdDefaultValue,
             MinThresholdValue,
             MaxThresholdValue,
             ParityType.None,
             true,
-            valuePosition: LowerThresholdPosition),
+            position: LowerThresholdPosition),
 
         new(nameof(UpperThreshold),
-            DataType.Integer,
+            DataType.Int32,
             UpperThresholdDefaultValue,
             MinThresholdValue,
             MaxThresholdValue,
             ParityType.None,
             true,
-            valuePosition: UpperThresholdPosition),
+            position: UpperThresholdPosition),
 
         new(nameof(InvertValues),
             DataType.Boolean,
@@ -96,7 +96,7 @@ public class GrayThresholdParameters : VisionPreprocessParameters
             null,
             ParityType.None,
             true,
-            valuePosition: InvertValuesPosition)
+            position: InvertValuesPosition)
     };
     
     #endregion

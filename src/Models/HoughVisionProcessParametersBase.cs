@@ -13,7 +13,7 @@ namespace GALMEZA.Vision.Core.Models
     /// Shared line-detection settings stored at positions 0 to 4 of a step value list; derived
     /// parameter sets append their own entries after BaseMaxPosition.
     /// </summary>
-    public abstract class HoughVisionProcessParametersBase : VisionProcessParameters
+    public abstract class HoughVisionProcessParametersBase : VisionProcessParameters, Interfaces.IHoughLinesParameters
     {
         public const double RhoResolutionDefaultValue = 1.0;
         public const double ThetaResolutionDefaultValue = 1.0;
@@ -122,11 +122,11 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogBase = new List<ParameterBase>
         {
-            new ParameterBase("L_rhoResolution", DataType.Float, defaultValue: RhoResolutionDefaultValue, minValue: 1, maxValue: 10000, positionREMOVE: RhoResolutionPosition),
-            new ParameterBase("L_thetaResolution", DataType.Float, defaultValue: ThetaResolutionDefaultValue, minValue: 1, maxValue: 359, positionREMOVE: ThetaResolutionPosition),
-            new ParameterBase("L_intersectionsThreshold", DataType.Int, defaultValue: IntersectionsThresholdDefaultValue, minValue: 0, maxValue: 10000, positionREMOVE: IntersectionsThresholdPosition),
-            new ParameterBase("L_minLineLength", DataType.Int, defaultValue: MinLineLengthDefaultValue, minValue: 0, maxValue: 10000, positionREMOVE: MinLineLengthPosition),
-            new ParameterBase("L_maxGapsBetweenLines", DataType.Int, defaultValue: MaxGapBetweenLinesDefaultValue, minValue: 0, maxValue: 10000, positionREMOVE: MaxGapBetweenLinesPosition)
+            new ParameterBase("L_rhoResolution", DataType.Double, defaultValue: RhoResolutionDefaultValue, minValue: 1, maxValue: 10000, position: RhoResolutionPosition),
+            new ParameterBase("L_thetaResolution", DataType.Double, defaultValue: ThetaResolutionDefaultValue, minValue: 1, maxValue: 359, position: ThetaResolutionPosition),
+            new ParameterBase("L_intersectionsThreshold", DataType.Int32, defaultValue: IntersectionsThresholdDefaultValue, minValue: 0, maxValue: 10000, position: IntersectionsThresholdPosition),
+            new ParameterBase("L_minLineLength", DataType.Int32, defaultValue: MinLineLengthDefaultValue, minValue: 0, maxValue: 10000, position: MinLineLengthPosition),
+            new ParameterBase("L_maxGapsBetweenLines", DataType.Int32, defaultValue: MaxGapBetweenLinesDefaultValue, minValue: 0, maxValue: 10000, position: MaxGapBetweenLinesPosition)
         };
 
         #endregion Fields

@@ -35,14 +35,14 @@ public class KmeansPreprocessParameters : VisionPreprocessParameters
         [
         new ParameterBase(
             "numberOfClusters",
-            DataType.Int,
+            DataType.Int32,
             defaultValue: CentroidsDefaultValue,
             minValue: CentroidsMinValue,
             maxValue: CentroidsMaxValue,
             position: CentroidsPosition),
         new ParameterBase(
             "maxIterations",
-            DataType.Int,
+            DataType.Int32,
             defaultValue: MaxIterationsDefaultValue,
             minValue: MaxIterationsMinValue,
             maxValue: MaxIterationsMaxValue,

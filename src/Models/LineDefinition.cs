@@ -20,6 +20,16 @@ namespace GALMEZA.Vision.Core.Models
         public bool IsXAxis => IsHorizontalLine == true && YIntercept == 0;
         public bool IsYAxis => IsVerticalLine == true && XIntercept == 0;
 
+        /// <summary>
+        /// Angle of the line against the X axis (the arctangent of the slope, 90 degrees for a
+        /// vertical line), in degrees when <paramref name="inDegrees"/> is set, else in radians.
+        /// </summary>
+        public double GetSlopeAngle(bool inDegrees)
+        {
+            double angle = Math.Atan(Slope);
+            return inDegrees ? angle * 180.0 / Math.PI : angle;
+        }
+
         #region Factory
         public static LineDefinition CreateHorizontalLine(double yIntercept)
         {

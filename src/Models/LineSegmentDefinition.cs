@@ -1,4 +1,4 @@
-using Emgu.CV.Structure;
+using GALMEZA.Mathematics.Interfaces;
 
 namespace GALMEZA.Vision.Core.Models
 {
@@ -7,7 +7,7 @@ namespace GALMEZA.Vision.Core.Models
     /// </summary>
     public class LineSegmentDefinition
     {
-        public LineSegmentDefinition(LineSegment2D lineSegment)
+        public LineSegmentDefinition(ILineSegment lineSegment)
         {
             LineSegment = lineSegment;
             Definition = new LineDefinition(lineSegment.P1, lineSegment.P2);
@@ -18,11 +18,11 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public LineSegmentDefinition(LineInfo line)
         {
-            LineSegment = new LineSegment2D(line.P1, line.P2);
+            LineSegment = new GALMEZA.Mathematics.Models.LineSegment(line.P1, line.P2);
             Definition = new LineDefinition(line.P1, line.P2);
         }
 
-        public LineSegment2D LineSegment { get; }
+        public ILineSegment LineSegment { get; }
 
         public LineDefinition Definition { get; }
     }

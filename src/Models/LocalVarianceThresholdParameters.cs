@@ -92,13 +92,13 @@ public class LocalVarianceThresholdParameters : VisionPreprocessParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
         new("kernelSize",
-            DataType.Integer,
+            DataType.Int32,
             KernelSizeDefaultValue,
             KernelSizeMinValue,
             KernelSizeMaxValue,
             ParityType.Odd,
             true,
-            valuePosition: KernelSizePosition),
+            position: KernelSizePosition),
 
         new("maxValue",
             DataType.Double,
@@ -107,7 +107,7 @@ public class LocalVarianceThresholdParameters : VisionPreprocessParameters
             MaxValuePropertyMaxValue,
             ParityType.None,
             true,
-            valuePosition: MaxValuePropertyPosition),
+            position: MaxValuePropertyPosition),
 
         new("delta",
             DataType.Double,
@@ -116,7 +116,7 @@ public class LocalVarianceThresholdParameters : VisionPreprocessParameters
             DeltaMaxValue,
             ParityType.None,
             true,
-            valuePosition: DeltaPosition),
+            position: DeltaPosition),
 
         new("operation",
             DataType.Enum,
@@ -126,7 +126,7 @@ public class LocalVarianceThresholdParameters : VisionPreprocessParameters
             ParityType.None,
             true,
             typeof(LocalBinarizationMethods),
-            valuePosition: OperationPosition)
+            position: OperationPosition)
     };
     #endregion
 

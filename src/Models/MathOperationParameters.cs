@@ -56,7 +56,7 @@ public class MathOperationParameters : VisionPreprocessParameters, IPixelValuedP
     /// sets only the operation.
     /// </summary>
     public static MathOperationParameters GenerateLogaritmicParameters() {
-        return new MathOperationParameters(MathOperation.Ln, 0, 0, 0);
+        return new MathOperationParameters(MathOperation.Logarithmic, 0, 0, 0);
     }
 
     public static MathOperationParameters GenerateExponentialParameters() {
@@ -90,7 +90,7 @@ public class MathOperationParameters : VisionPreprocessParameters, IPixelValuedP
             ParityType.None,
             true,
            typeof(MathOperation),
-            valuePosition: OperationPosition),
+            position: OperationPosition),
 
         new(nameof(Red),
             DataType.Double,
@@ -99,7 +99,7 @@ public class MathOperationParameters : VisionPreprocessParameters, IPixelValuedP
             ChannelMaxValue,
             ParityType.None,
             true,
-            valuePosition: RedPosition),
+            position: RedPosition),
 
         new(nameof(Green),
             DataType.Double,
@@ -108,7 +108,7 @@ public class MathOperationParameters : VisionPreprocessParameters, IPixelValuedP
             ChannelMaxValue,
             ParityType.None,
             true,
-            valuePosition: GreenPosition),
+            position: GreenPosition),
 
         new(nameof(Blue),
             DataType.Double,
@@ -117,7 +117,7 @@ public class MathOperationParameters : VisionPreprocessParameters, IPixelValuedP
             ChannelMaxValue,
             ParityType.None,
             true,
-            valuePosition: BluePosition)
+            position: BluePosition)
     };
     #endregion
 

@@ -148,15 +148,15 @@ namespace GALMEZA.Vision.Core.Models
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
       new List<ParameterBase>(ParametersCatalogBase)
       {
-        new ParameterBase("numberOfFeatures",   DataType.integer, NumberOfFeaturesDefaultValue, 1, int.MaxValue, ParityType.none, true, null, true, false, null, NumberOfFeaturesPosition),
-        new ParameterBase("scaleFactor",        DataType.floating, ScaleFactorDefaultValue, 1, 10, order: ScaleFactorPosition),
-        new ParameterBase("numberOfLevels",     DataType.integer, NumberOfLevelsDefaultValue, 1, 100, order: NumberOfLevelsPosition),
-        new ParameterBase("edgeThreshold",      DataType.integer, EdgeThresholdDefaultValue, 1, 255, order: EdgeThresholdPosition),
-        new ParameterBase("firstLevel",         DataType.integer, FirstLevelDefaultValue, 0, 15, order: FirstLevelPosition),
-        new ParameterBase("WTKA",               DataType.integer, WTKADefaultValue, 2, 4, order: WTKAPosition),
-        new ParameterBase("scoreType",          DataType.enumeration, (byte)ScoreTypeDefaultValue, enumType: typeof(ORBScoreType), order: ScoreTypePosition),
-        new ParameterBase("patchSize",          DataType.integer, PatchSizeDefaultValue, 0, 255, order: PatchSizePosition),
-        new ParameterBase("fastThreshold",      DataType.integer, FastThresholdDefaultValue, 0, 255, order: FastThresholdPosition)
+        new ParameterBase("numberOfFeatures",   DataType.Int32, NumberOfFeaturesDefaultValue, 1, int.MaxValue, ParityType.None, true, null, true, false, null, NumberOfFeaturesPosition),
+        new ParameterBase("scaleFactor",        DataType.Double, ScaleFactorDefaultValue, 1, 10, position: ScaleFactorPosition),
+        new ParameterBase("numberOfLevels",     DataType.Int32, NumberOfLevelsDefaultValue, 1, 100, position: NumberOfLevelsPosition),
+        new ParameterBase("edgeThreshold",      DataType.Int32, EdgeThresholdDefaultValue, 1, 255, position: EdgeThresholdPosition),
+        new ParameterBase("firstLevel",         DataType.Int32, FirstLevelDefaultValue, 0, 15, position: FirstLevelPosition),
+        new ParameterBase("WTKA",               DataType.Int32, WTKADefaultValue, 2, 4, position: WTKAPosition),
+        new ParameterBase("scoreType",          DataType.Enum, (byte)ScoreTypeDefaultValue, enumType: typeof(ORBScoreType), position: ScoreTypePosition),
+        new ParameterBase("patchSize",          DataType.Int32, PatchSizeDefaultValue, 0, 255, position: PatchSizePosition),
+        new ParameterBase("fastThreshold",      DataType.Int32, FastThresholdDefaultValue, 0, 255, position: FastThresholdPosition)
       };
 
     #endregion Static Parameters

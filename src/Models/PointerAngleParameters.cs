@@ -125,10 +125,10 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>(ParameterCatalogBase)
         {
-            new ParameterBase("Result",DataType.VStepResult, defaultValue: VstepIdDefaultValue, minValue: VstepIdDefaultValue, maxValue: 10000, positionREMOVE: StepIdPosition),
-            new ParameterBase("DisplayLines",DataType.Bool, defaultValue: DisplayLinesDefaultValue, positionREMOVE: DisplayLinesPosition),
-            new ParameterBase("MinAngle",DataType.Float, defaultValue: MinAngleDefaultValue, minValue: -360, maxValue: 360, hideInPreview: true, validateVstepParityType: ParityType.GreaterThan, positionREMOVE: MinAnglePosition),
-            new ParameterBase("MaxAngle",DataType.Float, defaultValue: MaxAngleDefaultValue, minValue: -360, maxValue: 360, hideInPreview: true, validateVstepParityType: ParityType.LessThan, positionREMOVE: MaxAnglePosition)
+            new ParameterBase("Result",DataType.VStepResult, defaultValue: VstepIdDefaultValue, minValue: VstepIdDefaultValue, maxValue: 10000, position: StepIdPosition),
+            new ParameterBase("DisplayLines",DataType.Boolean, defaultValue: DisplayLinesDefaultValue, position: DisplayLinesPosition),
+            new ParameterBase("MinAngle",DataType.Double, defaultValue: MinAngleDefaultValue, minValue: -360, maxValue: 360, hideInPreview: true, parityType: ParityType.GreaterThan, position: MinAnglePosition),
+            new ParameterBase("MaxAngle",DataType.Double, defaultValue: MaxAngleDefaultValue, minValue: -360, maxValue: 360, hideInPreview: true, parityType: ParityType.LessThan, position: MaxAnglePosition)
         };
 
         #endregion Fields

@@ -16,6 +16,10 @@ namespace GALMEZA.Vision.Core.Models
         /// <summary>
         /// Indicates the process was executed on a live image.
         /// </summary>
-        LiveCapture
+        LiveCapture,
+        /// <summary>
+        /// Indicates the process was executed on a preprocessed capture (kept in the capture slot).
+        /// </summary>
+        Preprocessed
     }
 }

@@ -7,6 +7,7 @@ using GALMEZA.Vision.DB;
 using GALMEZA.Vision.DB.Interfaces;
 using Serilog;
 using Size = System.Drawing.Size;
+using GALMEZA.Vision.Core.Extensions;
 
 
 namespace GALMEZA.Vision.Core.Models;

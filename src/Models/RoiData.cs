@@ -25,7 +25,7 @@ namespace GALMEZA.Vision.Core.Models
             Offset = new Point();
             Definitions = new System.Collections.Generic.List<IRoiDefinition>();
             ReferenceRois = new System.Collections.Generic.List<IRoiDefinition>();
-            MaskAplication = DataOutsideRoiCondition.ApplyToPixels;
+            MaskAplication = DataOutsideRoiCondition.FullSize;
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace GALMEZA.Vision.Core.Models
         {
             // CroppedRoi needs a single region to crop to; zero or one definition passes, two or
             // more throw.
-            if(definitions.Count() > 1 && filterType == DataOutsideRoiCondition.CroppedRoi)
+            if(definitions.Count() > 1 && filterType == DataOutsideRoiCondition.RoiOnly)
             {
                 throw new System.InvalidOperationException("Cannot apply cropped roi application if there is more than one roi definitions.");
             }

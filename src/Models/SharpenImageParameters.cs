@@ -41,7 +41,7 @@ namespace GALMEZA.Vision.Core.Models
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>()
             {
-                {new ParameterBase("pixelConnectivity",DataType.UINT,PixelConnectivity.Connectivity4, null, null,ParityType.None,true,typeof(PixelConnectivity))},
+                {new ParameterBase("pixelConnectivity",DataType.UInt32,PixelConnectivity.Connectivity4, null, null,ParityType.None,true,typeof(PixelConnectivity))},
             };
 
         #endregion

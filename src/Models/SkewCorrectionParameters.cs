@@ -77,9 +77,9 @@ namespace GALMEZA.Vision.Core.Models
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>()
             {
-                {new ParameterBase("applyDilatation",DataType.BOOL,ApplyDilatationDefaultValue,null,null,ParityType.None,true,null,false,false,null,ApplyDilatationPosition)},
-                {new ParameterBase("dilatationSize",DataType.INT,DilatationSizeDefaultValue,DilatationMinValue,DilatationMaxValue,ParityType.Odd,true,null,false,false,null,DilatationSizePosition)},
-                {new ParameterBase("invert",DataType.BOOL,InvertDefaultValue,null,null,ParityType.None,true,null,false,false,null,InvertPosition)},
+                {new ParameterBase("applyDilatation",DataType.Boolean,ApplyDilatationDefaultValue,null,null,ParityType.None,true,null,false,false,null,ApplyDilatationPosition)},
+                {new ParameterBase("dilatationSize",DataType.Int32,DilatationSizeDefaultValue,DilatationMinValue,DilatationMaxValue,ParityType.Odd,true,null,false,false,null,DilatationSizePosition)},
+                {new ParameterBase("invert",DataType.Boolean,InvertDefaultValue,null,null,ParityType.None,true,null,false,false,null,InvertPosition)},
             };
 
         #endregion

@@ -70,9 +70,9 @@ namespace GALMEZA.Vision.Core.Models
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>()
             {
-                {new ParameterBase("kernelSize",DataType.BYTE, KernelSizeDefaultValue, KernelSizeMinValue, KernelSizeMaxValue, ParityType.Odd,true,null,false,false,null,KernelSizePosition)},
-                {new ParameterBase("sigma",DataType.DOUBLE,SigmaDefaultValue,SigmaMinValue,SigmaMaxValue,ParityType.None,true,null,false,false,null,SigmaPosition)},
-                {new ParameterBase("cannyUseL2Gradient",DataType.BOOL,false,null,null,ParityType.None,true,null,false,false,null,CannyUseL2GradientPosition)},
+                {new ParameterBase("kernelSize",DataType.Byte, KernelSizeDefaultValue, KernelSizeMinValue, KernelSizeMaxValue, ParityType.Odd,true,null,false,false,null,KernelSizePosition)},
+                {new ParameterBase("sigma",DataType.Double,SigmaDefaultValue,SigmaMinValue,SigmaMaxValue,ParityType.None,true,null,false,false,null,SigmaPosition)},
+                {new ParameterBase("cannyUseL2Gradient",DataType.Boolean,false,null,null,ParityType.None,true,null,false,false,null,CannyUseL2GradientPosition)},
             };
 
         #endregion

@@ -41,7 +41,7 @@ namespace GALMEZA.Vision.Core.Models
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>()
             {
-                {new ParameterBase("operation",DataType.UINT,TypeDefaultValue, null, null,ParityType.None,true,typeof(ThinningTypes))},
+                {new ParameterBase("operation",DataType.UInt32,TypeDefaultValue, null, null,ParityType.None,true,typeof(ThinningTypes))},
             };
 
         #endregion

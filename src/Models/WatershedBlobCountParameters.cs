@@ -42,9 +42,9 @@ public class WatershedBlobCountParameters : BlobDetectionParametersBase
     /// </summary>
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>(BlobCatalogBase)
     {
-        new ("kernelSize", Int32, KernelSizeDefaultValue, 3, 7, Odd, valuePosition: KernelSizePosition),
-        new ("binarize", Boolean, BinarizeDefaultValue, valuePosition: BinarizePosition),
-        new ("InvertValues", Boolean, InvertValuesDefaultValue, valuePosition: InvertValuesPosition),
+        new ("kernelSize", DataType.Int32, KernelSizeDefaultValue, 3, 7, Odd, position: KernelSizePosition),
+        new ("binarize", DataType.Boolean, BinarizeDefaultValue, position: BinarizePosition),
+        new ("InvertValues", DataType.Boolean, InvertValuesDefaultValue, position: InvertValuesPosition),
     };
     
     public override IReadOnlyCollection<ParameterBase> ParameterCatalog => ParameterCatalogStatic;

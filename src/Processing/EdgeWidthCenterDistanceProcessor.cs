@@ -109,7 +109,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
         // the result carries no edges or objects.
         if (foundEdges.Count == 1)
         {
-            sourceClone = drawEdges ? sourceClone.DrawGenericEdges(foundEdges, edgeColor, thickness, isFittedToCross: true) : sourceClone;
+            sourceClone = drawEdges ? sourceClone.DrawGenericEdges(foundEdges, edgeColor, thickness, isDashedLine: true) : sourceClone;
             var foundEdge = foundEdges[0];
             edgesVisionObjects.AddRange(GetEdgeVisionObjects(firstEdge: foundEdge));
             newFoundEdges.Add(foundEdge);
@@ -117,7 +117,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
 
         var edgeCount = foundEdges.Count;
         var edgeWidthCenterProcessResult
-            = GetErrorProcessResult($"At least two edges are needed to get the width.\r\nCurrent edge count: {edgeCount}", sourceClone.ToImage<Bgr, byte>(copy: false));
+            = GetErrorProcessResult($"At least two edges are needed to get the width.\r\nCurrent edge count: {edgeCount}", sourceClone.ToImage<Bgr, byte>(tryShareData: false));
 
         return new EdgeProcessResultData(
             edgeWidthCenterProcessResult,
@@ -132,8 +132,8 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
     {
         // The image wraps the Mat without copying, so the Mat must not be disposed while the
         // result is in use.
-        var image = mat.ToImage<Bgr, byte>(copy: false);
-        return new ProcessRangeResult<double>(ProcessType, image, minWidth, maxWidth, result.Distance, message: $"Distance: {result.Distance} px.");
+        var image = mat.ToImage<Bgr, byte>(tryShareData: false);
+        return new ProcessRangeResult<double>(ProcessType, image, minWidth, maxWidth, result.Distance, details: $"Distance: {result.Distance} px.");
     }
 
     private static EmguMat DrawAllEdges(EmguMat source,
@@ -149,7 +149,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
         // The marker's vertical position is the computed midpoint, so the value must stay in image
         // pixel units.
         GALMEZAImaging.DrawEllipse(ref mat, referencePoint: new Point(source.Width / 2, y: (int)result.Distance), new Size(3, 3), 0, edgeColor, 2);
-        mat = middleEdges.Any() ? mat.DrawGenericEdges(middleEdges, edgeColor, thickness, isFittedToCross: true) : mat;
+        mat = middleEdges.Any() ? mat.DrawGenericEdges(middleEdges, edgeColor, thickness, isDashedLine: true) : mat;
 
         return mat;
     }
@@ -199,7 +199,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
             throw new InvalidOperationException("Could not get outer-most edges. Found edges count is lower than two.");
         }
 
-        ComputableEdges computableEdges = new(firstEdge: edges[0], lastEdge: edges[^1]);
+        ComputableEdges computableEdges = new(FirstEdge: edges[0], LastEdge: edges[^1]);
 
         return new(computableEdges, CalculateDistance(computableEdges));
     }
@@ -261,11 +261,11 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
     {
         // Division and subtraction doesn't guarantee even numbers.
         // This is needed to avoid problems with the drawing or location tracking.
-        var distance = Math.Round(GetDistanceBetweenEdges(computed), decimals: EdgeWidthDecimalPrecision);
+        var distance = Math.Round(GetDistanceBetweenEdges(computed), digits: EdgeWidthDecimalPrecision);
         // Result is the midpoint between the two edges, not the width: larger position minus half
         // the distance. Positions 10 and 30 give 30 - 20/2 = 20. Rounding to four decimals keeps
         // the value stable for drawing and tracking.
-        return Math.Round(Math.Max(computed.FirstEdge.AdjustedPosition, computed.LastEdge.AdjustedPosition) - (distance / 2), decimals: EdgeWidthDecimalPrecision);
+        return Math.Round(Math.Max(computed.FirstEdge.AdjustedPosition, computed.LastEdge.AdjustedPosition) - (distance / 2), digits: EdgeWidthDecimalPrecision);
     }
     #endregion
 }

@@ -14,7 +14,7 @@ public static class BlobColorUtilities
     /// such as parentheses is ignored. Unparsable input is logged and returns null instead of
     /// throwing.
     /// </summary>
-    public static BlobColorHueRange? ParseString(string input)
+    public static BlobColorHueRange? ParseString(this string input)
     {
         if (string.IsNullOrEmpty(input))
             throw new ArgumentException("'input' cannot be null or empty.", nameof(input));

@@ -30,7 +30,7 @@ public static class ProcessRoiUtilities
     /// </remarks>
     public static Image<TColor, TDepth> GetPreprocessedImage<TColor, TDepth>(IProcessModel processModel,
         IRoiDefinition processableRoi,
-        DataOutsideRoiCondition roiCondition = DataOutsideRoiCondition.BlackData,
+        DataOutsideRoiCondition roiCondition = DataOutsideRoiCondition.RoiOnlyFullSize,
         List<Preprocess> extraPreprocesses = null, Point? offset = null)
         where TColor : struct, IColor
         where TDepth : new()

@@ -7,7 +7,7 @@ public static class ShapeInfoUtilities
     /// Null input throws, empty input returns an empty list, and otherwise there is one PointInfo
     /// per point, in order.
     /// </summary>
-    public static List<PointInfo> ToPointInfoList(IEnumerable<Point> points)
+    public static List<PointInfo> ToPointInfoList(this IEnumerable<Point> points)
     {
         if (points is null)
         {

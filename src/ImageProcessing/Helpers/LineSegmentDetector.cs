@@ -49,7 +49,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing.Helpers
     private LineSegment2D RetrieveCenterLine(Image<TColor, TDepth> source, IFastLineDetectionParameters parameters, out Image<TColor, TDepth> resultImage)
     {
       // The image returned through the out parameter is discarded here.
-      GALMEZAImaging.FastLineDetection(source, Color.Red, parameters, out _);
+      GALMEZAImaging.FastLineDetection(source.Mat, Color.Red, parameters, out _);
       resultImage = null;
       return new LineSegment2D();
     }

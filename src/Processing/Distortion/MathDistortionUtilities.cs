@@ -428,7 +428,7 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
         /// Ajuste por gradiente, comparamos la parabola con la linea recta según el MSE (Error Cuadrado),
         /// si la parabola tiene mayor precisión se retorna como ajuste de gradiente
         /// </summary>
-        public static Func<float, float>? FitBestRegression(List<PointF> pts, float k)
+        public static Func<float, float>? FitBestRegression(List<PointF> pts, float k = MathDistortionConstants.ParabolaToLineFit)
         {
             if (pts.Count < 2)
                 return null;

@@ -74,7 +74,7 @@ public static class ArcUtilities
 
     public static double GetValidArc(IAnnulusRoi annulus, AnnulusAngleResizeModel resizeModel, IBox limits, double boxMargin = 0)
     {
-        RotationOrientation rotOrientation = RotationOrientation.CCW;
+        RotationOrientation rotOrientation = RotationOrientation.CounterClockwise;
         var targetAngle = GeometryUtilities.GetFormattedAngleTo360(resizeModel.NewAngle);
         var startAngle = GeometryUtilities.GetFormattedAngleTo360(annulus.GetAngle(resizeModel.SelectedAngle));
         // Equal angles after normalisation, such as 370 and 10, need no search.
@@ -162,7 +162,7 @@ public static class ArcUtilities
     }
 
     public static double GetValidRotationDelta(IRotatableBox item, IBox limits, RotationOrientation intentedOrientation, int rotationDelta,
-        RotationOrientation PositiveDirection = RotationOrientation.CW)
+        RotationOrientation PositiveDirection = RotationOrientation.Clockwise)
     {
         var validDeltaAngle = GetValidRotationDelta(item, limits, (int)item.Rotation, rotationDelta, intentedOrientation, PositiveDirection);
         // The magnitude is given a sign from the orientation, negative when it runs against
@@ -197,8 +197,8 @@ public static class ArcUtilities
     }
 
     public static (RotationOrientation orientation, int Delta) GetRotationData(PointD currentPos, PointD lastPos, PointD center,
-                                                                               RotationOrientation PositiveDirection = RotationOrientation.CW)
+                                                                               RotationOrientation PositiveDirection = RotationOrientation.Clockwise)
     {
-        return GetRotationData((int)GeometryUtilities.GetFormattedAngleTo360(GeometryUtilities.GetAngle(currentPos, lastPos, center, useDegrees: true)), PositiveDirection);
+        return GetRotationData((int)GeometryUtilities.GetFormattedAngleTo360(GeometryUtilities.GetAngle(currentPos, lastPos, center, resultInDegrees: true)), PositiveDirection);
     }
 }

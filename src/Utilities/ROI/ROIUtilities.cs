@@ -125,8 +125,8 @@ public static class ROIUtilities
         return type switch
         {
             ShapeType.Annulus => new AnnulusRoiDefinition(),
-            ShapeType.Rectangular => new RectangularRoiDefinition(),
-            ShapeType.Dual_Rectangular => new DualRectangularRoiDefinition(),
+            ShapeType.Rectangle => new RectangularRoiDefinition(),
+            ShapeType.DualRectangle => new DualRectangularRoiDefinition(),
             ShapeType.Point => new PointRoiDefinition(),
             ShapeType.Circle => new CircleRoiDefinition(),
             ShapeType.Polygon => new PolygonRoiDefinition(),
@@ -179,8 +179,8 @@ public static class ROIUtilities
         IOrderedEnumerable<Coordinate> orderedCoordinates = coordinates.OrderBy(c => c.Position);
         return type switch
         {
-            ShapeType.Rectangular => new RectangularRoiDefinition(orderedCoordinates, position),
-            ShapeType.Dual_Rectangular => new DualRectangularRoiDefinition(orderedCoordinates),
+            ShapeType.Rectangle => new RectangularRoiDefinition(orderedCoordinates, position),
+            ShapeType.DualRectangle => new DualRectangularRoiDefinition(orderedCoordinates),
             ShapeType.Annulus => new AnnulusRoiDefinition(orderedCoordinates, 0, 0),
             ShapeType.Circle => new CircleRoiDefinition(orderedCoordinates, 0, 0),
             ShapeType.Point => new PointRoiDefinition(orderedCoordinates),

@@ -162,7 +162,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             if (rotatableBoxLimits != null)
             {
                 var maxLimits = RectangleRotationUtilities.GetRotatedMaxLimits(
-                    new RectangularRoiDefinition(rotatableBoxLimits),
+                    new RectangularRoiDefinition(rotatableBoxLimits, -1),
                     parentRectangle);
                 // The outer margin is negated so the parent limits shrink inward by that margin.
                 return GetLimitsWithMargin(maxLimits, -outerMargin);

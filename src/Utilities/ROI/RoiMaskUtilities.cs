@@ -9,6 +9,7 @@ using GALMEZA.Vision.DB.Interfaces;
 using Emgu.CV;
 using Emgu.CV.Structure;
 using GALMEZA.Vision.Core.Interfaces;
+using GALMEZA.Vision.Core.Extensions;
 
 namespace GALMEZA.Vision.Core.Utilities.ROI
 {

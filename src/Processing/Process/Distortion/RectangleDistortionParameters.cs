@@ -31,27 +31,27 @@ public class RectangleDistortionParameters : VisionProcessParameters
     public static readonly List<ParameterBase> ParameterCatalogStatic =
     [
         new ParameterBase(name: "binarize",
-            type: DataType.Boolean,
-            defaultVal: ApplyBinaryThresholdDefaultValue,
-            minVal: false,
-            maxVal: true,
-            displayOrder: ApplyBinaryThresholdPosition
+            dataType: DataType.Boolean,
+            defaultValue: ApplyBinaryThresholdDefaultValue,
+            minValue: false,
+            maxValue: true,
+            position: ApplyBinaryThresholdPosition
         ),
 
         new ParameterBase(name: "threshold",
-            type: DataType.Integer,
-            defaultVal: ThresholdDefaultValue,
-            minVal: 0,
-            maxVal: byte.MaxValue,
-            displayOrder: ThresholdPosition
+            dataType: DataType.Int32,
+            defaultValue: ThresholdDefaultValue,
+            minValue: 0,
+            maxValue: byte.MaxValue,
+            position: ThresholdPosition
         ),
 
         new ParameterBase(name: "MaxAngle",
-            type: DataType.Double,
-            defaultVal: MaxDistortionAngleDefaultValue,
-            minVal: 0.0,
-            maxVal: 45.0,
-            displayOrder: MaxDistortionAnglePosition,
+            dataType: DataType.Double,
+            defaultValue: MaxDistortionAngleDefaultValue,
+            minValue: 0.0,
+            maxValue: 45.0,
+            position: MaxDistortionAnglePosition,
             showUnits: true,
             units: "º"
         ),

@@ -26,7 +26,7 @@ public class RectangleDistortionProcessor : RoiSeparableImageProcessorBase<Recta
     public override bool IsObjectManagerRequired => false;
     public override bool PreserveObjectIndexProperty => true;
 
-    public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.NoCropReference;
+    public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.None;
     
     protected override IProcessResult RunProcessPerRoi(
         RoiProcessingInput<Bgr, byte> roiInput,
@@ -53,7 +53,7 @@ public class RectangleDistortionProcessor : RoiSeparableImageProcessorBase<Recta
             Vision.Core.Processing.Distortion.RectangleDistortionCalculator.Process(inputMat, byteThreshold);
 
         // Shares pixel data with output rather than copying it.
-        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(copyData: false);
+        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: false);
 
         // The worst angle is the single value checked against the configured maximum.
         double maxDistortionAngle = angles.GetMaxValue();
@@ -61,12 +61,11 @@ public class RectangleDistortionProcessor : RoiSeparableImageProcessorBase<Recta
         string details = GetDetailsFromProcess(points, angles, maxDistortionAngle);
         
         return new ProcessRangeResult<double>(
-            processType: ProcessType.Distortion,
+            processType: ProcessType.RectangleDistortion,
             image: outputImage,
             min: 0.0,
             max: maxAngle,
             value: maxDistortionAngle,
-            validityReason: null, 
             details: details
         );
     }

@@ -22,7 +22,7 @@ public class VerticalDisparityProcessor : RoiSeparableImageProcessorBase<Vertica
     public override bool IsObjectManagerRequired => false;
     public override bool PreserveObjectIndexProperty => true;
 
-    public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.NoCropReference;
+    public override ReferenceCropMode ReferenceCropMode => ReferenceCropMode.None;
     
     protected override IProcessResult RunProcessPerRoi(RoiProcessingInput<Bgr, byte> roiInput, VerticalDisparityParameters parameters, out VisionObjectSets visionObjectSet)
     {
@@ -48,7 +48,7 @@ public class VerticalDisparityProcessor : RoiSeparableImageProcessorBase<Vertica
         visionObjectSet.RegisterRange(GenerateVisionObjects(result), roiModel.Roi);
         
         // copyData false shares the pixel buffer with output instead of copying it.
-        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(copyData: false);
+        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: false);
         string details = GetDetails(result, parameters.MaxAllowedDisparityMilliradians);
         
         // The result is in range when the disparity lies between zero and the configured maximum
@@ -59,7 +59,6 @@ public class VerticalDisparityProcessor : RoiSeparableImageProcessorBase<Vertica
             min: 0,
             max: parameters.MaxAllowedDisparityMilliradians,
             value: result.DisparityMilliradians,
-            validityReason: null,
             details: details);
     }
     

@@ -1,0 +1,47 @@
+using System.Globalization;
+
+namespace GALMEZA.Extensions;
+
+/// <summary>
+/// Converts stored text back to typed values.
+/// </summary>
+public static class ParsingExtensions
+{
+    /// <summary>
+    /// Converts the text to <typeparamref name="T"/> in invariant culture. Enum values are read from their name or
+    /// their number; a value that is not a member of the enum throws, as does text that does not fit the type.
+    /// </summary>
+    public static T Parse<T>(this string value)
+    {
+        Type type = typeof(T);
+        if (type.IsEnum)
+        {
+            object enumValue = Enum.Parse(type, value);
+            if (!Enum.IsDefined(type, enumValue))
+            {
+                throw new ArgumentException($"\"{value}\" is not a value of {type.Name}.", nameof(value));
+            }
+
+            return (T)enumValue;
+        }
+
+        return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Like <see cref="Parse{T}(string)"/>, but returns false (and the default value) instead of throwing.
+    /// </summary>
+    public static bool TryParse<T>(this string value, out T result)
+    {
+        try
+        {
+            result = value.Parse<T>();
+            return true;
+        }
+        catch (Exception e) when (e is FormatException or InvalidCastException or OverflowException or ArgumentException)
+        {
+            result = default;
+            return false;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using GALMEZA.Vision.DB.Interfaces;
+
+namespace GALMEZA.Vision.Core.Models;
+
+/// <summary>
+/// The focal lengths and principal point of a 3x3 camera matrix
+/// [[fx, 0, cx], [0, fy, cy], [0, 0, 1]].
+/// </summary>
+public class CameraCalibrationMatrix : ICameraCalibrationMatrix
+{
+    /// <summary>
+    /// Reads the values from a 3x3 camera matrix.
+    /// </summary>
+    public CameraCalibrationMatrix(double[,] matrixArray)
+    {
+        ArgumentNullException.ThrowIfNull(matrixArray);
+        Fx = matrixArray[0, 0];
+        Fy = matrixArray[1, 1];
+        Cx = matrixArray[0, 2];
+        Cy = matrixArray[1, 2];
+    }
+
+    public double Fx { get; }
+
+    public double Fy { get; }
+
+    public double Cx { get; }
+
+    public double Cy { get; }
+}

@@ -1,0 +1,19 @@
+using System.Drawing;
+using GALMEZA.Vision.Core.Interfaces;
+
+namespace GALMEZA.Vision.Core.Models;
+
+/// <summary>
+/// The inner corners of a chessboard found in one image.
+/// </summary>
+/// <param name="imageSize">Size of the image the corners were found in.</param>
+/// <param name="boardSize">Inner corners per row and column.</param>
+/// <param name="corners">The corners, in the detector's order.</param>
+public class ChessboardPatternResult(Size imageSize, Size boardSize, List<PointF> corners) : IChessboardPatternResult
+{
+    public Size ImageSize { get; } = imageSize;
+
+    public Size BoardSize { get; } = boardSize;
+
+    public IReadOnlyList<PointF> Corners { get; } = corners ?? throw new ArgumentNullException(nameof(corners));
+}

@@ -1,0 +1,14 @@
+// A replacement for Emgu.CV built on OpenCvSharp.
+namespace Emgu.CV.Stitching;
+
+/// <summary>
+/// Projects the images of a panorama onto a sphere. OpenCvSharp has no warper objects: this is the
+/// warper that <see cref="Stitcher.Mode.Panorama"/> uses already, so it holds no native memory.
+/// </summary>
+public class SphericalWarper : WarperCreator
+{
+    /// <inheritdoc/>
+    protected override void DisposeObject()
+    {
+    }
+}
