@@ -98,8 +98,8 @@ public class PreprocessVisionDbCatalog : SingleVisionDbCatalogBase<PreprocessMet
     #region .Ctors
 
     /// <summary>
-    /// MethodParamCatalog and MethodParamUpdateCatalog are init-only properties with no initialiser
-    /// here, so they are never assigned in this class.
+    /// MethodParamCatalog and MethodParamUpdateCatalog have no initialiser here: the base constructor
+    /// fills them from the static registry, then brings the database's catalogue up to date.
     /// </summary>
     public PreprocessVisionDbCatalog() { }
 

@@ -27,7 +27,7 @@ public static class BitmapMergeUtilities
         }
 
         // The count decides the merge mode. With one chunk the manager is built on that chunk's
-        // mask, so the caller's outside-ROI condition, including CropImage, can be applied at the
+        // mask, so the caller's outside-ROI condition, including RoiOnly, can be applied at the
         // end.
         var count = processedChunks.Count();
         using var global = count > 1 ? GenerateMultiGlobalManager(baseMaskApplication, baseBitmap) : new ImageRoiManager<Bgr, byte>(baseBitmap, processedChunks.First().AppliedMask, false);
@@ -85,8 +85,8 @@ public static class BitmapMergeUtilities
     }
 
     /// <summary>
-    /// Builds the shared canvas for several ROIs. StayUnchanged starts from the base bitmap, while
-    /// BlackImage starts from a blank image of the same size. CropImage is rejected because one
+    /// Builds the shared canvas for several ROIs. FullSize starts from the base bitmap, while
+    /// RoiOnlyFullSize starts from a blank image of the same size. RoiOnly is rejected because one
     /// crop cannot hold several ROIs.
     /// </summary>
     private static ImageRoiManager<Bgr, byte> GenerateMultiGlobalManager(DataOutsideRoiCondition baseMaskApplication, Bitmap baseBitmap)

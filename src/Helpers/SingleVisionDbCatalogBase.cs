@@ -13,8 +13,86 @@ namespace GALMEZA.Vision.Core.Helpers;
 /// <typeparam name="TPparamVal">Stored value of a parameter.</typeparam>
 /// <typeparam name="TPmethodType">Enum of the method types.</typeparam>
 public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, TPmethodType>
+    where TPmethod : class
+    where TPparam : ParameterBase
+    where TPparamVal : class
     where TPmethodType : struct, Enum
 {
+    /// <summary>
+    /// Fills the catalogues from the static registry and brings the database up to date with them:
+    /// a method of each type in <see cref="MethodTypes"/> that the database lacks is created with all
+    /// its parameters; a stored method gets the parameters the catalogue has and it lacks, every
+    /// stored process of it gets a value for them, and the update rules carry older values over.
+    /// </summary>
+    protected SingleVisionDbCatalogBase()
+    {
+        MethodParamCatalog = GetMethodParamCatalogStatic();
+        MethodParamUpdateCatalog = GetMethodParamUpdateCatalogStatic()
+            .GroupBy(r => (TPmethodType)r.Key.MethodType)
+            .ToDictionary(g => g.Key, g => g.ToList());
+
+        using var context = new VDatabaseService();
+        // The type of a stored method is read through the context, as both method entities name it "Type".
+        var storedMethods = context.Set<TPmethod>().ToList();
+        foreach (var methodType in MethodTypes)
+        {
+            var catalog = MethodParamCatalog[methodType];
+            var method = storedMethods.FirstOrDefault(m => methodType.Equals(context.Entry(m).Property("Type").CurrentValue));
+            if (method is null)
+            {
+                CreateNewParametersInCtx(context, CreateMethodInCtx(context, methodType), catalog.ToList()).ToList();
+                continue;
+            }
+
+            LoadMethodParametersFromCtx(context, method);
+            var storedParams = GetParametersFromMethod(method);
+            var missing = catalog.Where(p => storedParams.All(sp => sp.Name != p.Name)).ToList();
+            if (missing.Count == 0) continue;
+
+            var created = CreateNewParametersInCtx(context, method, missing).ToList();
+            // Saved first so that the new parameters have their keys, by which their values are found.
+            context.SaveChanges();
+            EnsureCommonParametersConsistencyInCtx(context, method, created);
+            context.SaveChanges();
+            if (MethodParamUpdateCatalog.TryGetValue(methodType, out var requests))
+                ApplyUpdateRequests(context, method, created, requests);
+        }
+
+        context.SaveChanges();
+    }
+
+    /// <summary>
+    /// Runs the update rules whose new parameter was just added: for each stored process, the value of
+    /// the source parameter (old or current, by name among the method's stored parameters) becomes the
+    /// value of the new one, through the rule's converter when it has one.
+    /// </summary>
+    private void ApplyUpdateRequests(VDatabaseService context, TPmethod method, List<TPparam> created, List<RequestUpdateData> requests)
+    {
+        var storedParams = GetParametersFromMethod(method);
+        foreach (var request in requests)
+        {
+            var destParam = created.FirstOrDefault(p => p.Name == request.DestValue.DestParamName);
+            var sourceParam = storedParams.FirstOrDefault(p => p.Name == request.DestValue.SourceParamName);
+            if (destParam is null || sourceParam is null) continue;
+
+            LoadParamValuesFromCtx(context, sourceParam);
+            LoadParamValuesFromCtx(context, destParam);
+            var sourceValues = GetParameterValuesFromMethodParam(sourceParam).ToDictionary(GenerateParamValueKey);
+            foreach (var destValue in GetParameterValuesFromMethodParam(destParam))
+            {
+                if (!sourceValues.TryGetValue(GenerateParamValueKey(destValue), out var sourceValue)) continue;
+
+                var source = context.Entry(sourceValue).Property<string>("Value").CurrentValue;
+                var dest = context.Entry(destValue).Property<string>("Value");
+                dest.CurrentValue = request.DestValue.Converter is null
+                    ? source
+                    : ParameterBase.ConvertParamValueToString(request.DestValue.Converter(source, dest.CurrentValue), destParam.DataType);
+            }
+        }
+
+        context.SaveChanges();
+    }
+
     /// <summary>Method types the catalogue offers.</summary>
     public abstract IEnumerable<TPmethodType> MethodTypes { get; }
 

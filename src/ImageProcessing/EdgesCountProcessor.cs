@@ -80,8 +80,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             Int32 minCount = parameters.MinEdgesCount;
             Int32 maxCount = parameters.MaxEdgesCount;
-            // Edges are drawn in region coordinates on the region image, while the vision objects
-            // below use offset full-image coordinates.
+            // Edges are drawn, and their vision objects made, in region coordinates; the region's
+            // object set moves the objects into full-image coordinates.
             IReadOnlyList<DetectedEdge> foundEdges = edgesData.FoundEdges;
             Int32 edgesCount = edgesData.FoundEdges.Count;
 
@@ -93,7 +93,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // against the range.
             for (Int32 i = 0; i < edgesCount; i++)
             {
-                DetectedEdge? currentEdge = foundEdges[i].GetOffsetedEdge(roiInput.SourceRoiLocation);
+                DetectedEdge? currentEdge = foundEdges[i];
 
                 // Index is zero-based while the description numbers edges from 1, so index 0 reads
                 // "Found Edge 1".

@@ -138,9 +138,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             var operation = parameters.Operation;
 
             // The comparison is on the enum's underlying numbers, so every power operation must
-            // keep its value between SquareRoot and Power1X, or it will be sent to the non-power
+            // keep its value between Logarithmic and Power1X, or it will be sent to the non-power
             // path and throw there.
-            if (operation >= MathOperation.SquareRoot && operation <= MathOperation.Power1X)
+            if (operation >= MathOperation.Logarithmic && operation <= MathOperation.Power1X)
                 destination = PerformPowerMathOperation(source, parameters);
             else
                 destination = PerformNonPowerMathOperation(source, parameters);                

@@ -585,8 +585,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         public static ImageProjection GetScanProjection(this EdgeScanDirection edgeScanDirection) =>
             edgeScanDirection switch
             {
-                EdgeScanDirection.BottomToTop or EdgeScanDirection.TopToBottom => ImageProjection.Horizontal,
-                EdgeScanDirection.LeftToRight or EdgeScanDirection.RightToLeft => ImageProjection.Vertical,
+                EdgeScanDirection.BottomToTop or EdgeScanDirection.TopToBottom => ImageProjection.Vertical,
+                EdgeScanDirection.LeftToRight or EdgeScanDirection.RightToLeft => ImageProjection.Horizontal,
                 _ => throw new InvalidOperationException("Could not get projected image type.")
             };
 

@@ -70,18 +70,18 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                     GetMeanIntensityChannel(source, grayMat);
                     break;
                 case BackplaneType.Hue:
-                    // The Hls and Hsv conversions go through Emgu's Image types, which treat the
-                    // source as BGR; hue in 8-bit form spans 0 to 180 rather than 0 to 255.
-                    CvInvoke.ExtractChannel(source.ToImage<Hls, byte>(), grayMat, 0);
+                    // The source is read as a BGR image and converted to Hls or Hsv (Mat.ToImage alone
+                    // would only copy the three channels); hue in 8-bit form spans 0 to 180 rather than 0 to 255.
+                    CvInvoke.ExtractChannel(source.ToImage<Bgr, byte>().Convert<Hls, byte>(), grayMat, 0);
                     break;
                 case BackplaneType.Luminance:
-                    CvInvoke.ExtractChannel(source.ToImage<Hls, byte>(), grayMat, 1);
+                    CvInvoke.ExtractChannel(source.ToImage<Bgr, byte>().Convert<Hls, byte>(), grayMat, 1);
                     break;
                 case BackplaneType.Saturation:
-                    CvInvoke.ExtractChannel(source.ToImage<Hls, byte>(), grayMat, 2);
+                    CvInvoke.ExtractChannel(source.ToImage<Bgr, byte>().Convert<Hls, byte>(), grayMat, 2);
                     break;
                 case BackplaneType.Value:
-                    CvInvoke.ExtractChannel(source.ToImage<Hsv, byte>(), grayMat, 2);
+                    CvInvoke.ExtractChannel(source.ToImage<Bgr, byte>().Convert<Hsv, byte>(), grayMat, 2);
                     break;
                 default:
                     break;

@@ -214,7 +214,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
     private static MisalignmentAngleResults CalculateMisalignmentAngle(LineSegment2D pointerLineFound, LineSegment2D previousPointerLine, Point chapletFigureCenter)
     {
         //Calculates the angle between the reference line and the pointer line
-        var calculator = new MisalignmentAngleCalculator(previousPointerLine, pointerLineFound, chapletFigureCenter);
+        var calculator = new MisalignmentAngleCalculator(pointerLineFound, previousPointerLine, chapletFigureCenter);
         var res = calculator.Compute();
         // Rounding happens here so the reported angle and the stored geometry round to the same 5
         // decimals.

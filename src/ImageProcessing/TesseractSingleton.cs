@@ -46,7 +46,7 @@ public sealed class TesseractSingleton
     {
         Tesseract = new Tesseract(true);
         //ocr data path
-        TrainingData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, $"OcrData\\");
+        TrainingData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OcrData");
 
         // Starts with English and LSTM defaults so the engine is usable before Initialize is
         // called.

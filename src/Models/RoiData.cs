@@ -43,7 +43,7 @@ namespace GALMEZA.Vision.Core.Models
             Definitions = roiEnumerable.Where(d => d.IsReferenceRoi == false).ToList();
 
             // Only non-reference definitions are checked, so any number of reference regions is
-            // allowed with CroppedRoi.
+            // allowed with RoiOnly.
             ValidateConditions(Definitions, roiMaskType);
 
             MaskAplication = roiMaskType;
@@ -73,7 +73,7 @@ namespace GALMEZA.Vision.Core.Models
 
         private static void ValidateConditions(System.Collections.Generic.IEnumerable<IRoiDefinition> definitions, DataOutsideRoiCondition filterType)
         {
-            // CroppedRoi needs a single region to crop to; zero or one definition passes, two or
+            // RoiOnly needs a single region to crop to; zero or one definition passes, two or
             // more throw.
             if(definitions.Count() > 1 && filterType == DataOutsideRoiCondition.RoiOnly)
             {

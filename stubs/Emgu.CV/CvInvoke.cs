@@ -295,6 +295,13 @@ public static class CvInvoke
         => Cv2.HoughLinesP(image.GetInputArray(), rho, theta, threshold, minLineLength, maxGap)
             .Select(l => new LineSegment2D(new Point(l.P1.X, l.P1.Y), new Point(l.P2.X, l.P2.Y))).ToArray();
 
+    /// <summary>Writes the image to a file whose extension names the format.</summary>
+    public static bool Imwrite(string filename, IInputArray image)
+    {
+        using var mat = image.GetInputArray().GetMat()!;
+        return Cv2.ImWrite(filename, mat);
+    }
+
     /// <summary>255 where lower &lt;= src &lt;= upper (every channel), else 0.</summary>
     public static void InRange(IInputArray src, IInputArray lower, IInputArray upper, IOutputArray dst)
         => Cv2.InRange(src.GetInputArray(), lower.GetInputArray(), upper.GetInputArray(), dst.GetOutputArray());
@@ -338,11 +345,17 @@ public static class CvInvoke
         merged.CopyTo(dst.GetOutputArray());
     }
 
-    /// <summary>Rotated rectangle of minimum area enclosing the points.</summary>
+    /// <summary>
+    /// Rotated rectangle of minimum area enclosing the points, with the angle in (0, 90] as Emgu.CV gives it
+    /// (this OpenCV gives [-90, 0): the same box a quarter turn on, with its sides swapped).
+    /// </summary>
     public static RotatedRect MinAreaRect(IInputArray points)
     {
         var r = Cv2.MinAreaRect(points.GetInputArray());
-        return new RotatedRect(new PointF(r.Center.X, r.Center.Y), new SizeF(r.Size.Width, r.Size.Height), r.Angle);
+        var center = new PointF(r.Center.X, r.Center.Y);
+        return r.Angle <= -90
+            ? new RotatedRect(center, new SizeF(r.Size.Width, r.Size.Height), r.Angle + 180)
+            : new RotatedRect(center, new SizeF(r.Size.Height, r.Size.Width), r.Angle + 90);
     }
 
     /// <summary>Smallest circle enclosing the points.</summary>
