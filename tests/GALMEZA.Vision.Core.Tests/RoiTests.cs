@@ -70,6 +70,7 @@ public class RoiTests
         var image = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
         new Mat(image, new Rectangle(70, 0, 30, 30)).SetTo(new MCvScalar(255, 255, 255));
         var model = TestSupport.CreateProcessModel(ProcessType.BrightnessRejection, image);
+        // 90 degrees counter-clockwise: the top-right block moves to the top left
         model.Roi = new RoiData([], DataOutsideRoiCondition.FullSize, rotation: 90);
         var result = ImagePreProcessing.PreProcessImage<Bgr, byte>(model, null!);
         Assert.Equal(255, result[10, 10].Blue);
@@ -216,7 +217,7 @@ public class RoiTests
     }
 
     [Fact]
-    public void TooFewDrawnPointsAreRefused()
+    public void TooFewOrTooCloseDrawnPointsAreRefused()
     {
         Assert.Throws<InvalidOperationException>(() => RoiCoordinateFactory.Create(ShapeType.Rectangle, [new PointD(10, 20)]).ToList());
         Assert.Throws<InvalidOperationException>(() => RoiCoordinateFactory.Create(ShapeType.Rectangle, [new PointD(10, 20), new PointD(12, 40)]).ToList());
