@@ -362,7 +362,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // current capture.
             using var imageMatrixGray = ConvertToGrayDoubleImage(GetCameraDoubleMatrix(calibrationData, calibrationComparer));
             bool shouldFlipX = calibrationComparer.HasDifferentFlipX;
-            bool shouldFlipY = calibrationComparer.HasDifferentFlipX;
+            bool shouldFlipY = calibrationComparer.HasDifferentFlipY;
             var dstImg = new Mat(source.Size, source.Depth, source.NumberOfChannels);
 
             // When Alpha is null, Undistort keeps the original camera matrix and the output has

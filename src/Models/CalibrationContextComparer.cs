@@ -24,4 +24,9 @@ public class CalibrationContextComparer(ICameraCalibrationFullData calibrationDa
     /// True when the two captures differ in horizontal flip.
     /// </summary>
     public bool HasDifferentFlipX => CalibrationContext.FlipX != CurrentContext.FlipX;
+
+    /// <summary>
+    /// True when the two captures differ in vertical flip.
+    /// </summary>
+    public bool HasDifferentFlipY => CalibrationContext.FlipY != CurrentContext.FlipY;
 }

@@ -25,34 +25,36 @@ public static class ImageDistortionMeasurement
     }
 
     /// <summary>
-    /// The bending of the three rows and three columns of the grid: for each line through three
-    /// points, the angle in degrees between its first and second half (0 for a straight line).
+    /// How far the grid is from square: at each of the nine points, the angle in degrees by which its
+    /// row and its column (the lines through its neighbours) differ from a right angle. A sheared or
+    /// keystoned chart tilts them all; bent edges tilt them at the corners.
     /// </summary>
     public class RectangleDistortionAngles
     {
-        private static readonly int[][] Lines = [[0, 1, 2], [3, 4, 5], [6, 7, 8], [0, 3, 6], [1, 4, 7], [2, 5, 8]];
-
         private readonly double[] _angles;
 
         private RectangleDistortionAngles(double[] angles) => _angles = angles;
 
         /// <summary>
-        /// Measures the bending of each grid line.
+        /// Measures the angle at each grid point.
         /// </summary>
         public static RectangleDistortionAngles FromDistortionPoints(RectangleDistortionGridPoints grid)
         {
             ArgumentNullException.ThrowIfNull(grid);
-            return new([.. Lines.Select(l => GetBendAngle(grid.P[l[0]], grid.P[l[1]], grid.P[l[2]]))]);
+            PointF At(int r, int c) => grid.P[(Math.Clamp(r, 0, 2) * 3) + Math.Clamp(c, 0, 2)];
+            return new([.. Enumerable.Range(0, 9).Select(i => (r: i / 3, c: i % 3)).Select(p => GetSquarenessError(
+                At(p.r, p.c - 1), At(p.r, p.c + 1), At(p.r - 1, p.c), At(p.r + 1, p.c)))]);
         }
 
-        private static double GetBendAngle(PointF a, PointF b, PointF c)
+        // The angle between the row a->b and the column c->d, less 90 degrees.
+        private static double GetSquarenessError(PointF a, PointF b, PointF c, PointF d)
         {
-            double x1 = b.X - a.X, y1 = b.Y - a.Y, x2 = c.X - b.X, y2 = c.Y - b.Y;
-            return Math.Abs(Math.Atan2((x1 * y2) - (y1 * x2), (x1 * x2) + (y1 * y2)) * 180.0 / Math.PI);
+            double x1 = b.X - a.X, y1 = b.Y - a.Y, x2 = d.X - c.X, y2 = d.Y - c.Y;
+            return Math.Abs(Math.Abs(Math.Atan2((x1 * y2) - (y1 * x2), (x1 * x2) + (y1 * y2)) * 180.0 / Math.PI) - 90.0);
         }
 
         /// <summary>
-        /// The angles: rows top to bottom, then columns left to right.
+        /// The angles, in grid point order.
         /// </summary>
         public double[] GetArray() => [.. _angles];
 
@@ -62,8 +64,8 @@ public static class ImageDistortionMeasurement
         public double GetMaxValue() => _angles.Max();
 
         /// <summary>
-        /// The name of an angle, from the points of its line, e.g. "P1-P2-P3".
+        /// The name of an angle, from its grid point, e.g. "∠P1".
         /// </summary>
-        public static string GetLabel(int angleIndex) => string.Join("-", Lines[angleIndex].Select(RectangleDistortionGridPoints.GetLabel));
+        public static string GetLabel(int angleIndex) => $"∠{RectangleDistortionGridPoints.GetLabel(angleIndex)}";
     }
 }

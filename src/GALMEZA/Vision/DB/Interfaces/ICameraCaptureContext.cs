@@ -19,4 +19,7 @@ public interface ICameraCaptureContext
 
     /// <summary>Whether the image is mirrored horizontally.</summary>
     bool FlipX { get; }
+
+    /// <summary>Whether the image is mirrored vertically.</summary>
+    bool FlipY { get; }
 }

@@ -1,3 +1,0 @@
-// Files of this library import GALMEZA.Databases but use none of its members; the namespace is declared
-// here so that those using directives resolve.
-namespace GALMEZA.Databases;
