@@ -17,6 +17,7 @@ using GALMEZA.Vision.DB.Services;
 using GALMEZA.Databases.Models;
 using GALMEZA.Vision.Core.Properties;
 using Microsoft.EntityFrameworkCore;
+using static GALMEZA.CommonModels.Parameter.ParameterBase;
 
 namespace GALMEZA.Vision.Core.Catalog;
 
@@ -441,7 +442,7 @@ public class PreprocessVisionDbCatalog : SingleVisionDbCatalogBase<PreprocessMet
         foreach (var parameter in parameters)
         {
             var value = explicitParamValues != null && explicitParamValues.TryGetValue(parameter.Name, out var vExplicit) 
-                ? ParameterBase.ConvertParamValueToString(vExplicit, parameter.DataType)
+                ? ConvertParamValueToString(vExplicit, parameter.DataType)
                 : ParameterBase.GetParameterInitialValue(parameter);
             
             // The value carries no parameter or preprocess link and both ids are 0, so its meaning
@@ -486,7 +487,7 @@ public class PreprocessVisionDbCatalog : SingleVisionDbCatalogBase<PreprocessMet
             string value;
             if (explicitParamValues != null && explicitParamValues.TryGetValue(param.Name, out var vExplicit))
             {
-                value = ParameterBase.ConvertParamValueToString(vExplicit, param.DataType);
+                value = ConvertParamValueToString(vExplicit, param.DataType);
             }
             else
             {

@@ -89,8 +89,6 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
                     : ParameterBase.ConvertParamValueToString(request.DestValue.Converter(source, dest.CurrentValue), destParam.DataType);
             }
         }
-
-        context.SaveChanges();
     }
 
     /// <summary>Method types the catalogue offers.</summary>

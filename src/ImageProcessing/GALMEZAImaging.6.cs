@@ -176,8 +176,8 @@ public static partial class GALMEZAImaging
     }
 
     /// <summary>
-    /// Absolute Laplacian (second derivative) of the image, with the given aperture, in the
-    /// source's depth and channels.
+    /// Absolute Laplacian (second derivative) of the image, with the given aperture, as an 8-bit
+    /// image with the source's channels.
     /// </summary>
     public static Mat DetectEdgesLaplacian(Mat source, int kernelSize)
     {

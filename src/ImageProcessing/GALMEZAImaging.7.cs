@@ -167,20 +167,16 @@ public static partial class GALMEZAImaging
 
     #region Projected edge helpers
 
-    private static double GetMinValue(this Mat source)
-    {
-        double min = 0, max = 0;
-        Point minLocation = default, maxLocation = default;
-        CvInvoke.MinMaxLoc(source, ref min, ref max, ref minLocation, ref maxLocation);
-        return min;
-    }
+    private static double GetMinValue(this Mat source) => GetMinMaxValues(source).Min;
 
-    private static double GetMaxValue(this Mat source)
+    private static double GetMaxValue(this Mat source) => GetMinMaxValues(source).Max;
+
+    private static (double Min, double Max) GetMinMaxValues(Mat source)
     {
         double min = 0, max = 0;
         Point minLocation = default, maxLocation = default;
         CvInvoke.MinMaxLoc(source, ref min, ref max, ref minLocation, ref maxLocation);
-        return max;
+        return (min, max);
     }
 
     #endregion Projected edge helpers

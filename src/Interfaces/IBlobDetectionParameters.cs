@@ -5,7 +5,7 @@ namespace GALMEZA.Vision.Core.Interfaces;
 /// <summary>
 /// Blob step settings; sweep order and index display come from IOrderableBlobParameters.
 /// </summary>
-public interface IBlobDetectionParameters : IOrderableBlobParameters, IVisionProcessParameters
+public interface IBlobDetectionParameters : IOrderableBlobParameters
 {
     /// <summary>
     /// Unsigned, so the expected blob count bounds are never negative.

@@ -28,10 +28,4 @@ public interface IImageProcessor
 /// <summary>
 /// An inspection step with typed parameters.
 /// </summary>
-public interface IImageProcessor<TProcessParameters> : IImageProcessor
-{
-    /// <summary>
-    /// Parameters loaded from the process model at initialization.
-    /// </summary>
-    TProcessParameters Parameters { get; }
-}
+public interface IImageProcessor<TProcessParameters> : IImageProcessor;

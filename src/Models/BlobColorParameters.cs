@@ -71,7 +71,6 @@ public class BlobColorParameters : VisionProcessParameters
 
     public BlobColorParameters(BlobColorParameters basedOn)
     {
-        ArgumentNullException.ThrowIfNull(basedOn);
         ColorRange = basedOn.ColorRange;
         AreaPercentage = basedOn.AreaPercentage;
         InvertHueRange = basedOn.InvertHueRange;
@@ -81,7 +80,6 @@ public class BlobColorParameters : VisionProcessParameters
 
     protected override void LoadParameters(IList<ProcessParamValue> paramList)
     {
-        ArgumentNullException.ThrowIfNull(paramList);
         ColorRange = BlobColorUtilities.ParseString(paramList[ColorRangePosition].Value);
         AreaPercentage = paramList[AreaPercentagePosition].Value.Parse<double>();
         InvertHueRange = paramList[InvertHueRangePosition].Value.Parse<bool>();

@@ -13,7 +13,7 @@ public class CalibrationContextComparer(ICameraCalibrationFullData calibrationDa
     /// <summary>
     /// The context the calibration was made in.
     /// </summary>
-    public ICameraCaptureContext CalibrationContext { get; } = calibrationData ?? throw new ArgumentNullException(nameof(calibrationData));
+    public ICameraCaptureContext CalibrationContext { get; } = calibrationData;
 
     /// <summary>
     /// The context of the current capture.

@@ -13,18 +13,21 @@ public class CameraCalibrationMatrix : ICameraCalibrationMatrix
     /// </summary>
     public CameraCalibrationMatrix(double[,] matrixArray)
     {
-        ArgumentNullException.ThrowIfNull(matrixArray);
         Fx = matrixArray[0, 0];
         Fy = matrixArray[1, 1];
         Cx = matrixArray[0, 2];
         Cy = matrixArray[1, 2];
     }
 
+    /// <inheritdoc />
     public double Fx { get; }
 
+    /// <inheritdoc />
     public double Fy { get; }
 
+    /// <inheritdoc />
     public double Cx { get; }
 
+    /// <inheritdoc />
     public double Cy { get; }
 }

@@ -11,9 +11,12 @@ namespace GALMEZA.Vision.Core.Models;
 /// <param name="corners">The corners, in the detector's order.</param>
 public class ChessboardPatternResult(Size imageSize, Size boardSize, List<PointF> corners) : IChessboardPatternResult
 {
+    /// <inheritdoc />
     public Size ImageSize { get; } = imageSize;
 
+    /// <inheritdoc />
     public Size BoardSize { get; } = boardSize;
 
-    public IReadOnlyList<PointF> Corners { get; } = corners ?? throw new ArgumentNullException(nameof(corners));
+    /// <inheritdoc />
+    public IReadOnlyList<PointF> Corners { get; } = corners;
 }

@@ -1,26 +1,10 @@
 namespace GALMEZA.Vision.Core.Models;
 
 /// <summary>
-/// Shape of a marker drawn on a data visualizer set; None draws no marker.
+/// Shape of a marker drawn on a data visualizer set.
 /// </summary>
 public enum DataVisualizerMarkerShape
 {
-    None = 0,
-    FilledCircle,
-    FilledSquare,
-    OpenCircle,
-    OpenSquare,
-    FilledDiamond,
-    OpenDiamond,
-    Asterisk,
-    HashTag,
-    Cross,
-    Eks,
-    VerticalBar,
-    TriUp,
-    TriDown,
-    FilledTriangleUp,
-    FilledTriangleDown,
-    OpenTriangleUp,
-    OpenTriangleDown
+    /// <summary>A filled diamond.</summary>
+    FilledDiamond
 }

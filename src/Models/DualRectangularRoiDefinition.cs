@@ -17,15 +17,7 @@ public class DualRectangularRoiDefinition : IDualRoiDefinition, ICloneable
 
     public int Id { get; }
 
-    /// <summary>
-    /// The external (search) rectangle.
-    /// </summary>
-    public RectangularRoiDefinition External { get; }
-
-    /// <summary>
-    /// The internal (template) rectangle.
-    /// </summary>
-    public RectangularRoiDefinition Internal { get; }
+    private readonly RectangularRoiDefinition _external, _internal;
 
     public ShapeType RoiType => ShapeType.DualRectangle;
 
@@ -45,37 +37,37 @@ public class DualRectangularRoiDefinition : IDualRoiDefinition, ICloneable
         if (dbCoordinates.Count() != ExpectedNumberOfCoordinates)
             throw new ArgumentOutOfRangeException(nameof(dbCoordinates), $"Dual rectangular ROI needs {ExpectedNumberOfCoordinates} db coordinates. Given: {dbCoordinates.Count()}");
         Id = -1;
-        External = new RectangularRoiDefinition([dbCoordinates.First()], Id);
-        Internal = new RectangularRoiDefinition([dbCoordinates.Last()], Id);
+        _external = new RectangularRoiDefinition([dbCoordinates.First()], Id);
+        _internal = new RectangularRoiDefinition([dbCoordinates.Last()], Id);
     }
 
     private DualRectangularRoiDefinition(RectangularRoiDefinition external, RectangularRoiDefinition @internal, int id)
     {
-        External = external;
-        Internal = @internal;
+        _external = external;
+        _internal = @internal;
         Id = id;
     }
 
-    public IRoiDefinition GetExternalSearchZone() => External;
+    public IRoiDefinition GetExternalSearchZone() => _external;
 
-    public IRoiDefinition GetInternalSearchZone() => Internal;
+    public IRoiDefinition GetInternalSearchZone() => _internal;
 
     /// <summary>
     /// The internal rectangle in coordinates relative to the external rectangle's top-left corner.
     /// </summary>
     public RectangularRoiDefinition GetLocalInternalDefinition()
     {
-        var origin = External.TopLeft;
-        return new RectangularRoiDefinition(new PointD(Internal.TopLeft.X - origin.X, Internal.TopLeft.Y - origin.Y),
-            new PointD(Internal.BottomRight.X - origin.X, Internal.BottomRight.Y - origin.Y), Id, Internal.Rotation);
+        var origin = _external.TopLeft;
+        return new RectangularRoiDefinition(new PointD(_internal.TopLeft.X - origin.X, _internal.TopLeft.Y - origin.Y),
+            new PointD(_internal.BottomRight.X - origin.X, _internal.BottomRight.Y - origin.Y), Id, _internal.Rotation);
     }
 
-    public Rectangle ToIntegerEnclosingRectangle() => External.ToIntegerEnclosingRectangle();
+    public Rectangle ToIntegerEnclosingRectangle() => _external.ToIntegerEnclosingRectangle();
 
     public IRoiDefinition ToLocalDefinition() =>
-        new DualRectangularRoiDefinition((RectangularRoiDefinition)External.ToLocalDefinition(), GetLocalInternalDefinition(), Id);
+        new DualRectangularRoiDefinition((RectangularRoiDefinition)_external.ToLocalDefinition(), GetLocalInternalDefinition(), Id);
 
-    public IEnumerable<PointD> ToPolygonCoordinates() => External.ToPolygonCoordinates();
+    public IEnumerable<PointD> ToPolygonCoordinates() => _external.ToPolygonCoordinates();
 
-    public object Clone() => new DualRectangularRoiDefinition(new RectangularRoiDefinition(External), new RectangularRoiDefinition(Internal), Id);
+    public object Clone() => new DualRectangularRoiDefinition(new RectangularRoiDefinition(_external), new RectangularRoiDefinition(_internal), Id);
 }

@@ -34,9 +34,9 @@ public class HSVRange
     /// </summary>
     public HSVRange(HueTestableRanges hueRanges, Range<double> saturationRange, Range<double> valueRange, bool isPercentage)
     {
-        HueRanges = hueRanges ?? throw new ArgumentNullException(nameof(hueRanges));
-        SaturationRange = saturationRange ?? throw new ArgumentNullException(nameof(saturationRange));
-        ValueRange = valueRange ?? throw new ArgumentNullException(nameof(valueRange));
+        HueRanges = hueRanges;
+        SaturationRange = saturationRange;
+        ValueRange = valueRange;
         IsPercentage = isPercentage;
     }
 
@@ -71,8 +71,6 @@ public class HSVRange
     /// </summary>
     public static HSVRange GetRangeValues(HSV expectedHSV, HSVtolerance tolerances)
     {
-        ArgumentNullException.ThrowIfNull(expectedHSV);
-        ArgumentNullException.ThrowIfNull(tolerances);
         HSV hsv = expectedHSV.ToPercentageHSV();
         double hueMin = hsv.Hue - tolerances.HueLowerOffset, hueMax = hsv.Hue + tolerances.HueUpperOffset;
         HueTestableRanges hues = (hueMin, hueMax) switch

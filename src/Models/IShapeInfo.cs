@@ -12,9 +12,6 @@ public interface IShapeInfo : ICloneable
     /// <summary>Area of the shape, in pixels.</summary>
     double Area { get; }
 
-    /// <summary>Perimeter of the shape, in pixels.</summary>
-    double Perimeter { get; }
-
     /// <summary>Rotation of the shape, in degrees.</summary>
     double Rotation { get; }
 

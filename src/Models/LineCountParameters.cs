@@ -110,7 +110,6 @@ public class LineCountParameters : VisionProcessParameters, IFastLineDetectionPa
 
     public LineCountParameters(LineCountParameters basedOn)
     {
-        ArgumentNullException.ThrowIfNull(basedOn);
         MinCount = basedOn.MinCount;
         MaxCount = basedOn.MaxCount;
         LengthThreshold = basedOn.LengthThreshold;
@@ -127,7 +126,6 @@ public class LineCountParameters : VisionProcessParameters, IFastLineDetectionPa
 
     protected override void LoadParameters(IList<ProcessParamValue> paramList)
     {
-        ArgumentNullException.ThrowIfNull(paramList);
         MinCount = paramList[MinCountPosition].Value.Parse<uint>();
         MaxCount = paramList[MaxCountPosition].Value.Parse<uint>();
         LengthThreshold = paramList[LengthThresholdPosition].Value.Parse<int>();

@@ -16,10 +16,7 @@ public class PointRoiDefinition : IRoiDefinition, IPoint, ICloneable
 
     public int Id { get; }
 
-    /// <summary>
-    /// The point.
-    /// </summary>
-    public PointD Point { get; set; }
+    private readonly PointD _point;
 
     public ShapeType RoiType => ShapeType.Point;
 
@@ -38,7 +35,7 @@ public class PointRoiDefinition : IRoiDefinition, IPoint, ICloneable
 
     private PointRoiDefinition(PointD point, int id)
     {
-        Point = point;
+        _point = point;
         Id = id;
     }
 
@@ -51,16 +48,16 @@ public class PointRoiDefinition : IRoiDefinition, IPoint, ICloneable
     }
 
     /// <inheritdoc />
-    public PointD GetPoint() => Point;
+    public PointD GetPoint() => _point;
 
     /// <summary>
     /// The one-pixel rectangle at the point.
     /// </summary>
-    public Rectangle ToIntegerEnclosingRectangle() => new((int)Math.Round(Point.X), (int)Math.Round(Point.Y), 1, 1);
+    public Rectangle ToIntegerEnclosingRectangle() => new((int)Math.Round(_point.X), (int)Math.Round(_point.Y), 1, 1);
 
     public IRoiDefinition ToLocalDefinition() => new PointRoiDefinition(new PointD(0, 0), Id);
 
-    public IEnumerable<PointD> ToPolygonCoordinates() => [Point];
+    public IEnumerable<PointD> ToPolygonCoordinates() => [_point];
 
-    public object Clone() => new PointRoiDefinition(Point, Id);
+    public object Clone() => new PointRoiDefinition(_point, Id);
 }

@@ -8,9 +8,7 @@ using System.Runtime;
 namespace GALMEZA.Vision.Core.Models
 {
   /// <summary>
-  /// Finds the edges of a projected intensity profile: each curve of the derivative magnitude
-  /// above the lower edge intensity gives one edge at its interpolated peak, kept when the peak
-  /// reaches the sensitivity threshold and its transition direction is wanted.
+  /// Represent an edge processor that uses advanced processing algorithms.
   /// </summary>
   public class ProjectedEdgeDetector
   {
@@ -45,10 +43,10 @@ namespace GALMEZA.Vision.Core.Models
     /// <summary>
     /// Initializes a new <see cref="ProjectedEdgeDetector"/>.
     /// </summary>
-    /// <param name="diffVector">Derivative magnitude values.</param>
+    /// <param name="diffVector">Intensity values.</param>
     /// <param name="signs">Derivative sign per value: +1 dark to light, -1 light to dark (in the scan sense).</param>
     /// <param name="edgeSensitivity">Edge sensitivity (%).</param>
-    /// <param name="flatThreshold">Lower edge intensity: values below it are flat.</param>
+    /// <param name="flatThreshold">Flat threshold value.</param>
     /// <param name="projection">The axis the profile runs along.</param>
     /// <param name="sense">The scan sense; the first edges in it are kept when there are too many.</param>
     /// <param name="direction">The transition directions to keep.</param>

@@ -19,8 +19,6 @@ public class TemplateMatchParameters : TemplateMatchParametersBase
     /// </summary>
     public TemplateMatchParameters() { }
 
-    public TemplateMatchParameters(TemplateMatchNormedType matchType, double percentage) : base(matchType, percentage) { }
-
     public TemplateMatchParameters(TemplateMatchParameters basedOn) : base(basedOn) { }
 
     public override object Clone() => new TemplateMatchParameters(this);

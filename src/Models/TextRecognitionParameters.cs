@@ -98,7 +98,6 @@ public class TextRecognitionParameters : VisionProcessParameters
 
     public TextRecognitionParameters(TextRecognitionParameters basedOn)
     {
-        ArgumentNullException.ThrowIfNull(basedOn);
         EngineMode = basedOn.EngineMode;
         ExpectedText = basedOn.ExpectedText;
         Language = basedOn.Language;
@@ -113,7 +112,6 @@ public class TextRecognitionParameters : VisionProcessParameters
 
     protected override void LoadParameters(IList<ProcessParamValue> paramList)
     {
-        ArgumentNullException.ThrowIfNull(paramList);
         EngineMode = paramList[EngineModePosition].Value.Parse<OcrMode>();
         ExpectedText = paramList[ExpectedTextPosition].Value;
         Language = paramList[LanguagePosition].Value.Parse<OcrLanguage>();

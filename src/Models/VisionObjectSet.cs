@@ -36,7 +36,7 @@ public class VisionObjectSet
             throw new InvalidOperationException("Object set is null.");
 
         // A null region means no shift, so both lists hold equal positions.
-        Offset = roi is not null ? ROIUtilities.GetRoiOffset(roi) : Point.Empty;
+        Offset = roi is not null ? roi.GetRoiOffset() : Point.Empty;
         LocalObjects = objects.ToList();
         OffsetedObjects = GetOffsetedObjects(LocalObjects, Offset).ToList();
     }

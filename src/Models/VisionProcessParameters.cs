@@ -22,9 +22,5 @@ public abstract class VisionProcessParameters : IVisionProcessParameters, IClone
     public abstract object Clone();
 
     /// <inheritdoc />
-    public void LoadFromModel(IProcessModel processModel)
-    {
-        ArgumentNullException.ThrowIfNull(processModel);
-        LoadParameters(processModel.ProcessParamValues);
-    }
+    public void LoadFromModel(IProcessModel processModel) => LoadParameters(processModel.ProcessParamValues);
 }

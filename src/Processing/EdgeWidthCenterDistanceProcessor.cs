@@ -117,7 +117,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
 
         var edgeCount = foundEdges.Count;
         var edgeWidthCenterProcessResult
-            = GetErrorProcessResult($"At least two edges are needed to get the width.\r\nCurrent edge count: {edgeCount}", sourceClone.ToImage<Bgr, byte>(tryShareData: false));
+            = GetErrorProcessResult($"At least two edges are needed to get the width.\r\nCurrent edge count: {edgeCount}", sourceClone.ToImage<Bgr, byte>(tryShareData: true));
 
         return new EdgeProcessResultData(
             edgeWidthCenterProcessResult,
@@ -132,7 +132,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
     {
         // The image wraps the Mat without copying, so the Mat must not be disposed while the
         // result is in use.
-        var image = mat.ToImage<Bgr, byte>(tryShareData: false);
+        var image = mat.ToImage<Bgr, byte>(tryShareData: true);
         return new ProcessRangeResult<double>(ProcessType, image, minWidth, maxWidth, result.Distance, details: $"Distance: {result.Distance} px.");
     }
 

@@ -18,7 +18,6 @@ public static class VisionObjectUtilities
     /// <returns>The same objects, in the new order.</returns>
     public static List<VisionObject> RearrangeVisionObjs(IEnumerable<VisionObject> visionObjects, BlobCountSweepMode sweepMode, Point? referencePoint)
     {
-        ArgumentNullException.ThrowIfNull(visionObjects);
         Point reference = referencePoint ?? Point.Empty;
         IEnumerable<VisionObject> ordered = sweepMode switch
         {

@@ -113,7 +113,7 @@ public static class CvInvoke
             Enumerable.Range(0, histSize.Length).Select(i => new Rangef(ranges[2 * i], ranges[2 * i + 1])).ToArray(), true, accumulate);
 
     /// <summary>Draws a circle (filled when <paramref name="thickness"/> is negative).</summary>
-    public static void Circle(IInputOutputArray img, Point center, int radius, MCvScalar color, int thickness = 1,
+    public static void Circle(IInputOutputArray img, Point center, int radius, MCvScalar color, int thickness,
         LineType lineType = LineType.EightConnected)
         => Cv2.Circle(img.GetInputOutputArray(), ToCv(center), radius, color.ToScalar(), thickness, (LineTypes)lineType);
 
@@ -175,7 +175,7 @@ public static class CvInvoke
         => Cv2.DrawChessboardCorners(image.GetInputOutputArray(), ToCv(patternSize), corners.GetInputArray(), patternWasFound);
 
     /// <summary>Draws contour <paramref name="contourIdx"/> (all when negative), filled when <paramref name="thickness"/> is negative.</summary>
-    public static void DrawContours(IInputOutputArray image, IInputArrayOfArrays contours, int contourIdx, MCvScalar color, int thickness = 1,
+    public static void DrawContours(IInputOutputArray image, IInputArrayOfArrays contours, int contourIdx, MCvScalar color, int thickness,
         LineType lineType = LineType.EightConnected, IInputArray hierarchy = null, int maxLevel = int.MaxValue)
         => Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours), contourIdx, color.ToScalar(), thickness,
             (LineTypes)lineType, hierarchy?.GetInputArray().GetMat(), maxLevel);
@@ -185,7 +185,7 @@ public static class CvInvoke
     /// <paramref name="startAngle"/> to <paramref name="endAngle"/> degrees (filled when <paramref name="thickness"/> is negative).
     /// </summary>
     public static void Ellipse(IInputOutputArray img, Point center, Size axes, double angle, double startAngle, double endAngle, MCvScalar color,
-        int thickness = 1, LineType lineType = LineType.EightConnected)
+        int thickness, LineType lineType = LineType.EightConnected)
         => Cv2.Ellipse(img.GetInputOutputArray(), ToCv(center), ToCv(axes), angle, startAngle, endAngle, color.ToScalar(), thickness, (LineTypes)lineType);
 
     /// <summary>Erodes with the structuring element.</summary>
@@ -452,14 +452,13 @@ public static class CvInvoke
     public static void Sobel(IInputArray src, IOutputArray dst, DepthType ddepth, int xorder, int yorder, int kSize)
         => Cv2.Sobel(src.GetInputArray(), dst.GetOutputArray(), (int)ddepth, xorder, yorder, kSize);
 
-    /// <summary>Splits a multi-channel array into single-channel ones (into a <see cref="VectorOfMat"/>).</summary>
-    public static void Split(IInputArray src, IOutputArray mv)
+    /// <summary>Splits a multi-channel array into single-channel ones.</summary>
+    public static void Split(IInputArray src, VectorOfMat mv)
     {
         using var source = src.GetInputArray().GetMat()!;
-        var vector = (VectorOfMat)mv;
-        vector.CvMats.ForEach(m => m.Dispose());
-        vector.CvMats.Clear();
-        vector.CvMats.AddRange(Cv2.Split(source));
+        mv.CvMats.ForEach(m => m.Dispose());
+        mv.CvMats.Clear();
+        mv.CvMats.AddRange(Cv2.Split(source));
     }
 
     /// <summary>dst = sqrt(src).</summary>

@@ -29,15 +29,17 @@ public interface IInputOutputArray : IOutputArray
 }
 
 /// <summary>
-/// A list of arrays that OpenCV functions can read (a vector of Mats or of point vectors).
+/// A list of arrays that OpenCV functions can read (a vector of Mats or of point vectors). OpenCvSharp cannot pass
+/// such a list as one InputArray, so the functions read the vector's OpenCvSharp Mats.
 /// </summary>
-public interface IInputArrayOfArrays : IInputArray
+public interface IInputArrayOfArrays
 {
 }
 
 /// <summary>
-/// A list of arrays that OpenCV functions can write (a vector of Mats or of point vectors).
+/// A list of arrays that OpenCV functions can write (a vector of Mats or of point vectors); the functions fill the
+/// vector's OpenCvSharp Mats.
 /// </summary>
-public interface IOutputArrayOfArrays : IOutputArray
+public interface IOutputArrayOfArrays
 {
 }

@@ -106,7 +106,7 @@ public class Mat : DisposableObject, IInputOutputArray
     }
 
     /// <summary>Sets every element (where <paramref name="mask"/> is non-zero) to <paramref name="value"/>.</summary>
-    public void SetTo(IInputArray value, IInputArray mask = null)
+    public void SetTo(IInputArray value, IInputArray mask)
     {
         using var val = value.GetInputArray();
         using var msk = mask?.GetInputArray();
@@ -114,7 +114,7 @@ public class Mat : DisposableObject, IInputOutputArray
     }
 
     /// <summary>Returns a Mat over the same data with another channel count (0: same) and row count (0: same).</summary>
-    public Mat Reshape(int cn, int rows = 0) => new(CvMat.Reshape(cn, rows));
+    public Mat Reshape(int cn, int rows) => new(CvMat.Reshape(cn, rows));
 
     /// <summary>Returns a Mat over row <paramref name="y"/>.</summary>
     public Mat Row(int y) => new(CvMat.Row(y));

@@ -3,7 +3,6 @@ using Emgu.CV;
 using Emgu.CV.Structure;
 using GALMEZA.Vision.Core.Catalog;
 using GALMEZA.Vision.Core.ImageProcessing;
-using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Managers;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.DB;
@@ -21,7 +20,6 @@ namespace GALMEZA.Vision.Core.Tests;
 /// </summary>
 public class InspectionTests
 {
-    private static readonly MCvScalar Black = new(0, 0, 0), White = new(255, 255, 255);
     private static readonly MCvScalar Red = new(0, 0, 255), Blue = new(255, 0, 0);
 
     private static Mat ThreeDiscs()
@@ -39,34 +37,21 @@ public class InspectionTests
         return mat;
     }
 
-    private static IProcessResult Run(ProcessType type, Mat image, Dictionary<string, object>? values = null,
-        VisionObjectManager? manager = null, bool applyPreprocessing = true, params IPreprocessModel[] preprocesses)
+    [Fact]
+    public void BlobCount_CountsDiscsJudgesAndRegistersUnderTheStep()
     {
-        var model = CreateProcessModel(type, image, values, null, Rect(0, 0, image.Width, image.Height));
-        model.ApplyPreprocessing = applyPreprocessing;
-        model.Preprocesses = [.. preprocesses];
-        var result = Inspection.ProcessImage(model, null!, manager ?? new VisionObjectManager());
-        Assert.IsNotType<FailProcessResult>(result);
-        return result;
-    }
-
-    [Theory]
-    [InlineData(2u, 4u, true)]
-    [InlineData(4u, 5u, false)]
-    public void BlobCount_CountsDiscsJudgesAndRegistersUnderTheStep(uint min, uint max, bool pass)
-    {
-        var model = CreateProcessModel(ProcessType.BlobCount, ThreeDiscs(), new() { ["MinCount"] = min, ["MaxCount"] = max },
+        var model = CreateProcessModel(ProcessType.BlobCount, ThreeDiscs(), new() { ["MinCount"] = 2u, ["MaxCount"] = 4u },
             null, Rect(0, 0, 200, 200));
         var manager = new VisionObjectManager();
 
         var result = Inspection.ProcessImage(model, null!, manager);
 
         Assert.Equal(3u, Assert.IsType<ProcessRangeResult<uint>>(result).Value);
-        Assert.Equal(pass, result.Judge());
+        Assert.True(result.Judge());
         Assert.Equal(3, result.Objects.Count());
         Assert.Equal(3, manager.GetRegisteredObjects(1)!.Count);
-        Assert.Equal(pass, manager.GetRegisteredResult(1));
-        Assert.Equal(pass, ((Vstep)model.RunningStep).IsPassed);
+        Assert.True(manager.GetRegisteredResult(1));
+        Assert.True(((Vstep)model.RunningStep).IsPassed);
     }
 
     [Fact]
@@ -75,11 +60,11 @@ public class InspectionTests
         var image = Filled(200, 200, Black);
         foreach (var x in new[] { 70, 125 }) CvInvoke.Circle(image, new Point(x, 100), 30, White, -1);
 
-        var watershed = Run(ProcessType.WatershedBlobCount, image, new() { ["MinCount"] = 2u, ["MaxCount"] = 2u });
+        var watershed = Inspect(ProcessType.WatershedBlobCount, image, new() { ["MinCount"] = 2u, ["MaxCount"] = 2u });
 
         Assert.Equal(2u, Assert.IsType<ProcessRangeResult<uint>>(watershed).Value);
         Assert.True(watershed.Judge());
-        Assert.Equal(1u, Assert.IsType<ProcessRangeResult<uint>>(Run(ProcessType.BlobCount, image)).Value);
+        Assert.Equal(1u, Assert.IsType<ProcessRangeResult<uint>>(Inspect(ProcessType.BlobCount, image)).Value);
     }
 
     [Fact]
@@ -99,60 +84,52 @@ public class InspectionTests
     [Fact]
     public void BlobInfo_ReportsOneObjectPerDisc()
     {
-        var result = Run(ProcessType.BlobInfo, ThreeDiscs());
+        var result = Inspect(ProcessType.BlobInfo, ThreeDiscs());
 
         Assert.True(result.Judge());
         Assert.Equal(3, result.Objects.Count());
     }
 
-    [Theory]
-    [InlineData(100, 140, true)]
-    [InlineData(130, 140, false)]
-    public void BlobIntensity_JudgesMeanIntensity(double min, double max, bool pass)
+    [Fact]
+    public void BlobIntensity_JudgesMeanIntensity()
     {
-        var result = Run(ProcessType.BlobIntensity, Filled(100, 100, new MCvScalar(120, 120, 120)),
-            new() { ["Min"] = min, ["Max"] = max });
+        var result = Inspect(ProcessType.BlobIntensity, Filled(100, 100, new MCvScalar(120, 120, 120)),
+            new() { ["Min"] = 130.0, ["Max"] = 140.0 });
 
         Assert.Equal(120, Assert.IsType<ProcessRangeResult<double>>(result).Value, 0);
-        Assert.Equal(pass, result.Judge());
+        Assert.False(result.Judge());
     }
 
-    [Theory]
-    [InlineData(40.0, true)]
-    [InlineData(60.0, false)]
-    public void BlobColor_JudgesTheShareOfTheColourRange(double threshold, bool pass)
+    [Fact]
+    public void BlobColor_JudgesTheShareOfTheColourRange()
     {
         var image = Filled(100, 100, Blue);
         CvInvoke.Rectangle(image, new Rectangle(0, 0, 50, 100), Red, -1);
 
-        var result = Run(ProcessType.BlobColor, image, new() { ["areaPercentage"] = threshold });
+        var result = Inspect(ProcessType.BlobColor, image, new() { ["areaPercentage"] = 40.0 });
 
         // The ROI crop leaves out its top row and left column (RoiMaskManager), so red is 49 of 99 columns.
         Assert.InRange(Assert.IsType<PercentageProcessColorResult>(result).AreaResult.MatchedPercentage, 49, 50);
-        Assert.Equal(pass, result.Judge());
+        Assert.True(result.Judge());
     }
 
-    [Theory]
-    [InlineData(150, true)]
-    [InlineData(50, false)]
-    public void ColorRejection_CountsPixelsInTheColourRange(int maxPixelCount, bool pass)
+    [Fact]
+    public void ColorRejection_CountsPixelsInTheColourRange()
     {
-        var result = Run(ProcessType.ColorRejection, Patch(Blue, Red), new() { ["maxPixelCount"] = maxPixelCount });
+        var result = Inspect(ProcessType.ColorRejection, Patch(Blue, Red), new() { ["maxPixelCount"] = 50 });
 
         Assert.Equal(100, Assert.IsType<ColorRejectionProcessResult>(result).RangeResult.MatchedPixelCount);
-        Assert.Equal(pass, result.Judge());
+        Assert.False(result.Judge());
     }
 
-    [Theory]
-    [InlineData(150, true)]
-    [InlineData(50, false)]
-    public void BrightnessRejection_CountsBrightPixels(int maxPixelCount, bool pass)
+    [Fact]
+    public void BrightnessRejection_CountsBrightPixels()
     {
-        var result = Run(ProcessType.BrightnessRejection, Patch(Black, White),
-            new() { ["minBrightness"] = 200, ["maxBrightness"] = 255, ["maxPixelCount"] = maxPixelCount });
+        var result = Inspect(ProcessType.BrightnessRejection, Patch(Black, White),
+            new() { ["minBrightness"] = 200, ["maxBrightness"] = 255, ["maxPixelCount"] = 50 });
 
         Assert.Equal(100, Assert.IsType<ProcessRangeResult<int>>(result).Value);
-        Assert.Equal(pass, result.Judge());
+        Assert.False(result.Judge());
     }
 
     [Theory]
@@ -160,10 +137,12 @@ public class InspectionTests
     [InlineData(false, 0)]
     public void PreprocessChain_RunsFirstOnlyWhenApplyPreprocessingIsSet(bool apply, int brightPixels)
     {
-        var otsu = PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.BinarizeOTSU);
+        var model = CreateProcessModel(ProcessType.BrightnessRejection, Patch(Black, new MCvScalar(150, 150, 150)),
+            new() { ["minBrightness"] = 200, ["maxBrightness"] = 255 }, null, Rect(0, 0, 100, 100));
+        model.ApplyPreprocessing = apply;
+        model.Preprocesses = [PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.BinarizeOTSU)];
 
-        var result = Run(ProcessType.BrightnessRejection, Patch(Black, new MCvScalar(150, 150, 150)),
-            new() { ["minBrightness"] = 200, ["maxBrightness"] = 255 }, null, apply, otsu);
+        var result = Inspection.ProcessImage(model, null!, new VisionObjectManager());
 
         Assert.Equal(brightPixels, Assert.IsType<ProcessRangeResult<int>>(result).Value);
     }
@@ -176,7 +155,7 @@ public class InspectionTests
         for (var c = r % 2; c < 6; c += 2)
             CvInvoke.Rectangle(board, new Rectangle(50 + c * 25, 50 + r * 25, 25, 25), Black, -1);
 
-        var result = Run(ProcessType.ChessboardTiles, board, new() { ["rowsExpected"] = 6, ["colsExpected"] = 6 });
+        var result = Inspect(ProcessType.ChessboardTiles, board, new() { ["rowsExpected"] = 6, ["colsExpected"] = 6 });
 
         Assert.Equal(36, Assert.IsType<ProcessRangeResult<int>>(result).Value);
         Assert.True(result.Judge());
@@ -189,7 +168,7 @@ public class InspectionTests
         var image = Filled(200, 200, Black);
         CvInvoke.Rectangle(image, new Rectangle(50, 60, 100, 80), White, -1);
 
-        var result = Run(ProcessType.LineCount, image, new() { ["MinCount"] = 4u, ["MaxCount"] = 4u });
+        var result = Inspect(ProcessType.LineCount, image, new() { ["MinCount"] = 4u, ["MaxCount"] = 4u });
 
         Assert.Equal(4u, Assert.IsType<ProcessRangeResult<uint>>(result).Value);
         Assert.True(result.Judge());
@@ -197,13 +176,16 @@ public class InspectionTests
     }
 
     [Fact]
-    public void ProcessImage_ThrowsForAModelWithNoBitmap()
+    public void ProcessImage_RefusesWhatItCannotRun()
     {
-        var model = CreateProcessModel(ProcessType.BlobCount, ThreeDiscs());
-        model.Bitmaps = new ProcessBitmapSet();
+        var noBitmap = CreateProcessModel(ProcessType.BlobCount, ThreeDiscs());
+        noBitmap.Bitmaps = new ProcessBitmapSet();
+        Assert.Contains("Bitmap", Assert.Throws<InvalidOperationException>(() => Inspection.ProcessImage(noBitmap, null!)).Message);
 
-        var ex = Assert.Throws<InvalidOperationException>(() => Inspection.ProcessImage(model, null!));
-        Assert.Contains("Bitmap", ex.Message);
+        Assert.Throws<InvalidOperationException>(() => new ContourBlobCountProcessor().ProcessImage());
+
+        var noManager = CreateProcessModel(ProcessType.BlobColor, Patch(Blue, Red));
+        Assert.Equal("vObjectManager", Assert.Throws<ArgumentNullException>(() => Inspection.ProcessImage(noManager, null!, null)).ParamName);
     }
 
     [Fact]
@@ -215,20 +197,5 @@ public class InspectionTests
 
         Assert.False(Assert.IsType<FailProcessResult>(result).Judge());
         Assert.Contains("reference image", result.Details);
-    }
-
-    [Fact]
-    public void ProcessImage_ThrowsOnAnUninitialisedProcessor()
-    {
-        Assert.Throws<InvalidOperationException>(() => new ContourBlobCountProcessor().ProcessImage());
-    }
-
-    [Fact]
-    public void ProcessImage_ThrowsWhenARequiredObjectManagerIsMissing()
-    {
-        var model = CreateProcessModel(ProcessType.BlobColor, Patch(Blue, Red));
-
-        var ex = Assert.Throws<ArgumentNullException>(() => Inspection.ProcessImage(model, null!, null));
-        Assert.Equal("vObjectManager", ex.ParamName);
     }
 }

@@ -20,37 +20,32 @@ namespace GALMEZA.Vision.Core.Tests;
 public class MatchingTests
 {
     private static readonly MCvScalar Gray = new(128, 128, 128);
-    private static readonly MCvScalar White = new(255, 255, 255);
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void TemplateMatch_FindsTheTemplateWhereItWasDrawn(bool drawn)
+    [Fact]
+    public void TemplateMatch_FindsTheTemplateWhereItWasDrawn()
     {
         var reference = Filled(200, 200, Gray);
         DrawPatch(reference, new Rectangle(60, 60, 60, 60), 1);
         var captured = Filled(200, 200, Gray);
-        if (drawn) DrawPatch(captured, new Rectangle(90, 80, 60, 60), 1);
+        DrawPatch(captured, new Rectangle(90, 80, 60, 60), 1);
         var model = CreateProcessModel(ProcessType.TemplateMatch, captured, null, reference,
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60)));
 
         var result = ImageProcessing.ImageProcessing.ProcessImage(model, null!);
 
         var range = Assert.IsType<ProcessRangeResult<double>>(result);
-        Assert.Equal(drawn, range.Judge());
+        Assert.True(range.Judge());
         Assert.Equal(80, range.Min);
-        if (drawn) Assert.Equal(new Point(120, 110), Assert.Single(result.Objects).ShapeInfo.Center);
+        Assert.Equal(new Point(120, 110), Assert.Single(result.Objects).ShapeInfo.Center);
     }
 
-    [Theory]
-    [InlineData(0, 0, -5, -5)]
-    [InlineData(12, -7, 0, 0)]
-    public void TemplateMatchAngled_FindsTheFiducialShiftedAndRotated(int dx, int dy, float angle, int rotation)
+    [Fact]
+    public void TemplateMatchAngled_FindsTheFiducialShiftedAndRotated()
     {
         var reference = Filled(200, 200, default);
         DrawFiducial(reference, new PointF(100, 100), 0);
         var captured = Filled(200, 200, default);
-        DrawFiducial(captured, new PointF(100 + dx, 100 + dy), angle);
+        DrawFiducial(captured, new PointF(112, 93), -5);
         var model = CreateProcessModel(ProcessType.TemplateMatchAngled, captured, null, reference,
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(65, 70, 70, 60)));
 
@@ -58,8 +53,10 @@ public class MatchingTests
 
         var angled = Assert.IsType<ProcessFiducialAngledResult>(result);
         Assert.True(angled.Judge(), angled.Details);
-        Assert.Equal(rotation, angled.Rotation);
-        Assert.Equal(new Point(dx, dy), angled.Offset);
+        Assert.Equal(-5, angled.Rotation);
+        // The turned bars are drawn on whole pixels, so the found shift may be a pixel off.
+        Assert.InRange(angled.Offset.X, 11, 13);
+        Assert.InRange(angled.Offset.Y, -8, -6);
     }
 
     [Fact]

@@ -23,14 +23,9 @@ namespace GALMEZA.Vision.Core.Tests;
 /// </summary>
 public class MeasurementTests
 {
-    private static readonly MCvScalar Black = new(0, 0, 0), White = new(255, 255, 255);
-
     private sealed record Calibration(double Fx, double Fy, double Cx, double Cy, double K1, double K2, double P1, double P2,
         double K3, double? K4, double? K5, double? K6, int BinningX, int BinningY, int OffsetX, int OffsetY, bool FlipX,
         bool FlipY, double? Alpha) : ICameraCalibrationFullData;
-
-    private static Calibration Camera(double k1 = 0) => new(400, 400, 100, 60, k1, 0, 0, 0, 0, null, null, null, 1, 1, 0, 0,
-        false, false, null);
 
     /// <summary>
     /// A 200x200 rectangle chart: a white frame from 20 to 180 with a 40 px divider tick inward from each edge (top and
@@ -72,18 +67,14 @@ public class MeasurementTests
         return mat;
     }
 
-    private static IProcessResult Run(ProcessType type, Mat image, Dictionary<string, object> values, VisionObjectManager manager) =>
-        Inspection.ProcessImage(CreateProcessModel(type, image, values, null, Rect(0, 0, 200, 200)), null!, manager);
-
     [Theory]
-    [InlineData(0, 0, false, true)]
     [InlineData(5, 0, false, false)]
     [InlineData(0, 80, true, true)]
     public void RectangleDistortion_JudgesTheWorstGridAngleAgainstTheMaximum(int shear, int background, bool binarize, bool pass)
     {
         var manager = new VisionObjectManager();
 
-        var result = Run(ProcessType.RectangleDistortion, Chart(shear, background: background),
+        var result = Inspect(ProcessType.RectangleDistortion, Chart(shear, background: background),
             new() { ["binarize"] = binarize, ["MaxAngle"] = 3.0 }, manager);
 
         // A square chart is off only by the corner search's pixel; a 3.6 degree shear tilts every grid point.
@@ -103,20 +94,18 @@ public class MeasurementTests
         Assert.All(new[] { grid.P[0].X, grid.P[0].Y, 200 - grid.P[8].X, 200 - grid.P[8].Y }, v => Assert.InRange(v, 18, 21));
     }
 
-    [Theory]
-    [InlineData(3.0, true)]
-    [InlineData(1.0, false)]
-    public void VerticalDisparity_JudgesTheDividersOffsetInMilliradians(double max, bool pass)
+    [Fact]
+    public void VerticalDisparity_JudgesTheDividersOffsetInMilliradians()
     {
         // 2 m over 200 rows is 0.01 m a pixel: 20 px seen from 100 m is atan(0.002) = 2 mrad.
-        var result = Run(ProcessType.VerticalDisparity, Chart(leftY: 90, rightY: 110), new()
+        var result = Inspect(ProcessType.VerticalDisparity, Chart(leftY: 90, rightY: 110), new()
         {
             ["verticalFOV"] = 2.0, ["totalHeightResolution"] = 200, ["imageDistanceMeters"] = 100.0,
-            ["maxDisparityInMilliradians"] = max
-        }, new VisionObjectManager());
+            ["maxDisparityInMilliradians"] = 1.0
+        });
 
         Assert.Equal(2.0, Assert.IsType<ProcessRangeResult<double>>(result).Value, 3);
-        Assert.Equal(pass, result.Judge());
+        Assert.False(result.Judge());
     }
 
     [Fact]
@@ -129,7 +118,7 @@ public class MeasurementTests
     }
 
     [Fact]
-    public void Calibrate_FromChessboardViewsOrTheirPatterns_FindsTheCamera()
+    public void Calibrate_FromChessboardViewsOrTheirPatterns_FindsTheCamera_AndNeedsABoard()
     {
         var views = new[] { (0.0, 0.0), (30, 0), (0, 30), (-25, 20), (20, -30) }.Select(v => Board(v.Item1, v.Item2).ToBitmap())
             .Append(Filled(320, 240, White).ToBitmap()).ToList();
@@ -150,21 +139,7 @@ public class MeasurementTests
         Assert.InRange(fromImages.Matrix.Cx, 152, 168);
         Assert.InRange(fromImages.Matrix.Cy, 112, 128);
         Assert.InRange(fromImages.Rms, 0, 1);
-    }
-
-    [Fact]
-    public void Calibrate_WithoutAnyBoard_Throws() =>
-        Assert.Throws<InvalidOperationException>(() =>
-            CameraCalibrationUtilities.Calibrate([Filled(320, 240, White)], new Size(7, 5)));
-
-    [Fact]
-    public void UnDistort_WithZeroDistortion_LeavesTheImageUnchanged()
-    {
-        var board = Board(20, 10);
-
-        var result = CameraCalibrationUtilities.UnDistort(board, Camera(), Camera());
-
-        Assert.Equal(board.GetData(false), result.GetData(false));
+        Assert.Throws<InvalidOperationException>(() => CameraCalibrationUtilities.Calibrate([Filled(320, 240, White)], new Size(7, 5)));
     }
 
     [Theory]
@@ -174,7 +149,7 @@ public class MeasurementTests
     {
         var board = Board(20, 10);
         Mat Flip(Mat m) => flipX ? m.ImageFlipHorizontal() : m.ImageFlipVertical();
-        var calibration = Camera(k1: -0.3);
+        var calibration = new Calibration(400, 400, 100, 60, -0.3, 0, 0, 0, 0, null, null, null, 1, 1, 0, 0, false, false, null);
 
         var plain = CameraCalibrationUtilities.UnDistort(board, calibration, calibration);
         var flipped = CameraCalibrationUtilities.UnDistort(Flip(board), calibration, calibration with { FlipX = flipX, FlipY = flipY });

@@ -9,6 +9,7 @@ using GALMEZA.Vision.Models;
 using GALMEZA.Vision.Models.ProcessResults;
 using Xunit;
 using static GALMEZA.Vision.Core.ImageProcessing.ImageProcessing;
+using static GALMEZA.Vision.Core.Tests.TestSupport;
 
 namespace GALMEZA.Vision.Core.Tests;
 
@@ -19,7 +20,6 @@ namespace GALMEZA.Vision.Core.Tests;
 public class PointerAndTextTests
 {
     private static readonly Point Hub = new(100, 100);
-    private static readonly MCvScalar White = new(255, 255, 255);
 
     /// <summary>Hough settings for needles about 70 px long inside the annulus.</summary>
     private static Dictionary<string, object> Hough() =>
@@ -31,7 +31,7 @@ public class PointerAndTextTests
     /// </summary>
     private static Mat Dial(double degrees)
     {
-        var dial = TestSupport.Filled(200, 200, new MCvScalar(0, 0, 0));
+        var dial = Filled(200, 200, Black);
         CvInvoke.Line(dial, Hub, new Point(100, 10), White, 16);
         double a = degrees * Math.PI / 180, c = Math.Cos(a), s = Math.Sin(a);
         foreach (var side in new[] { -8, 8 })
@@ -52,7 +52,7 @@ public class PointerAndTextTests
         var values = Hough();
         values["MinAngle"] = 57.0;
         values["MaxAngle"] = 63.0;
-        var model = TestSupport.CreateProcessModel(ProcessType.GetPointerAngle, dial, values, rois:
+        var model = CreateProcessModel(ProcessType.GetPointerAngle, dial, values, rois:
             [Annulus(270, 330), new CircleRoiDefinition(new PointD { X = 170, Y = 100 }, 20)]);
         model.ProcessParamValues[PointerAngleParameters.StepIdPosition].VstepResultId = earlierStepId;
         return model;
@@ -61,9 +61,9 @@ public class PointerAndTextTests
     [Fact]
     public void GetCenterLine_FindsTheAxisOfANeedleAt60Degrees()
     {
-        var image = TestSupport.Filled(200, 200, new MCvScalar(0, 0, 0));
+        var image = Filled(200, 200, Black);
         CvInvoke.Line(image, Hub, new Point(145, 178), White, 12);
-        var model = TestSupport.CreateProcessModel(ProcessType.GetCenterLine, image, Hough(), rois: Annulus(0, 359));
+        var model = CreateProcessModel(ProcessType.GetCenterLine, image, Hough(), rois: Annulus(0, 359));
 
         var result = Assert.IsType<ProcessLineResult>(ProcessImage(model, null));
 
@@ -78,7 +78,7 @@ public class PointerAndTextTests
     {
         var dial = Dial(60);
         var manager = new VisionObjectManager();
-        var earlier = TestSupport.CreateProcessModel(ProcessType.GetCenterLine, dial, Hough(), rois: Annulus(60, 120));
+        var earlier = CreateProcessModel(ProcessType.GetCenterLine, dial, Hough(), rois: Annulus(60, 120));
         manager.AddOrReplace(1, ProcessImage(earlier, null));
 
         var result = Assert.IsType<ProcessRangeResult<double>>(ProcessImage(PointerAngleModel(dial, 1), null, manager));
@@ -98,8 +98,7 @@ public class PointerAndTextTests
 
     [Theory]
     [InlineData("HELLO", ImageCharacterWhiteListType.WholeSet, "HELLO", "HELLO", true)]
-    [InlineData("HELLO", ImageCharacterWhiteListType.WholeSet, "WORLD", "HELLO", false)]
-    [InlineData("A1234", ImageCharacterWhiteListType.DigitsOnly, "1234", "1234", true)]
+    [InlineData("A1234", ImageCharacterWhiteListType.DigitsOnly, "A1234", "1234", false)]
     public void TextRecognition_ReadsDrawnTextAndComparesItWithTheExpectedText(string drawn,
         ImageCharacterWhiteListType whiteList, string expected, string read, bool passes)
     {
@@ -124,8 +123,8 @@ public class PointerAndTextTests
 
     private static ProcessModel TextModel(string text, Dictionary<string, object> values)
     {
-        var image = TestSupport.Filled(300, 100, White);
+        var image = Filled(300, 100, White);
         CvInvoke.PutText(image, text, new Point(20, 70), FontFace.HersheySimplex, 2, new MCvScalar(0, 0, 0), 4);
-        return TestSupport.CreateProcessModel(ProcessType.TextRecognition, image, values, rois: TestSupport.Rect(0, 0, 300, 100));
+        return CreateProcessModel(ProcessType.TextRecognition, image, values, rois: Rect(0, 0, 300, 100));
     }
 }

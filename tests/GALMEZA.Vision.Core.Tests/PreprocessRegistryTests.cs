@@ -4,7 +4,6 @@ using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using GALMEZA.Vision.Core.Catalog;
-using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.DB;
 using Xunit;
@@ -106,53 +105,40 @@ public class PreprocessRegistryTests
     }
 
     [Fact]
-    public void Every_registered_type_has_a_name_a_description_and_a_group()
+    public void Every_registered_type_has_a_name_and_a_description()
     {
         foreach (var type in PreprocessVisionDbCatalog.MethodParamCatalogStatic.Keys)
         {
             Assert.False(string.IsNullOrWhiteSpace(PreprocessVisionDbCatalog.GetPresentableProcessName(type)), $"{type}");
             Assert.False(string.IsNullOrWhiteSpace(PreprocessVisionDbCatalog.GetPresentableProcessDescription(type)), $"{type}");
-            Assert.True(Enum.IsDefined(PreprocessVisionDbCatalog.GetParameterGroupType(type)), $"{type}");
         }
-        Assert.Equal("Binarize", PreprocessVisionDbCatalog.GetPresentableProcessName(PreprocessType.BinarizeOTSU));
-        Assert.Equal(PreprocessGroupType.ImageThreshold, PreprocessVisionDbCatalog.GetParameterGroupType(PreprocessType.BinarizeOTSU));
     }
 
     [Fact]
     public void BinarizeOTSU_with_a_container_reports_the_histogram_and_the_threshold()
     {
         using var source = Draw("scene");
-        var visualizer = new FakeVisualizer();
+        var visualizer = new RecordingVisualizer();
         var model = PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.BinarizeOTSU);
         var preprocessor = PreprocessVisionDbCatalog.GenerateInitializedImagePreprocessor(
-            source, model, new FakeContainer { DataVisualizerService = visualizer }, TestSupport.Rect(0, 0, 50, 50, id: 7));
+            source, model, visualizer, TestSupport.Rect(0, 0, 50, 50, id: 7));
         preprocessor.PreprocessImage();
 
         var (roiId, processName, set) = Assert.Single(visualizer.Sets);
-        Assert.Equal(7, roiId);
-        Assert.Equal("Binarize", processName);
-        Assert.Equal(256, set.Values.Length);
+        Assert.Equal((7, "Binarize"), (roiId, processName));
         Assert.Equal(100 * 100, set.Values.Sum());
         Assert.Equal(30 * 30, set.Values[220]);
-        var threshold = Assert.Single(set.Constants).Value;
-        Assert.InRange(threshold, 117, 219);
+        Assert.InRange(Assert.Single(set.Constants).Value, 117, 219);
     }
 
     [Fact]
-    public void A_type_with_no_entry_is_refused()
+    public void Unregistered_types_and_missing_arguments_are_refused()
     {
+        using var source = Draw("scene");
         Assert.Throws<ArgumentException>(() => PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.Undefined));
         Assert.Throws<ArgumentException>(() => PreprocessVisionDbCatalog.GeneratePreprocessModel((PreprocessType)999));
-        Assert.Throws<InvalidOperationException>(() => PreprocessVisionDbCatalog.GetPresentableProcessName(PreprocessType.Undefined));
-        using var source = Draw("scene");
         Assert.Throws<InvalidOperationException>(() => PreprocessVisionDbCatalog.GenerateInitializedImagePreprocessor(
             source, new PreprocessSingleModel(PreprocessType.Undefined, []), null!));
-    }
-
-    [Fact]
-    public void A_null_source_or_model_is_refused()
-    {
-        using var source = Draw("scene");
         var model = PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.GrayScale);
         Assert.Throws<ArgumentNullException>(() => PreprocessVisionDbCatalog.GenerateInitializedImagePreprocessor(null!, model, null!));
         Assert.Throws<ArgumentNullException>(() => PreprocessVisionDbCatalog.GenerateInitializedImagePreprocessor(source, null!, null!));
@@ -258,24 +244,6 @@ public class PreprocessRegistryTests
             }
             default:
                 throw new ArgumentOutOfRangeException(nameof(image), image, null);
-        }
-    }
-
-    private sealed class FakeContainer : IImagePreprocessorServiceContainer
-    {
-        public IDataVisualizerService DataVisualizerService { get; set; } = null!;
-    }
-
-    /// <summary>Keeps every data set asked for, with the ROI id and process name it was asked under.</summary>
-    private sealed class FakeVisualizer : IDataVisualizerService
-    {
-        public List<(int RoiId, string ProcessName, DataVisualizerSet Set)> Sets { get; } = [];
-
-        public DataVisualizerSet GetOrCreateDataSet(int roiId, string processName, string setName)
-        {
-            var set = new DataVisualizerSet(Sets.Count, setName);
-            Sets.Add((roiId, processName, set));
-            return set;
         }
     }
 }

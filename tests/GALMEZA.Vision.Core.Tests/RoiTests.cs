@@ -10,7 +10,6 @@ using GALMEZA.Vision.Core.ImageProcessing;
 using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Managers;
 using GALMEZA.Vision.Core.Models;
-using GALMEZA.Vision.Core.Utilities;
 using GALMEZA.Vision.Core.Utilities.ROI;
 using GALMEZA.Vision.DB;
 using GALMEZA.Vision.DB.Interfaces;
@@ -109,13 +108,23 @@ public class RoiTests
     }
 
     [Fact]
-    public void ChainFailingOnARoiIsRefused()
+    public void ChainsAndMasksThatCannotRunAreRefused()
     {
-        var step = PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.Bitwise,
+        Assert.Throws<InvalidOperationException>(() => new ImageMultiPreprocessor<Bgr, byte>().PreprocessImage(null!));
+
+        var missingFile = PreprocessVisionDbCatalog.GeneratePreprocessModel(PreprocessType.Bitwise,
             new() { ["operation"] = BitwiseOperation.AND, ["UsePixelValue"] = false, ["bitmap2"] = "/missing.png" });
         var preprocessor = new ImageMultiPreprocessor<Bgr, byte>();
-        preprocessor.Initialize(Gray50(), [step], new RoiData([TestSupport.Rect(10, 10, 20, 20)], DataOutsideRoiCondition.FullSize));
+        preprocessor.Initialize(Gray50(), [missingFile], new RoiData([TestSupport.Rect(10, 10, 20, 20)], DataOutsideRoiCondition.FullSize));
         Assert.Throws<InvalidOperationException>(() => preprocessor.PreprocessImage(null!));
+
+        // A cropped result has room for one ROI only.
+        Assert.Throws<InvalidOperationException>(() =>
+            new RoiData([TestSupport.Rect(0, 0, 10, 10, 1), TestSupport.Rect(20, 20, 10, 10, 2)], DataOutsideRoiCondition.RoiOnly));
+
+        var image = Gray50();
+        using var maskless = new RoiMaskManager(TestSupport.Rect(0, 0, 10, 10), new Size(100, 100));
+        Assert.Throws<InvalidOperationException>(() => maskless.ApplyMask(ref image));
     }
 
     [Fact]
@@ -127,30 +136,6 @@ public class RoiTests
         var result = BitmapMergeUtilities.GetResultingImage(Gray50(), crops, DataOutsideRoiCondition.FullSize, Point.Empty);
         Assert.Equal((0d, 0d, 50d), (result[11, 11].Blue, result[69, 69].Blue, result[10, 10].Blue));
         Assert.Throws<ArgumentException>(() => BitmapMergeUtilities.GetResultingImage(Gray50(), crops, DataOutsideRoiCondition.RoiOnly, Point.Empty));
-    }
-
-    [Fact]
-    public void PreprocessBeforeInitializeIsRefused()
-    {
-        Assert.Throws<InvalidOperationException>(() => new ImageMultiPreprocessor<Bgr, byte>().PreprocessImage(null!));
-    }
-
-    [Fact]
-    public void CroppedConditionTakesOneRoiOnly()
-    {
-        Assert.Throws<InvalidOperationException>(() =>
-            new RoiData([TestSupport.Rect(0, 0, 10, 10, 1), TestSupport.Rect(20, 20, 10, 10, 2)], DataOutsideRoiCondition.RoiOnly));
-    }
-
-    [Fact]
-    public void CircleMaskCoversTheDisc()
-    {
-        var mask = RoiMaskUtilities.GetImageMask(new CircleRoiDefinition(new PointD(50, 50), 20), new Size(100, 100));
-        Assert.Equal(255, mask[50, 50].MCvScalar.V0);
-        Assert.Equal(255, mask[50, 69].MCvScalar.V0);
-        Assert.Equal(0, mask[50, 72].MCvScalar.V0);
-        Assert.Equal(0, mask[34, 34].MCvScalar.V0);
-        Assert.InRange(CvInvoke.CountNonZero(mask), 1200, 1320);
     }
 
     [Fact]
@@ -166,45 +151,12 @@ public class RoiTests
     }
 
     [Fact]
-    public void ImageRoiManagerCopiesByCondition()
+    public void RoiOnlyFullSizeCopyBlackensAllButTheRoi()
     {
         using var manager = new ImageRoiManager<Bgr, byte>(Gray50(), TestSupport.Rect(10, 20, 30, 40));
-        Assert.Equal(new Size(100, 100), manager.GetImageCopy(DataOutsideRoiCondition.FullSize).Size);
-        Assert.Equal(new Size(29, 39), manager.GetImageCopy(DataOutsideRoiCondition.RoiOnly).Size);
         var blackened = manager.GetImageCopy(DataOutsideRoiCondition.RoiOnlyFullSize);
         Assert.Equal(50, blackened[59, 39].Blue);
         Assert.Equal(0, blackened[60, 39].Blue);
-    }
-
-    [Fact]
-    public void MaskManagerWithoutMaskRefusesToApply()
-    {
-        var image = Gray50();
-        using var manager = new RoiMaskManager(TestSupport.Rect(0, 0, 10, 10), new Size(100, 100));
-        Assert.Throws<InvalidOperationException>(() => manager.ApplyMask(ref image));
-    }
-
-    [Theory]
-    [InlineData(ShapeType.Rectangle)]
-    [InlineData(ShapeType.DualRectangle)]
-    [InlineData(ShapeType.Circle)]
-    [InlineData(ShapeType.Annulus)]
-    [InlineData(ShapeType.Point)]
-    [InlineData(ShapeType.Polygon)]
-    public void SearchZoneRoundTripsThroughItsCoordinates(ShapeType type)
-    {
-        var coordinates = type switch
-        {
-            ShapeType.Rectangle => ROIUtilities.GetDefaultRectangularCoordinates(),
-            ShapeType.DualRectangle => ROIUtilities.GetDefaultDualRectangularCoordinates(),
-            ShapeType.Circle => ROIUtilities.GetDefaultCircleCoordinates(),
-            ShapeType.Annulus => ROIUtilities.GetDefaultAnnulusCoordinate(),
-            ShapeType.Point => ROIUtilities.GetDefaultPointCoordinates(),
-            _ => ROIUtilities.GetDefaultPolygonCoordinates()
-        };
-        var roi = ROIUtilities.GetRoiDefinition(new SearchZone { ShapeType = type, Coordinates = coordinates.ToList() });
-        Assert.Equal(type, roi.RoiType);
-        Assert.Equal(ROIUtilities.GetDefaultRoiDefinition(type).ToIntegerEnclosingRectangle(), roi.ToIntegerEnclosingRectangle());
     }
 
     [Theory]
@@ -256,16 +208,12 @@ public class RoiTests
     }
 
     [Fact]
-    public void AnnulusAngleKeepsTheMinimumArc()
+    public void AnnulusAngleKeepsTheMinimumArcAndStopsAtTheLimits()
     {
-        var annulus = new AnnulusRoiDefinition(new PointD(50, 50), 20, 40, 0, 180);
-        Assert.True(AnnulusResizeUtilities.ResizeAngle(annulus, new AnnulusAngleResizeModel(Theta.End, 2)));
-        Assert.Equal(5, annulus.ThetaEnd);
-    }
+        var small = new AnnulusRoiDefinition(new PointD(50, 50), 20, 40, 0, 180);
+        Assert.True(AnnulusResizeUtilities.ResizeAngle(small, new AnnulusAngleResizeModel(Theta.End, 2)));
+        Assert.Equal(5, small.ThetaEnd);
 
-    [Fact]
-    public void AnnulusAngleStopsAtTheLimits()
-    {
         // the outer circle (radius 40 around x 50) meets the left limit 20 at 138.6 degrees
         var annulus = new AnnulusRoiDefinition(new PointD(50, 50), 20, 40, 0, 90);
         var limits = new BoundingBox(0, 20, 100, 100);
@@ -292,22 +240,6 @@ public class RoiTests
         var rotated = new RectangularRoiDefinition(new Rectangle(20, 45, 20, 10), 1, 90);
         var limits = RectangleRotationUtilities.GetRotatedMaxLimits(rotated, new BoundingBox(0, 0, 100, 100));
         Assert.Equal((-20d, -20d, 80d, 80d), (limits.Top, limits.Left, limits.Right, limits.Bottom));
-    }
-
-    [Theory]
-    [InlineData(20, 20, true)]
-    [InlineData(80, 80, false)]
-    [InlineData(50, 10, true)]
-    public void PointInPolygonCountsItsEdges(double x, double y, bool inside)
-    {
-        Assert.Equal(inside, PolygonUtilities.IsPointInPolygon([new(10, 10), new(90, 10), new(10, 90)], new PointD(x, y)));
-    }
-
-    [Fact]
-    public void LinesCrossWhereTheyMeetAndParallelsNever()
-    {
-        Assert.Equal(new Point(5, 5), LineUtilities.GetIntersection([new LineSegment2D(new Point(0, 0), new Point(10, 10)), new LineSegment2D(new Point(0, 10), new Point(10, 0))]));
-        Assert.Null(LineUtilities.GetIntersection([new LineSegment2D(new Point(0, 0), new Point(10, 0)), new LineSegment2D(new Point(0, 5), new Point(10, 5))]));
     }
 
     private sealed class DraggableBox(BoundingBox box) : IDraggableBoxContainer

@@ -9,20 +9,14 @@ public static class ParsingExtensions
 {
     /// <summary>
     /// Converts the text to <typeparamref name="T"/> in invariant culture. Enum values are read from their name or
-    /// their number; a value that is not a member of the enum throws, as does text that does not fit the type.
+    /// their number; text that does not fit the type throws.
     /// </summary>
     public static T Parse<T>(this string value)
     {
         Type type = typeof(T);
         if (type.IsEnum)
         {
-            object enumValue = Enum.Parse(type, value);
-            if (!Enum.IsDefined(type, enumValue))
-            {
-                throw new ArgumentException($"\"{value}\" is not a value of {type.Name}.", nameof(value));
-            }
-
-            return (T)enumValue;
+            return (T)Enum.Parse(type, value);
         }
 
         return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -28,16 +28,11 @@ public static partial class GeometryUtilities
 
     /// <summary>
     /// Returns the point where the lines through the first two segments cross, rounded to whole pixels, or null
-    /// when the lines are parallel (or fewer than two segments are given).
+    /// when the lines are parallel.
     /// </summary>
     public static Point? GetIntersection(IEnumerable<ILineSegment> lines)
     {
-        List<ILineSegment> segments = lines.Take(2).ToList();
-        if (segments.Count < 2)
-        {
-            return null;
-        }
-
+        ILineSegment[] segments = lines.ToArray();
         ILineSegment a = segments[0];
         ILineSegment b = segments[1];
         double dxA = a.P2.X - a.P1.X, dyA = a.P2.Y - a.P1.Y;

@@ -40,7 +40,6 @@ public static class ImageDistortionMeasurement
         /// </summary>
         public static RectangleDistortionAngles FromDistortionPoints(RectangleDistortionGridPoints grid)
         {
-            ArgumentNullException.ThrowIfNull(grid);
             PointF At(int r, int c) => grid.P[(Math.Clamp(r, 0, 2) * 3) + Math.Clamp(c, 0, 2)];
             return new([.. Enumerable.Range(0, 9).Select(i => (r: i / 3, c: i % 3)).Select(p => GetSquarenessError(
                 At(p.r, p.c - 1), At(p.r, p.c + 1), At(p.r - 1, p.c), At(p.r + 1, p.c)))]);

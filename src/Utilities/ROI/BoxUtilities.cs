@@ -36,7 +36,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             return new BoundingBox(limitsWithoutMargin, -MinMargin);
         }
 
-        public static BoundingBox GetSelfLimitsWithMargin(IBox box, double margin)
+        public static BoundingBox GetSelfLimitsWithMargin(this IBox box, double margin)
         {
             return new BoundingBox(box.Bottom, box.Right, box.Left, box.Top, margin);
         }

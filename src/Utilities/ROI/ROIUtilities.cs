@@ -309,7 +309,7 @@ public static class ROIUtilities
     }
 
     [SupportedOSPlatform("windows")]
-    public static Point GetRoiOffset(IRoiDefinition roi)
+    public static Point GetRoiOffset(this IRoiDefinition roi)
     {
         Point roiOffset = roi.ToIntegerEnclosingRectangle().Location;
         // Shifts the enclosing rectangle's location by one pixel on each axis. For example, (10,

@@ -1,5 +1,4 @@
 // A replacement for Emgu.CV built on OpenCvSharp.
-using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using Emgu.Util;
 
@@ -33,9 +32,7 @@ public class BFMatcher : DisposableObject
     {
         using var query = queryDescriptors.GetInputArray().GetMat()!;
         using var maskMat = mask?.GetInputArray().GetMat();
-        OpenCvSharp.DMatch[][] found = _matcher.KnnMatch(query, k, maskMat is null ? null : [maskMat]);
-        matches.Clear();
-        matches.Push(found.Select(row => row.Select(d => new MDMatch { QueryIdx = d.QueryIdx, TrainIdx = d.TrainIdx, Distance = d.Distance }).ToArray()).ToArray());
+        matches.CvMatches = _matcher.KnnMatch(query, k, maskMat is null ? null : [maskMat]);
     }
 
     /// <inheritdoc/>

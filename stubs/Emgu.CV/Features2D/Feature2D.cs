@@ -1,6 +1,4 @@
 // A replacement for Emgu.CV built on OpenCvSharp.
-using System.Drawing;
-using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using Emgu.Util;
 
@@ -30,8 +28,7 @@ public abstract class Feature2D : DisposableObject
         if (useProvidedKeyPoints)
             throw new NotSupportedException("OpenCvSharp cannot compute descriptors of given keypoints here.");
         CvFeature2D.DetectAndCompute(image.GetInputArray(), mask?.GetInputArray(), out OpenCvSharp.KeyPoint[] found, descriptors.GetOutputArray());
-        keyPoints.Clear();
-        keyPoints.Push(found.Select(k => new MKeyPoint { Point = new PointF(k.Pt.X, k.Pt.Y), Size = k.Size, Angle = k.Angle }).ToArray());
+        keyPoints.CvKeyPoints = found;
     }
 
     /// <inheritdoc/>

@@ -1,5 +1,4 @@
 // A replacement for Emgu.CV built on OpenCvSharp.
-using Emgu.CV.Structure;
 using Emgu.CV.Util;
 
 namespace Emgu.CV.Features2D;
@@ -16,7 +15,7 @@ public static class Features2DToolbox
     /// </summary>
     public static void VoteForUniqueness(VectorOfVectorOfDMatch matches, double uniquenessThreshold, Mat mask)
     {
-        MDMatch[][] rows = matches.ToArrayOfArray();
+        OpenCvSharp.DMatch[][] rows = matches.CvMatches;
         for (int i = 0; i < rows.Length; i++)
         {
             if (rows[i].Length == 0 || rows[i].Length > 1 && rows[i][0].Distance > uniquenessThreshold * rows[i][1].Distance)
@@ -32,9 +31,9 @@ public static class Features2DToolbox
     public static int VoteForSizeAndOrientation(VectorOfKeyPoint modelKeyPoints, VectorOfKeyPoint observedKeyPoints,
         VectorOfVectorOfDMatch matches, Mat mask, double scaleIncrement, int rotationBins)
     {
-        MKeyPoint[] model = modelKeyPoints.ToArray();
-        MKeyPoint[] observed = observedKeyPoints.ToArray();
-        MDMatch[][] rows = matches.ToArrayOfArray();
+        OpenCvSharp.KeyPoint[] model = modelKeyPoints.CvKeyPoints;
+        OpenCvSharp.KeyPoint[] observed = observedKeyPoints.CvKeyPoints;
+        OpenCvSharp.DMatch[][] rows = matches.CvMatches;
         int[] kept = KeptRows(mask, rows.Length);
         if (kept.Length == 0)
             return 0;
@@ -67,15 +66,15 @@ public static class Features2DToolbox
     public static Mat GetHomographyMatrixFromMatchedFeatures(VectorOfKeyPoint model, VectorOfKeyPoint observed,
         VectorOfVectorOfDMatch matches, Mat mask, double ransacReprojThreshold)
     {
-        MKeyPoint[] modelPoints = model.ToArray();
-        MKeyPoint[] observedPoints = observed.ToArray();
-        MDMatch[][] rows = matches.ToArrayOfArray();
+        OpenCvSharp.KeyPoint[] modelPoints = model.CvKeyPoints;
+        OpenCvSharp.KeyPoint[] observedPoints = observed.CvKeyPoints;
+        OpenCvSharp.DMatch[][] rows = matches.CvMatches;
         int[] kept = KeptRows(mask, rows.Length);
         if (kept.Length < 4)
             return null;
 
-        var source = kept.Select(i => modelPoints[rows[i][0].TrainIdx].Point).Select(p => new OpenCvSharp.Point2d(p.X, p.Y));
-        var destination = kept.Select(i => observedPoints[rows[i][0].QueryIdx].Point).Select(p => new OpenCvSharp.Point2d(p.X, p.Y));
+        var source = kept.Select(i => modelPoints[rows[i][0].TrainIdx].Pt).Select(p => new OpenCvSharp.Point2d(p.X, p.Y));
+        var destination = kept.Select(i => observedPoints[rows[i][0].QueryIdx].Pt).Select(p => new OpenCvSharp.Point2d(p.X, p.Y));
         OpenCvSharp.Mat homography = OpenCvSharp.Cv2.FindHomography(source, destination, OpenCvSharp.HomographyMethods.Ransac, ransacReprojThreshold);
         if (homography.Empty())
         {

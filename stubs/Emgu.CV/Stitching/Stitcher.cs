@@ -54,13 +54,12 @@ public class Stitcher : DisposableObject
     /// Meant to choose the projection surface. OpenCvSharp offers no way to set it, so the default of the mode
     /// stays (spherical for <see cref="Mode.Panorama"/>).
     /// </summary>
-    public void SetWarper(WarperCreator warperCreator)
+    public void SetWarper(SphericalWarper warper)
     {
     }
 
-    /// <summary>Stitches the images of a <see cref="VectorOfMat"/> into <paramref name="pano"/>.</summary>
-    public Status Stitch(IInputArray images, IOutputArray pano)
-        => (Status)_stitcher.Stitch(((VectorOfMat)images).CvMats, pano.GetOutputArray());
+    /// <summary>Stitches the images into <paramref name="pano"/>.</summary>
+    public Status Stitch(VectorOfMat images, IOutputArray pano) => (Status)_stitcher.Stitch(images.CvMats, pano.GetOutputArray());
 
     /// <inheritdoc/>
     protected override void DisposeObject() => _stitcher.Dispose();

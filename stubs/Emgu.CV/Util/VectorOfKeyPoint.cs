@@ -1,29 +1,21 @@
 // A replacement for Emgu.CV built on OpenCvSharp.
-using Emgu.CV.Structure;
 using Emgu.Util;
 
 namespace Emgu.CV.Util;
 
 /// <summary>
-/// A vector of keypoints (OpenCV's std::vector&lt;cv::KeyPoint&gt;), held as a list; the detectors convert to and from
-/// OpenCvSharp's keypoints.
+/// A vector of keypoints (OpenCV's std::vector&lt;cv::KeyPoint&gt;), held as OpenCvSharp keypoints.
 /// </summary>
 public class VectorOfKeyPoint : DisposableObject
 {
-    private readonly List<MKeyPoint> _keyPoints = [];
+    /// <summary>The keypoints, as a detector found them.</summary>
+    internal OpenCvSharp.KeyPoint[] CvKeyPoints { get; set; } = [];
 
     /// <summary>Number of keypoints.</summary>
-    public int Size => _keyPoints.Count;
-
-    /// <summary>Removes all keypoints.</summary>
-    public void Clear() => _keyPoints.Clear();
-
-    /// <summary>Appends <paramref name="values"/>.</summary>
-    public void Push(MKeyPoint[] values) => _keyPoints.AddRange(values);
-
-    /// <summary>Copies the keypoints into an array.</summary>
-    public MKeyPoint[] ToArray() => [.. _keyPoints];
+    public int Size => CvKeyPoints.Length;
 
     /// <inheritdoc/>
-    protected override void DisposeObject() => _keyPoints.Clear();
+    protected override void DisposeObject()
+    {
+    }
 }

@@ -25,25 +25,11 @@ public class VectorOfMat : DisposableObject, IInputArrayOfArrays, IOutputArrayOf
     /// <summary>Appends a Mat (sharing its data).</summary>
     public void Push(Mat value) => CvMats.Add(new OpenCvSharp.Mat(value.CvMat, new OpenCvSharp.Rect(0, 0, value.Cols, value.Rows)));
 
-    /// <summary>Appends a Mat (sharing its data); lets a collection expression fill the vector.</summary>
-    public void Add(Mat value) => Push(value);
-
-    /// <inheritdoc/>
+    /// <summary>Enumerates Mats sharing the data of the elements (lets <c>[]</c> create an empty vector).</summary>
     public IEnumerator<Mat> GetEnumerator() => Enumerable.Range(0, CvMats.Count).Select(i => this[i]).GetEnumerator();
 
     /// <inheritdoc/>
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-    /// <summary>
-    /// Not available: OpenCvSharp 4.13 cannot pass a list of Mats as one InputArray (the native vector it builds is
-    /// already freed). Functions taking this vector use <see cref="CvMats"/> with OpenCvSharp's list overloads.
-    /// </summary>
-    public OpenCvSharp.InputArray GetInputArray() => throw new NotSupportedException("OpenCvSharp cannot pass a vector of arrays as one InputArray.");
-
-    /// <summary>
-    /// Not available, as <see cref="GetInputArray"/>: functions writing this vector fill <see cref="CvMats"/>.
-    /// </summary>
-    public OpenCvSharp.OutputArray GetOutputArray() => throw new NotSupportedException("OpenCvSharp cannot pass a vector of arrays as one OutputArray.");
 
     /// <inheritdoc/>
     protected override void DisposeObject() => CvMats.ForEach(m => m.Dispose());

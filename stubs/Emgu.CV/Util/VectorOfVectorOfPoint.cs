@@ -31,17 +31,6 @@ public class VectorOfVectorOfPoint : DisposableObject, IInputArrayOfArrays, IOut
     /// <summary>Gets the point vector at <paramref name="index"/> (it shares this vector's data; OpenCV may write into it).</summary>
     public VectorOfPoint this[int index] => new(CvMats[index], false);
 
-    /// <summary>
-    /// Not available: OpenCvSharp 4.13 cannot pass a list of Mats as one InputArray (the native vector it builds is
-    /// already freed). Functions taking this vector use <see cref="CvMats"/> with OpenCvSharp's list overloads.
-    /// </summary>
-    public OpenCvSharp.InputArray GetInputArray() => throw new NotSupportedException("OpenCvSharp cannot pass a vector of arrays as one InputArray.");
-
-    /// <summary>
-    /// Not available, as <see cref="GetInputArray"/>: functions writing this vector fill <see cref="CvMats"/>.
-    /// </summary>
-    public OpenCvSharp.OutputArray GetOutputArray() => throw new NotSupportedException("OpenCvSharp cannot pass a vector of arrays as one OutputArray.");
-
     /// <inheritdoc/>
     protected override void DisposeObject() => CvMats.ForEach(m => m.Dispose());
 }

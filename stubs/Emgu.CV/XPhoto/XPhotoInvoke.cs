@@ -12,6 +12,6 @@ public static class XPhotoInvoke
     /// Removes Gaussian noise of standard deviation <paramref name="sigma"/> from a gray or colour image by
     /// thresholding the DCT coefficients of overlapping <paramref name="psize"/> x <paramref name="psize"/> patches.
     /// </summary>
-    public static void DctDenoising(Mat src, Mat dst, double sigma, int psize = 16)
+    public static void DctDenoising(Mat src, Mat dst, double sigma, int psize)
         => CvXPhoto.DctDenoising(src.CvMat, dst.CvMat, sigma, psize);
 }

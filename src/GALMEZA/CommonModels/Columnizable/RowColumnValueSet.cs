@@ -21,9 +21,6 @@ public class RowColumnValueSet
     /// <summary>Cells of the row, in column order.</summary>
     public IReadOnlyList<RowColumnValue> Values { get; }
 
-    /// <summary>Whether the row belongs to a numbered object.</summary>
-    public bool IsIndexable => Index.HasValue;
-
     /// <summary>
     /// Creates the row of a numbered object.
     /// </summary>

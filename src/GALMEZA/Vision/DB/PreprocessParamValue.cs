@@ -24,11 +24,6 @@ public class PreprocessParamValue : ICloneable
     public Preprocess Preprocess { get; set; }
 
     /// <summary>
-    /// Creates an empty value.
-    /// </summary>
-    public PreprocessParamValue() { }
-
-    /// <summary>
     /// Creates a value for a parameter of a preprocess (both keys may be 0 for a value not yet
     /// stored, its navigations then tell the links).
     /// </summary>

@@ -3,10 +3,14 @@ using GALMEZA.CommonModels.Parameter;
 namespace GALMEZA.Vision.DB;
 
 /// <summary>
-/// A parameter definition of a preprocess method.
+/// A parameter definition of a preprocess method, stored in the database. Its default, minimum,
+/// maximum and ignored values are held as their stored text.
 /// </summary>
-public class PreprocessParameter : MethodParameterBase
+public class PreprocessParameter : ParameterBase
 {
+    /// <summary>Key.</summary>
+    public int Id { get; set; }
+
     /// <summary>Key of the method the parameter belongs to.</summary>
     public int PreprocessMethodId { get; set; }
 
@@ -16,12 +20,20 @@ public class PreprocessParameter : MethodParameterBase
     /// <summary>
     /// Creates an empty parameter, filled by Entity Framework when it is loaded.
     /// </summary>
-    private PreprocessParameter() { }
+    private PreprocessParameter() : base(null, default, null) { }
 
     /// <summary>
     /// Creates the stored form of a catalog parameter for a preprocess method.
     /// </summary>
-    public PreprocessParameter(ParameterBase parameter, int preprocessMethodId) : base(parameter)
+    public PreprocessParameter(ParameterBase parameter, int preprocessMethodId)
+        : base(parameter.Name, parameter.DataType,
+            ConvertParamValueToString(parameter.DefaultValue, parameter.DataType),
+            ConvertParamValueToString(parameter.MinValue, parameter.DataType),
+            ConvertParamValueToString(parameter.MaxValue, parameter.DataType),
+            parameter.ParityType, parameter.CanBeModified, parameter.EnumType, parameter.MustBeUnique,
+            parameter.HasDynamicRange, ConvertParamValueToString(parameter.IgnoredValue, parameter.DataType),
+            parameter.Position, parameter.SpecialCategory, parameter.HideInPreview, parameter.IsRequired,
+            parameter.CanBeNull, parameter.ShowUnits, parameter.Units)
     {
         PreprocessMethodId = preprocessMethodId;
     }

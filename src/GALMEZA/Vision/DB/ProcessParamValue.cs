@@ -17,12 +17,6 @@ public class ProcessParamValue
     /// </summary>
     public int? VstepResultId { get; set; }
 
-    /// <summary>Key of the parameter definition.</summary>
-    public int ProcessParameterId { get; set; }
-
-    /// <summary>The parameter definition.</summary>
-    public ProcessParameter ProcessParameter { get; set; }
-
     /// <summary>Key of the step the value belongs to.</summary>
     public int VstepId { get; set; }
 }

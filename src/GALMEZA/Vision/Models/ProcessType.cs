@@ -1,8 +1,7 @@
 namespace GALMEZA.Vision.Models;
 
 /// <summary>
-/// Inspection operations that a process method can run. The value is stored in the database
-/// (ProcessMethod.Type), so existing members keep their numbers.
+/// Inspection operations that a process method can run.
 /// </summary>
 public enum ProcessType
 {
@@ -22,16 +21,13 @@ public enum ProcessType
     ORBFeatureMatch,
     SIFTFeatureMatch,
     AKAZEFeatureMatch,
-    AreaIncrementDetection,
     BrightnessRejection,
     ColorRejection,
     EdgeAngle,
     EdgeCount,
-    EdgePitch,
     EdgePosition,
     EdgeWidth,
     EdgeWidthCenterDistance,
     RectangleDistortion,
-    ScaledTemplateMatch,
     VerticalDisparity
 }

@@ -53,7 +53,7 @@ public class RectangleDistortionProcessor : RoiSeparableImageProcessorBase<Recta
             Vision.Core.Processing.Distortion.RectangleDistortionCalculator.Process(inputMat, byteThreshold);
 
         // Shares pixel data with output rather than copying it.
-        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: false);
+        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: true);
 
         // The worst angle is the single value checked against the configured maximum.
         double maxDistortionAngle = angles.GetMaxValue();

@@ -47,8 +47,8 @@ public class VerticalDisparityProcessor : RoiSeparableImageProcessorBase<Vertica
         // Objects are registered against the ROI so their coordinates relate to that region.
         visionObjectSet.RegisterRange(GenerateVisionObjects(result), roiModel.Roi);
         
-        // copyData false shares the pixel buffer with output instead of copying it.
-        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: false);
+        // tryShareData true shares the pixel buffer with output instead of copying it.
+        Emgu.CV.Image<Bgr, byte> outputImage = output.ToImage<Bgr, byte>(tryShareData: true);
         string details = GetDetails(result, parameters.MaxAllowedDisparityMilliradians);
         
         // The result is in range when the disparity lies between zero and the configured maximum

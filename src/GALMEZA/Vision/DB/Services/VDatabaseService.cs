@@ -1,5 +1,4 @@
 using GALMEZA.CommonModels.Parameter;
-using GALMEZA.Vision.Models;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
@@ -8,7 +7,7 @@ namespace GALMEZA.Vision.DB.Services;
 
 /// <summary>
 /// The vision database (SQLite): models, processes, steps, search zones and the catalogue of
-/// preprocess and process methods with their parameters and values. The schema is created on
+/// preprocess methods with their parameters and values. The schema is created on
 /// first use.
 /// </summary>
 public class VDatabaseService : DbContext
@@ -23,12 +22,6 @@ public class VDatabaseService : DbContext
 
     /// <summary>Preprocess methods of the catalogue.</summary>
     public DbSet<PreprocessMethod> PreprocessMethods { get; set; }
-
-    /// <summary>Process methods of the catalogue.</summary>
-    public DbSet<ProcessMethod> ProcessMethods { get; set; }
-
-    /// <summary>Parameter definitions of the process methods.</summary>
-    public DbSet<ProcessParameter> ProcessParameters { get; set; }
 
     /// <summary>
     /// Opens the database at <see cref="ConnectionString"/>, creating it when it does not exist.
@@ -50,14 +43,11 @@ public class VDatabaseService : DbContext
         // The catalog fields of a stored parameter are read-only properties of ParameterBase, so
         // they are mapped explicitly (through their backing fields). Its object values hold text.
         var textConverter = new ValueConverter<object, string>(v => (string)v, s => s);
-        foreach (var parameterType in new[] { typeof(PreprocessParameter), typeof(ProcessParameter) })
+        var entity = modelBuilder.Entity<PreprocessParameter>();
+        foreach (var property in typeof(ParameterBase).GetProperties().Where(p => p.PropertyType != typeof(Type)))
         {
-            var entity = modelBuilder.Entity(parameterType);
-            foreach (var property in typeof(ParameterBase).GetProperties().Where(p => p.PropertyType != typeof(Type)))
-            {
-                var propertyBuilder = entity.Property(property.Name);
-                if (property.PropertyType == typeof(object)) propertyBuilder.HasConversion(textConverter);
-            }
+            var propertyBuilder = entity.Property(property.Name);
+            if (property.PropertyType == typeof(object)) propertyBuilder.HasConversion(textConverter);
         }
     }
 
@@ -81,21 +71,8 @@ public class VDatabaseService : DbContext
     }
 
     /// <summary>
-    /// Adds a new process method of the given type with the stored form of the given catalog
-    /// parameters. It is written by the next SaveChanges.
-    /// </summary>
-    public void CreateProcessMethod(ProcessType type, List<ParameterBase> parameters)
-    {
-        ProcessMethods.Add(new ProcessMethod
-        {
-            Type = type,
-            ProcessParameters = parameters.Select(p => new ProcessParameter(p, 0)).ToList<ProcessParameter>()
-        });
-    }
-
-    /// <summary>
     /// Gives every stored preprocess of the method a value (the parameter's initial value) for each
-    /// of the given parameters that it has no value for yet.
+    /// of the given parameters that it has no value for yet. They are written by the next SaveChanges.
     /// </summary>
     public void EnsurePreprocessParamValues(PreprocessMethod method, List<PreprocessParameter> parameters)
     {
@@ -105,24 +82,13 @@ public class VDatabaseService : DbContext
             Entry(preprocess).Collection(p => p.PreprocessParamValues).Load();
             foreach (var parameter in parameters.Where(pp => !preprocess.PreprocessParamValues.Any(v => v.PreprocessParameterId == pp.Id)))
             {
-                AddPreprocessParamValue(preprocess, parameter);
+                preprocess.PreprocessParamValues.Add(new PreprocessParamValue(parameter.Id, preprocess.Id, ParameterBase.GetParameterInitialValue(parameter))
+                {
+                    PreprocessParameter = parameter,
+                    Preprocess = preprocess
+                });
             }
         }
-    }
-
-    /// <summary>
-    /// Adds to a (tracked) preprocess a value for the given parameter, set to the parameter's
-    /// initial value. It is written by the next SaveChanges.
-    /// </summary>
-    public PreprocessParamValue AddPreprocessParamValue(Preprocess preprocess, PreprocessParameter parameter)
-    {
-        var value = new PreprocessParamValue(parameter.Id, preprocess.Id, ParameterBase.GetParameterInitialValue(parameter))
-        {
-            PreprocessParameter = parameter,
-            Preprocess = preprocess
-        };
-        preprocess.PreprocessParamValues.Add(value);
-        return value;
     }
 
     /// <summary>
