@@ -69,10 +69,13 @@ public class EdgeTests
     [Fact]
     public void EdgePosition_ScannedRightToLeft_TakesTheLastEdge()
     {
-        var result = Inspect(ProcessType.EdgePosition, Bars((40, 30), (100, 20)),
-            new() { ["scanDirection"] = EdgeScanDirection.RightToLeft }, null, null, Scan);
+        var result = Inspect(ProcessType.EdgePosition, Bars((40, 30), (100, 20)), new()
+        {
+            ["scanDirection"] = EdgeScanDirection.RightToLeft, ["minPosition"] = 35.0, ["maxPosition"] = 45.0
+        }, null, null, Scan);
 
         Assert.Equal(120.0, Assert.IsType<ProcessRangeResult<double>>(result).Value);
+        Assert.False(result.Judge());
     }
 
     [Theory]

@@ -32,11 +32,14 @@ public class MatchingTests
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60)));
 
         var result = ImageProcessing.ImageProcessing.ProcessImage(model, null!);
+        var missed = ImageProcessing.ImageProcessing.ProcessImage(CreateProcessModel(ProcessType.TemplateMatch,
+            Filled(200, 200, Gray), null, reference, Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60))), null!);
 
         var range = Assert.IsType<ProcessRangeResult<double>>(result);
         Assert.True(range.Judge());
         Assert.Equal(80, range.Min);
         Assert.Equal(new Point(120, 110), Assert.Single(result.Objects).ShapeInfo.Center);
+        Assert.False(missed.Judge(), missed.Details);
     }
 
     [Fact]

@@ -159,6 +159,15 @@ public class MeasurementTests
     }
 
     [Fact]
+    public void UnDistort_WithZeroDistortion_LeavesTheImageUnchanged()
+    {
+        var board = Board(20, 10);
+        var calibration = new Calibration(400, 400, 100, 60, 0, 0, 0, 0, 0, null, null, null, 1, 1, 0, 0, false, false, null);
+
+        Assert.Equal(board.GetData(false), CameraCalibrationUtilities.UnDistort(board, calibration, calibration).GetData(false));
+    }
+
+    [Fact]
     public void GetCameraDoubleMatrix_MovesTheCalibrationToTheCurrentBinningAndOffset()
     {
         var calibration = new Calibration(1000, 800, 640, 480, 0, 0, 0, 0, 0, null, null, null, 1, 1, 100, 0, false, false, null);
