@@ -160,6 +160,29 @@ public class RoiTests
     }
 
     [Theory]
+    [InlineData(ShapeType.Rectangle)]
+    [InlineData(ShapeType.DualRectangle)]
+    [InlineData(ShapeType.Circle)]
+    [InlineData(ShapeType.Annulus)]
+    [InlineData(ShapeType.Point)]
+    [InlineData(ShapeType.Polygon)]
+    public void SearchZoneRoundTripsThroughItsCoordinates(ShapeType type)
+    {
+        var coordinates = type switch
+        {
+            ShapeType.Rectangle => ROIUtilities.GetDefaultRectangularCoordinates(),
+            ShapeType.DualRectangle => ROIUtilities.GetDefaultDualRectangularCoordinates(),
+            ShapeType.Circle => ROIUtilities.GetDefaultCircleCoordinates(),
+            ShapeType.Annulus => ROIUtilities.GetDefaultAnnulusCoordinate(),
+            ShapeType.Point => ROIUtilities.GetDefaultPointCoordinates(),
+            _ => ROIUtilities.GetDefaultPolygonCoordinates()
+        };
+        var roi = ROIUtilities.GetRoiDefinition(new SearchZone { ShapeType = type, Coordinates = coordinates.ToList() });
+        Assert.Equal(type, roi.RoiType);
+        Assert.Equal(ROIUtilities.GetDefaultRoiDefinition(type).ToIntegerEnclosingRectangle(), roi.ToIntegerEnclosingRectangle());
+    }
+
+    [Theory]
     [InlineData(ShapeType.Rectangle, 10, 20, 40, 30)]
     [InlineData(ShapeType.Circle, 15, 20, 30, 30)]
     public void DrawnPointsBecomeRoiCoordinates(ShapeType type, int x, int y, int width, int height)
