@@ -148,6 +148,10 @@ public class RoiTests
         Assert.Equal(0, mask[50, 50].MCvScalar.V0);
         Assert.Equal(0, mask[80, 50].MCvScalar.V0);
         Assert.Equal(0, mask[5, 50].MCvScalar.V0);
+
+        // a full ring covers its left and right sides too
+        var ring = RoiMaskUtilities.CreateAnnulusMask(new AnnulusRoiDefinition(new PointD(50, 50), 20, 40, 0, 360), new Size(100, 100));
+        Assert.Equal((255d, 255d), (ring[50, 15].MCvScalar.V0, ring[50, 85].MCvScalar.V0));
     }
 
     [Fact]

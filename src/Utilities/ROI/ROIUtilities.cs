@@ -230,7 +230,7 @@ public static class ROIUtilities
         // from the centre around the edge.
         if (arcDefinition.ArcDifference == 360)
         {
-            return new BoundingBox(arcDefinition.ToAnnulusEnclosingBox(true), 0).GetBoundingPoints();
+            return BoxUtilities.GetAllPoints(arcDefinition.ToAnnulusEnclosingBox(true));
         }
 
         return GetEnclosingPoints(arcDefinition, invertYAxis);

@@ -1,6 +1,7 @@
 using GALMEZA.CommonModels.Geometry;
 using GALMEZA.Extensions;
 using System;
+using GALMEZA.Vision.Core.Extensions;
 using GALMEZA.Vision.Core.Interfaces;
 using GALMEZA.Vision.Core.Models;
 using System.Linq;
@@ -184,7 +185,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             var child = resizeableBox.GetChildren()?.FirstOrDefault();
             if (child == default(IBox))
             {
-                return BoxUtilities.GetSelfLimitsWithMargin(resizeableBox, innerMargin);
+                return IBoxExtensions.GetSelfLimitsWithMargin(resizeableBox, innerMargin);
             }
 
             return GetLimitsWithMargin(child, innerMargin);
@@ -212,7 +213,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             {
                 // Without inner limits, as when squaring, the box's own limits with the normal
                 // minimum length keep it from collapsing.
-                innerLimits = BoxUtilities.GetSelfLimitsWithMargin(item, NormalMinLength);
+                innerLimits = IBoxExtensions.GetSelfLimitsWithMargin(item, NormalMinLength);
             }
 
             switch (type)
@@ -272,7 +273,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
 
             if (innerLimits == null)
             {
-                innerLimits = BoxUtilities.GetSelfLimitsWithMargin(item, NormalMinLength);
+                innerLimits = IBoxExtensions.GetSelfLimitsWithMargin(item, NormalMinLength);
             }
 
             switch (type)
