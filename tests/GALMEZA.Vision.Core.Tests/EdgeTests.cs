@@ -29,8 +29,10 @@ public class EdgeTests
         return mat;
     }
 
-    [Fact]
-    public void EdgeCount_CountsTheRisingEdgesOfThreeStripes()
+    [Theory]
+    [InlineData(5, true)]
+    [InlineData(2, false)]
+    public void EdgeCount_CountsTheRisingEdgesOfThreeStripes(int maxCount, bool pass)
     {
         var container = new RecordingVisualizer();
         var manager = new VisionObjectManager();
@@ -38,11 +40,11 @@ public class EdgeTests
         var result = Inspect(ProcessType.EdgeCount, Bars((40, 20), (100, 20), (160, 20)), new()
         {
             ["scanDirection"] = EdgeScanDirection.LeftToRight, ["edgeDirection"] = EdgeTransitionDirections.DarkToLight,
-            ["minEdgesCountRange"] = 1, ["maxEdgesCountRange"] = 5, ["drawEdges"] = true
+            ["minEdgesCountRange"] = 1, ["maxEdgesCountRange"] = maxCount, ["drawEdges"] = true
         }, manager, container, Scan);
 
         Assert.Equal(3, Assert.IsType<ProcessRangeResult<int>>(result).Value);
-        Assert.True(result.Judge());
+        Assert.Equal(pass, result.Judge());
         Assert.Equal([40.0, 100.0, 160.0],
             manager.GetRegisteredObjects(1).Select(o => ((EdgePositionInfo)o.ShapeInfo).Position));
         // The edge lines are drawn in the edge colour (200, 0, 0) at the edges' image positions.
@@ -118,8 +120,10 @@ public class EdgeTests
         Assert.False(result.Judge());
     }
 
-    [Fact]
-    public void EdgeAngle_GivesTheAngleOfALineAcrossTwoRois()
+    [Theory]
+    [InlineData(25.0, true)]
+    [InlineData(31.0, false)]
+    public void EdgeAngle_GivesTheAngleOfALineAcrossTwoRois(double minAngle, bool pass)
     {
         // A line rising to the right at 30 degrees through (100, 100); two narrow ROIs scanned downwards.
         var image = Filled(200, 200, Black);
@@ -128,10 +132,10 @@ public class EdgeTests
 
         var result = Inspect(ProcessType.EdgeAngle, image, new()
         {
-            ["scanDirection"] = EdgeScanDirection.TopToBottom, ["MinAngle"] = 25.0, ["MaxAngle"] = 35.0, ["drawEdges"] = true
+            ["scanDirection"] = EdgeScanDirection.TopToBottom, ["MinAngle"] = minAngle, ["MaxAngle"] = 35.0, ["drawEdges"] = true
         }, null, null, Rect(40, 0, 11, 200, 1), Rect(150, 0, 11, 200, 2));
 
         Assert.InRange(Assert.IsType<ProcessRangeResult<double>>(result).Value, 29.5, 30.5);
-        Assert.True(result.Judge());
+        Assert.Equal(pass, result.Judge());
     }
 }
