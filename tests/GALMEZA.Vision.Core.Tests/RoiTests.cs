@@ -269,6 +269,14 @@ public class RoiTests
         Assert.Equal((-20d, -20d, 80d, 80d), (limits.Top, limits.Left, limits.Right, limits.Bottom));
     }
 
+    [Fact]
+    public void EnclosingBoxOfSeveralBoxesSpansAllOfThem()
+    {
+        var boxes = new IBox[] { new BoundingBox(5, 10, 40, 20), new BoundingBox(25, 30, 70, 40) };
+        var enclosing = BoxUtilities.GetEnclosingBoxCopy(boxes);
+        Assert.Equal((5d, 10d, 70d, 40d), (enclosing.Top, enclosing.Left, enclosing.Right, enclosing.Bottom));
+    }
+
     private sealed class DraggableBox(BoundingBox box) : IDraggableBoxContainer
     {
         public BoundingBox Box { get; } = box;

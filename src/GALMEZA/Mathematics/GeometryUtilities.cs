@@ -225,9 +225,7 @@ namespace GALMEZA.Mathematics
             double right = boxes.Select(b => b.Right).Max();
             double bottom = boxes.Select(b => b.Bottom).Max();
 
-            // The result is built from top, left and bottom only; the value from the line above is
-            // computed but not passed to the constructor.
-            return new BoundingBox(top, left, bottom, bottom, 0);
+            return new BoundingBox(top, left, right, bottom, 0);
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             var left = boxes.Select(b => b.Left).Min();
             var right = boxes.Select(b => b.Right).Max();
             var bottom = boxes.Select(b => b.Bottom).Max();
-            return new BoundingBox(top, left, bottom, bottom, 0);
+            return new BoundingBox(top, left, right, bottom, 0);
         }
 
         public static IBox GetAnnulusEnclosingBoxCopy(IAnnulusRoi annulus, AnnulusAngleResizeModel resizeModel, double margin)
