@@ -72,7 +72,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // The angle needs exactly two points, so one edge or none fails the whole step rather
             // than producing a degenerate line.
             if (edges.Count < 2)
-                return GetErrorProcessResult("Al least two edges are needed.", resImage, visionObjects);
+                return GetErrorProcessResult("At least two edges are needed.", resImage, visionObjects);
 
             if (edges.Count > 2)
                 return GetErrorProcessResult("Cannot process more than two edges.", resImage, visionObjects);
@@ -206,9 +206,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <param name="edgeColor">The edgeColor<see cref="Color"/>.</param>
         private static Mat DrawEdge(Mat source, DetectedEdge? foundEdge, Int32 lineThickness, Color edgeColor)
         {
-            // A null foundEdge is put into the list unchanged; what the drawing routine does with
-            // it is up to that routine.
-            List<DetectedEdge> foundEdges = new List<DetectedEdge> { foundEdge! };
+            // A missing edge is not drawn.
+            List<DetectedEdge> foundEdges = foundEdge == null ? new List<DetectedEdge>() : new List<DetectedEdge> { foundEdge };
             return GALMEZAImaging.DrawGenericEdges<DetectedEdge>(source, foundEdges, edgeColor, lineThickness, false);
         }
 

@@ -138,4 +138,13 @@ public class EdgeTests
         Assert.InRange(Assert.IsType<ProcessRangeResult<double>>(result).Value, 29.5, 30.5);
         Assert.Equal(pass, result.Judge());
     }
+
+    [Fact]
+    public void EdgeAngle_WithoutEdgesFailsWithItsOwnReason()
+    {
+        var result = Inspect(ProcessType.EdgeAngle, Filled(200, 200, Black), new() { ["drawEdges"] = true },
+            null, null, Rect(40, 0, 11, 200, 1), Rect(150, 0, 11, 200, 2));
+
+        Assert.Equal("At least two edges are needed.", result.Details);
+    }
 }
