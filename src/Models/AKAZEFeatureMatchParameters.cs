@@ -83,7 +83,8 @@ namespace GALMEZA.Vision.Core.Models
         public override FeatureDetectorType FeatureDetectorType => FeatureDetectorType.AKAZE;
 
         /// <inheritdoc />
-        public override DistanceType MatcherDistanceType => DistanceType.Hamming;
+        public override DistanceType MatcherDistanceType =>
+            DescriptorType is AKAZEDescriptorType.Kaze or AKAZEDescriptorType.KazeUpright ? DistanceType.L2 : DistanceType.Hamming;
         /// <inheritdoc />
         protected override int DetectorExpectedCount => 7;
 

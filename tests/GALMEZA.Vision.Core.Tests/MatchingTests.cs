@@ -3,6 +3,7 @@ using Emgu.CV;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using GALMEZA.CommonModels.Geometry;
+using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.Core.Utilities.ROI;
 using GALMEZA.Vision.DB;
 using GALMEZA.Vision.DB.Interfaces;
@@ -81,8 +82,9 @@ public class MatchingTests
     [InlineData(ProcessType.SIFTFeatureMatch)]
     [InlineData(ProcessType.ORBFeatureMatch)]
     [InlineData(ProcessType.AKAZEFeatureMatch)]
+    [InlineData(ProcessType.AKAZEFeatureMatch, AKAZEDescriptorType.Kaze)]
     [InlineData(ProcessType.BriskFeatureMatch)]
-    public void FeatureMatch_FindsTheTemplateWhereItWasDrawn(ProcessType type)
+    public void FeatureMatch_FindsTheTemplateWhereItWasDrawn(ProcessType type, AKAZEDescriptorType? descriptor = null)
     {
         var reference = Filled(300, 300, Gray);
         DrawPatch(reference, new Rectangle(50, 50, 120, 120), 2);
@@ -92,6 +94,8 @@ public class MatchingTests
         DrawPatch(other, new Rectangle(110, 90, 120, 120), 3);
 
         var values = new Dictionary<string, object> { ["minKeyPointsCount"] = 10 };
+        if (descriptor != null)
+            values["descriptorType"] = descriptor.Value;
 
         var found = ImageProcessing.ImageProcessing.ProcessImage(
             CreateProcessModel(type, captured, values, reference, Rect(20, 20, 260, 260)), null!);
