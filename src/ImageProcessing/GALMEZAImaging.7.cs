@@ -21,8 +21,8 @@ public static partial class GALMEZAImaging
     private const int DashLength = 10;
 
     /// <summary>
-    /// Share of the largest distance to the background a pixel must have to be sure foreground
-    /// in the watershed.
+    /// Share of its blob's largest distance to the background a pixel must have to be sure
+    /// foreground in the watershed.
     /// </summary>
     private const double WatershedForegroundRatio = 0.7;
 
@@ -187,7 +187,8 @@ public static partial class GALMEZAImaging
     /// Locates blobs with the watershed transform, which splits blobs that touch. The gray image
     /// is binarized with Otsu (or only inverted, when not binarizing) so that blobs are white,
     /// opened to remove noise, and the pixels far enough from the background
-    /// (<see cref="WatershedForegroundRatio"/> of the largest distance) seed one region per blob;
+    /// (<see cref="WatershedForegroundRatio"/> of their own blob's largest distance, so a small blob
+    /// apart from a large one is still seeded) seed one region per blob;
     /// the watershed then grows the seeds over the uncertain band around them.
     /// </summary>
     /// <param name="source">The image; gray or BGR.</param>
@@ -209,8 +210,18 @@ public static partial class GALMEZAImaging
 
         using Mat distance = new();
         CvInvoke.DistanceTransform(opening, distance, null, DistType.L2, 5);
-        using Mat sureForeground = new();
-        CvInvoke.Threshold(distance, sureForeground, WatershedForegroundRatio * distance.GetMaxValue(), 255, ThresholdType.Binary);
+        using Mat labels = new();
+        int labelCount = CvInvoke.ConnectedComponents(opening, labels);
+        using Mat sureForeground = Mat.Zeros(distance.Rows, distance.Cols, DepthType.Cv32F, 1);
+        for (int label = 1; label < labelCount; label++)
+        {
+            using Mat blob = new(), blobDistance = Mat.Zeros(distance.Rows, distance.Cols, DepthType.Cv32F, 1), blobSeed = new();
+            using var labelValue = new ScalarArray(new MCvScalar(label));
+            CvInvoke.InRange(labels, labelValue, labelValue, blob);
+            distance.CopyTo(blobDistance, blob);
+            CvInvoke.Threshold(blobDistance, blobSeed, WatershedForegroundRatio * blobDistance.GetMaxValue(), 255, ThresholdType.Binary);
+            blobSeed.CopyTo(sureForeground, blob);
+        }
         sureForeground.ConvertTo(sureForeground, DepthType.Cv8U);
 
         // Markers: 1 on the sure background, 2, 3... on each sure foreground seed, 0 on the

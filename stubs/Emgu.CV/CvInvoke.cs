@@ -124,6 +124,10 @@ public static class CvInvoke
         clahe.Apply(src.GetInputArray(), dst.GetOutputArray());
     }
 
+    /// <summary>Labels the 8-connected blobs of a binary image (0 the background) as 32-bit integers; returns the label count.</summary>
+    public static int ConnectedComponents(IInputArray image, IOutputArray labels)
+        => Cv2.ConnectedComponents(image.GetInputArray(), labels.GetOutputArray());
+
     /// <summary>Area enclosed by a contour.</summary>
     public static double ContourArea(IInputArray contour, bool oriented = false) => Cv2.ContourArea(contour.GetInputArray(), oriented);
 
@@ -174,11 +178,24 @@ public static class CvInvoke
     public static void DrawChessboardCorners(IInputOutputArray image, Size patternSize, IInputArray corners, bool patternWasFound)
         => Cv2.DrawChessboardCorners(image.GetInputOutputArray(), ToCv(patternSize), corners.GetInputArray(), patternWasFound);
 
-    /// <summary>Draws contour <paramref name="contourIdx"/> (all when negative), filled when <paramref name="thickness"/> is negative.</summary>
+    /// <summary>
+    /// Draws contour <paramref name="contourIdx"/> (all when negative), filled when <paramref name="thickness"/> is negative. OpenCvSharp
+    /// refuses a hierarchy Mat, so the hierarchy as <see cref="FindContours"/> stores it (one Vec4i per contour) goes as HierarchyIndex.
+    /// </summary>
     public static void DrawContours(IInputOutputArray image, IInputArrayOfArrays contours, int contourIdx, MCvScalar color, int thickness,
         LineType lineType = LineType.EightConnected, IInputArray hierarchy = null, int maxLevel = int.MaxValue)
-        => Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours), contourIdx, color.ToScalar(), thickness,
-            (LineTypes)lineType, hierarchy?.GetInputArray().GetMat(), maxLevel);
+    {
+        CvMat links = hierarchy?.GetInputArray().GetMat();
+        if (links is null || links.Empty())
+        {
+            Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours), contourIdx, color.ToScalar(), thickness, (LineTypes)lineType,
+                null, maxLevel);
+            return;
+        }
+        links.GetArray(out Vec4i[] linkArray);
+        Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours).Select(m => { m.GetArray(out CvPoint[] points); return points; }),
+            contourIdx, color.ToScalar(), thickness, (LineTypes)lineType, linkArray.Select(HierarchyIndex.FromVec4i), maxLevel);
+    }
 
     /// <summary>
     /// Draws the arc of an ellipse with half-axes <paramref name="axes"/>, rotated by <paramref name="angle"/> degrees, from

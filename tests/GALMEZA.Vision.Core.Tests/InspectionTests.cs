@@ -55,16 +55,17 @@ public class InspectionTests
     }
 
     [Fact]
-    public void WatershedBlobCount_SplitsTouchingDiscsThatContoursSeeAsOne()
+    public void WatershedBlobCount_SplitsTouchingDiscsAndKeepsASmallerSeparateOne()
     {
-        var image = Filled(200, 200, Black);
+        var image = Filled(240, 200, Black);
         foreach (var x in new[] { 70, 125 }) CvInvoke.Circle(image, new Point(x, 100), 30, White, -1);
+        CvInvoke.Circle(image, new Point(200, 100), 20, White, -1);
 
-        var watershed = Inspect(ProcessType.WatershedBlobCount, image, new() { ["MinCount"] = 2u, ["MaxCount"] = 2u });
+        var watershed = Inspect(ProcessType.WatershedBlobCount, image, new() { ["MinCount"] = 3u, ["MaxCount"] = 3u });
 
-        Assert.Equal(2u, Assert.IsType<ProcessRangeResult<uint>>(watershed).Value);
+        Assert.Equal(3u, Assert.IsType<ProcessRangeResult<uint>>(watershed).Value);
         Assert.True(watershed.Judge());
-        Assert.Equal(1u, Assert.IsType<ProcessRangeResult<uint>>(Inspect(ProcessType.BlobCount, image)).Value);
+        Assert.Equal(2u, Assert.IsType<ProcessRangeResult<uint>>(Inspect(ProcessType.BlobCount, image)).Value);
     }
 
     [Fact]

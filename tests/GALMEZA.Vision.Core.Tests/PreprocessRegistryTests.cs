@@ -54,6 +54,7 @@ public class PreprocessRegistryTests
         "operation", MathOperation.Logarithmic)]
     [InlineData(PreprocessType.Morphological, "shapes", "59,25=255/255/255 57,25=0/0/0 75,25=255/255/255")]
     [InlineData(PreprocessType.AdvancedMorphological, "shapes", "50,90=0/0/0 75,25=255/255/255")]
+    [InlineData(PreprocessType.AdvancedMorphological, "border", "10,10=0/0/0 60,60=255/255/255", "operation", AdvancedMorphoOperation.RejectBorder)]
     [InlineData(PreprocessType.ImageTransform, "scene", "74,25=220/220/220 29,25=0/0/255", "flipHorizontal", true)]
     [InlineData(PreprocessType.Thinning, "shapes", "50,60=0 50,69=0 50,64=255")]
     [InlineData(PreprocessType.SkewCorrection, "tilted", "45,100=255 155,100=255 45,80=0 155,120=0")]
@@ -231,6 +232,13 @@ public class PreprocessRegistryTests
                 CvInvoke.Rectangle(mat, new Rectangle(10, 60, 80, 10), white, -1);
                 CvInvoke.Rectangle(mat, new Rectangle(105, 50, 8, 61), white, -1);
                 CvInvoke.Rectangle(mat, new Rectangle(50, 90, 2, 2), white, -1);
+                return mat;
+            }
+            case "border": // black: a square on the top left corner, a disk inside
+            {
+                var mat = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
+                CvInvoke.Rectangle(mat, new Rectangle(0, 0, 20, 20), white, -1);
+                CvInvoke.Circle(mat, new Point(60, 60), 15, white, -1);
                 return mat;
             }
             case "tilted": // 200x200 black with a 120x30 bar turned 10 degrees about the centre
