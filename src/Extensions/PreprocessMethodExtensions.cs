@@ -48,6 +48,13 @@ namespace GALMEZA.Vision.Core.Extensions
                 PreprocessType.AdaptiveDenoise => Properties.Resource.PreprocessNameAdaptiveDenoise,
                 PreprocessType.BilateralDenoise => Properties.Resource.PreprocessNameBilateralDenoise,
                 PreprocessType.DCTDenoise => Properties.Resource.PreprocessNameDctDenoise,
+                PreprocessType.BlurredBackgroundRemoval => Properties.Resource.PreprocessNameBlurredBackgroundRemoval,
+                PreprocessType.StatisticalCanny => Properties.Resource.PreprocessNameStatisticalCanny,
+                PreprocessType.ColorFilteredBCG => Properties.Resource.PreprocessNameColorFilteredBCG,
+                PreprocessType.Kmeans => Properties.Resource.PreprocessNameKmeans,
+                PreprocessType.ColorRange => Properties.Resource.PreprocessNameColorFilteredHSV,
+                PreprocessType.RoundnessFilter => Properties.Resource.PreprocessNameRoundnessFilter,
+                PreprocessType.ShapeFilter => Properties.Resource.PreprocessNameShapeFilter,
                 _ => $"{preprocessMethod.Type} (add in PreprocessMethodExtensions.cs)",
             };
         }
@@ -93,6 +100,13 @@ namespace GALMEZA.Vision.Core.Extensions
                 PreprocessType.AdaptiveDenoise => Properties.Resource.PreprocessDescAdaptiveDenoise,
                 PreprocessType.BilateralDenoise => Properties.Resource.PreprocessDescBilateralDenoise,
                 PreprocessType.DCTDenoise => Properties.Resource.PreprocessDescDctDenoise,
+                PreprocessType.BlurredBackgroundRemoval => Properties.Resource.PreprocessDescBlurredBackgroundRemoval,
+                PreprocessType.StatisticalCanny => Properties.Resource.PreprocessDescStatisticalCanny,
+                PreprocessType.ColorFilteredBCG => Properties.Resource.PreprocessDescColorFilteredBCG,
+                PreprocessType.Kmeans => Properties.Resource.PreprocessDescKmeans,
+                PreprocessType.ColorRange => Properties.Resource.PreprocessDescColorFilteredHSV,
+                PreprocessType.RoundnessFilter => Properties.Resource.PreprocessDescRoundnessFilter,
+                PreprocessType.ShapeFilter => Properties.Resource.PreprocessDescShapeFilter,
                 _ => $"{preprocessMethod.Type} (add in PreprocessMethodExtensions.cs)",
             };
         }

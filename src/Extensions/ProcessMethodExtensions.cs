@@ -32,6 +32,15 @@ namespace GALMEZA.Vision.Core.Extensions
                 ProcessType.ORBFeatureMatch => Properties.Resource.ProcessNameORBFeatureMatch,
                 ProcessType.SIFTFeatureMatch => Properties.Resource.ProcessNameSIFTFeatureMatch,
                 ProcessType.AKAZEFeatureMatch => Properties.Resource.ProcessNameAKAZEFeatureMatch,
+                ProcessType.BrightnessRejection => Properties.Resource.ProcessNameBrightnessRejection,
+                ProcessType.ColorRejection => Properties.Resource.ProcessNameColorRejection,
+                ProcessType.EdgeAngle => Properties.Resource.ProcessNameEdgeAngle,
+                ProcessType.EdgeCount => Properties.Resource.ProcessNameEdgeCount,
+                ProcessType.EdgePosition => Properties.Resource.ProcessNameEdgePosition,
+                ProcessType.EdgeWidth => Properties.Resource.ProcessNameEdgeWidth,
+                ProcessType.EdgeWidthCenterDistance => Properties.Resource.ProcessNameEdgeWidthCenterDistance,
+                ProcessType.RectangleDistortion => Properties.Resource.ProcessNameRectangleDistortion,
+                ProcessType.VerticalDisparity => Properties.Resource.ProcessNameVerticalDisparity,
                 _ => "Unknown. Add enum case in ProcessMethodExtensions.cs",
             };
         }
@@ -63,6 +72,15 @@ namespace GALMEZA.Vision.Core.Extensions
                 ProcessType.ORBFeatureMatch => Properties.Resource.ProcessDescORBFeatureMatch,
                 ProcessType.SIFTFeatureMatch => Properties.Resource.ProcessDescSIFTFeatureMatch,
                 ProcessType.AKAZEFeatureMatch => Properties.Resource.ProcessDescAKAZEFeatureMatch,
+                ProcessType.BrightnessRejection => Properties.Resource.ProcessDescBrightnessRejection,
+                ProcessType.ColorRejection => Properties.Resource.ProcessDescColorRejection,
+                ProcessType.EdgeAngle => Properties.Resource.ProcessDescEdgeAngle,
+                ProcessType.EdgeCount => Properties.Resource.ProcessDescEdgeCount,
+                ProcessType.EdgePosition => Properties.Resource.ProcessDescEdgePosition,
+                ProcessType.EdgeWidth => Properties.Resource.ProcessDescEdgeWidth,
+                ProcessType.EdgeWidthCenterDistance => Properties.Resource.ProcessDescEdgeWidthCenterDistance,
+                ProcessType.RectangleDistortion => Properties.Resource.ProcessDescRectangleDistortion,
+                ProcessType.VerticalDisparity => Properties.Resource.ProcessDescVerticalDisparity,
                 _ => "Unknown. Add enum case in ProcessMethodExtensions.cs",
             };
         }

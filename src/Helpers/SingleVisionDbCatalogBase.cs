@@ -22,7 +22,8 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
     /// Fills the catalogues from the static registry and brings the database up to date with them:
     /// a method of each type in <see cref="MethodTypes"/> that the database lacks is created with all
     /// its parameters; a stored method gets the parameters the catalogue has and it lacks, every
-    /// stored process of it gets a value for them, and the update rules carry older values over.
+    /// stored process of it gets a value for them, and the update rules carry older values over (the older
+    /// parameters they read then go).
     /// </summary>
     protected SingleVisionDbCatalogBase()
     {
@@ -55,7 +56,7 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
             EnsureCommonParametersConsistencyInCtx(context, method, created);
             context.SaveChanges();
             if (MethodParamUpdateCatalog.TryGetValue(methodType, out var requests))
-                ApplyUpdateRequests(context, method, created, requests);
+                ApplyUpdateRequests(context, method, created, requests, catalog);
         }
 
         context.SaveChanges();
@@ -64,11 +65,14 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
     /// <summary>
     /// Runs the update rules whose new parameter was just added: for each stored process, the value of
     /// the source parameter (old or current, by name among the method's stored parameters) becomes the
-    /// value of the new one, through the rule's converter when it has one.
+    /// value of the new one, through the rule's converter when it has one. Then an old parameter whose values
+    /// were carried over and that the catalogue no longer holds goes from the method, with its stored values.
     /// </summary>
-    private void ApplyUpdateRequests(VDatabaseService context, TPmethod method, List<TPparam> created, List<RequestUpdateData> requests)
+    private void ApplyUpdateRequests(VDatabaseService context, TPmethod method, List<TPparam> created, List<RequestUpdateData> requests,
+        IReadOnlyCollection<ParameterBase> catalog)
     {
         var storedParams = GetParametersFromMethod(method);
+        var carriedOver = new HashSet<TPparam>();
         foreach (var request in requests)
         {
             var destParam = created.FirstOrDefault(p => p.Name == request.DestValue.DestParamName);
@@ -77,6 +81,7 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
 
             LoadParamValuesFromCtx(context, sourceParam);
             LoadParamValuesFromCtx(context, destParam);
+            if (request.DestValue.SourceType == ParamValueSourceType.OldValue) carriedOver.Add(sourceParam);
             var sourceValues = GetParameterValuesFromMethodParam(sourceParam).ToDictionary(GenerateParamValueKey);
             foreach (var destValue in GetParameterValuesFromMethodParam(destParam))
             {
@@ -88,6 +93,12 @@ public abstract class SingleVisionDbCatalogBase<TPmethod, TPparam, TPparamVal, T
                     ? source
                     : ParameterBase.ConvertParamValueToString(request.DestValue.Converter(source, dest.CurrentValue), destParam.DataType);
             }
+        }
+
+        foreach (var oldParam in carriedOver.Where(p => catalog.All(c => c.Name != p.Name)))
+        {
+            context.RemoveRange(GetParameterValuesFromMethodParam(oldParam));
+            context.Remove(oldParam);
         }
     }
 

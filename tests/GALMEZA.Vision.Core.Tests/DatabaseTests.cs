@@ -1,9 +1,6 @@
-using System.Collections.ObjectModel;
 using System.Drawing;
 using GALMEZA.CommonModels;
-using GALMEZA.CommonModels.Interfaces;
 using GALMEZA.CommonModels.Parameter;
-using GALMEZA.MVVM;
 using GALMEZA.Vision.Core.Catalog;
 using GALMEZA.Vision.Core.Extensions;
 using GALMEZA.Vision.Core.Helpers;
@@ -58,7 +55,8 @@ public class DatabaseTests : IDisposable
 
     /// <summary>
     /// A method stored with an older layout (the new parameters missing, an old one present) is brought up to date,
-    /// and the stored preprocess's new values come from the update rules.
+    /// the stored preprocess's new values come from the update rules, and an old parameter that the catalogue no longer
+    /// holds goes with its values.
     /// </summary>
     [Theory]
     [InlineData(PreprocessType.Comparison, "value", "40", "Red,Green,Blue", "40")]
@@ -91,7 +89,9 @@ public class DatabaseTests : IDisposable
         var values = check.Set<PreprocessParamValue>().Include(v => v.PreprocessParameter).Where(v => v.PreprocessId == preprocessId)
             .ToDictionary(v => v.PreprocessParameter.Name, v => v.Value);
         Assert.All(added, name => Assert.Equal(expected, values[name]));
-        Assert.Equal(stored.Count + added.Length, values.Count);
+        var names = catalogue.Select(p => p.Name).Order().ToList();
+        Assert.Equal(names, values.Keys.Order());
+        Assert.Equal(names, check.PreprocessMethods.Include(m => m.PreprocessParameters).Single(m => m.Type == type).PreprocessParameters.Select(p => p.Name).Order());
     }
 
     [Fact]
@@ -203,37 +203,52 @@ public class DatabaseTests : IDisposable
     }
 
     [Fact]
-    public void NamesAndOptions_ComeFromTheResources()
+    public void NamesAndDescriptions_OfEveryRegisteredType_MatchTheRegistry()
     {
-        Assert.Equal(PreprocessVisionDbCatalog.GetPresentableProcessName(PreprocessType.Comparison),
-            new PreprocessMethod { Type = PreprocessType.Comparison }.GetName());
-        Assert.Equal(Properties.Resource.ProcessNameBlobCount, new ProcessMethod { Type = Vision.Models.ProcessType.BlobCount }.GetName());
+        foreach (var type in PreprocessVisionDbCatalog.MethodParamCatalogStatic.Keys)
+        {
+            var method = new PreprocessMethod { Type = type };
+            Assert.Equal((PreprocessVisionDbCatalog.GetPresentableProcessName(type), PreprocessVisionDbCatalog.GetPresentableProcessDescription(type)),
+                (method.GetName(), method.GetDescription()));
+        }
 
-        var parameter = new OptionParameter(DataType.Enum, nameof(HoughMode));
-        Assert.True(VisionParameterEnumCatalogHelper.FillParameterEnumOptions(parameter));
-        Assert.Equal(new[] { DB.Properties.Resource.Standard, DB.Properties.Resource.Probabilistic },
-            parameter.DataSourceOptions.Take(2).Select(o => o.DisplayText));
-        Assert.Equal(Enum.GetValues<HoughMode>().Length, parameter.DataSourceOptions.Count);
+        foreach (var type in Enum.GetValues<Vision.Models.ProcessType>())
+        {
+            var method = new ProcessMethod { Type = type };
+            var settings = ProcessVisionDbCatalog.GetProcessModel(type).Settings;
+            Assert.Equal((settings.PresentableName, settings.PresentableDescription), (method.GetName(), method.GetDescription()));
+        }
+    }
+
+    [Fact]
+    public void StoredEnumParameters_GetOneOptionPerMember_FromTheResources()
+    {
+        _ = new PreprocessVisionDbCatalog();
+        using var db = new VDatabaseService();
+        PreprocessParameter Stored(PreprocessType type, string name) =>
+            db.PreprocessMethods.Include(m => m.PreprocessParameters).Single(m => m.Type == type).PreprocessParameters.Single(p => p.Name == name);
+        var operation = Stored(PreprocessType.Comparison, "operation");
+        var intensity = Stored(PreprocessType.Denoise, "intensity");
+
+        Assert.True(VisionParameterEnumCatalogHelper.FillParameterEnumOptions(operation));
+        Assert.True(VisionParameterEnumCatalogHelper.FillParameterEnumOptions(intensity));
+        Assert.Equal(new[] { DB.Properties.Resource.LessThan, DB.Properties.Resource.LessOrEqual, DB.Properties.Resource.Equal,
+            DB.Properties.Resource.GreaterOrEqual, DB.Properties.Resource.GreaterThan }, operation.DataSourceOptions.Select(o => o.DisplayText));
+        Assert.Equal(Enum.GetValues<BlurFilterIntensity>().Length, intensity.DataSourceOptions.Count);
+        Assert.Equal(DB.Properties.Resource.Gaussian, intensity.DataSourceOptions[0].DisplayText);
     }
 
     [Theory]
-    [InlineData(DataType.Double, "HoughMode", false)]
-    [InlineData(DataType.Enum, "", false)]
-    [InlineData(DataType.Enum, "NoSuchEnum", null)]
-    public void FillParameterEnumOptions_LeavesOrRejectsParametersWithoutACatalogueList(DataType dataType, string source, bool? filled)
+    [InlineData(DataType.Double, typeof(HoughMode), false)]
+    [InlineData(DataType.Enum, null, false)]
+    [InlineData(DataType.Enum, typeof(PreprocessType), null)]
+    public void FillParameterEnumOptions_LeavesOrRejectsParametersWithoutACatalogueList(DataType dataType, Type? enumType, bool? filled)
     {
-        var parameter = new OptionParameter(dataType, source);
+        var parameter = new PreprocessParameter(new ParameterBase("p", dataType, 0, enumType: enumType), 0);
         if (filled is null)
             Assert.Throws<InvalidOperationException>(() => VisionParameterEnumCatalogHelper.FillParameterEnumOptions(parameter));
         else
             Assert.Equal(filled, VisionParameterEnumCatalogHelper.FillParameterEnumOptions(parameter));
         Assert.Null(parameter.DataSourceOptions);
-    }
-
-    private sealed class OptionParameter(DataType dataType, string enumSource) : IParameter
-    {
-        public DataType DataType { get; } = dataType;
-        public string EnumSource { get; } = enumSource;
-        public ObservableCollection<ObjectWrapperModel> DataSourceOptions { get; set; } = null!;
     }
 }

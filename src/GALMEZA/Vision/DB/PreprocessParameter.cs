@@ -1,12 +1,16 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel.DataAnnotations.Schema;
+using GALMEZA.CommonModels.Interfaces;
 using GALMEZA.CommonModels.Parameter;
+using GALMEZA.MVVM;
 
 namespace GALMEZA.Vision.DB;
 
 /// <summary>
 /// A parameter definition of a preprocess method, stored in the database. Its default, minimum,
-/// maximum and ignored values are held as their stored text.
+/// maximum and ignored values are held as their stored text, and its enum type by its short name.
 /// </summary>
-public class PreprocessParameter : ParameterBase
+public class PreprocessParameter : ParameterBase, IParameter
 {
     /// <summary>Key.</summary>
     public int Id { get; set; }
@@ -16,6 +20,13 @@ public class PreprocessParameter : ParameterBase
 
     /// <summary>Values of the parameter, one per preprocess.</summary>
     public ICollection<PreprocessParamValue> PreprocessParamValues { get; set; } = new List<PreprocessParamValue>();
+
+    /// <inheritdoc />
+    public string EnumSource { get; private set; }
+
+    /// <inheritdoc />
+    [NotMapped]
+    public ObservableCollection<ObjectWrapperModel> DataSourceOptions { get; set; }
 
     /// <summary>
     /// Creates an empty parameter, filled by Entity Framework when it is loaded.
@@ -36,5 +47,6 @@ public class PreprocessParameter : ParameterBase
             parameter.CanBeNull, parameter.ShowUnits, parameter.Units)
     {
         PreprocessMethodId = preprocessMethodId;
+        EnumSource = parameter.EnumType?.Name ?? string.Empty;
     }
 }
