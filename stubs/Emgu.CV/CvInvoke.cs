@@ -186,15 +186,11 @@ public static class CvInvoke
         LineType lineType = LineType.EightConnected, IInputArray hierarchy = null, int maxLevel = int.MaxValue)
     {
         CvMat links = hierarchy?.GetInputArray().GetMat();
-        if (links is null || links.Empty())
-        {
-            Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours), contourIdx, color.ToScalar(), thickness, (LineTypes)lineType,
-                null, maxLevel);
-            return;
-        }
-        links.GetArray(out Vec4i[] linkArray);
+        Vec4i[] linkArray = null;
+        if (links is not null && !links.Empty())
+            links.GetArray(out linkArray);
         Cv2.DrawContours(image.GetInputOutputArray(), CvMats(contours).Select(m => { m.GetArray(out CvPoint[] points); return points; }),
-            contourIdx, color.ToScalar(), thickness, (LineTypes)lineType, linkArray.Select(HierarchyIndex.FromVec4i), maxLevel);
+            contourIdx, color.ToScalar(), thickness, (LineTypes)lineType, linkArray?.Select(HierarchyIndex.FromVec4i), maxLevel);
     }
 
     /// <summary>
