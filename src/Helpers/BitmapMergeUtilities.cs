@@ -66,7 +66,7 @@ public static class BitmapMergeUtilities
         }
 
         var count = processedChunks.Count();
-        using var global = count > 1 ? GenerateMultiGlobalManagerImage(baseMaskApplication, baseImage) : new ImageRoiManager<TColor, TDepth>(baseImage, processedChunks.First().AppliedMask, false);
+        using var global = count > 1 ? GenerateMultiGlobalManagerImage(baseMaskApplication, baseImage) : new ImageRoiManager<TColor, TDepth>(baseImage, processedChunks.First().AppliedMask);
 
         foreach (var chunk in processedChunks)
         {
@@ -106,7 +106,7 @@ public static class BitmapMergeUtilities
     {
         return baseMaskApplication switch
         {
-            DataOutsideRoiCondition.FullSize => new ImageRoiManager<TColor, TDepth>(baseImage, false),
+            DataOutsideRoiCondition.FullSize => new ImageRoiManager<TColor, TDepth>(baseImage),
             DataOutsideRoiCondition.RoiOnlyFullSize => new ImageRoiManager<TColor, TDepth>(baseImage.Size),
             DataOutsideRoiCondition.RoiOnly => throw new ArgumentException("Cannot apply cropped roi application if there is more than one roi definitions.", nameof(baseMaskApplication)),
             _ => throw new ArgumentException("Data Outside Roi condition is not implemented.", nameof(baseMaskApplication)),

@@ -149,9 +149,8 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
             throw new InvalidOperationException("File is not a valid image.");
         }
 
-        // Without an ROI the file is loaded full-frame as 3-channel colour, whatever channelNumber
-        // says. A 1-channel source would then be paired with a 3-channel image.
-        if (roi is null) return new Mat(secondBitmapPath, ImreadModes.Color);
+        // Without an ROI the file is loaded full-frame, as grey for a 1-channel source, else as colour.
+        if (roi is null) return new Mat(secondBitmapPath, channelNumber == 1 ? ImreadModes.Grayscale : ImreadModes.Color);
 
         // Grayscale secondary: load as single-channel, then take the ROI-only copy.
         if (channelNumber == 1)

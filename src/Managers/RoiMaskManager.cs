@@ -190,7 +190,7 @@ public class RoiMaskManager : IDisposable
             rotableRoiDefinition = roiDefinition as IRotatableRoi;
         }
         
-        // The offset rotation is added to the definition itself only when it exceeds
+        // The offset rotation is added to the definition itself only when its magnitude exceeds
         // RoiMaskUtilities.MinAllowedRotation and the definition is an IRotatableRoi; any other
         // definition is used unrotated.
         bool rotationApplied = isRotatableUsed && IsRotationPossible(rotation);
@@ -233,7 +233,7 @@ public class RoiMaskManager : IDisposable
         }
     }
 
-    private static bool IsRotationPossible(double rotation) => rotation > RoiMaskUtilities.MinAllowedRotation;
+    private static bool IsRotationPossible(double rotation) => Math.Abs(rotation) > RoiMaskUtilities.MinAllowedRotation;
     
     /// <summary>
     /// Shrinks from the left and top by one pixel, e.g. {X=10, Y=20, W=50, H=30} becomes {X=11,

@@ -124,7 +124,7 @@ namespace GALMEZA.Vision.Core.Models
             // Range checks run before any property is assigned.
             ValidateParameterRange(nameof(brightness), brightness, BrightnessMinValue, BrightnessMaxValue);
             ValidateParameterRange(nameof(contrast), contrast, ContrastMinValue, ContrastMaxValue);
-            ValidateParameterRange(nameof(gamma), contrast, GammaMinValue, GammaMaxValue);
+            ValidateParameterRange(nameof(gamma), gamma, GammaMinValue, GammaMaxValue);
 
             Brightness = brightness;
             Contrast = contrast;

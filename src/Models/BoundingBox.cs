@@ -449,13 +449,12 @@ namespace GALMEZA.Vision.Core.Models {
         }
 
         public BoundingBox GetIntersectionBox(IBox box) {
-            // This takes the minimum of the left and top edges and the maximum of the right and
-            // bottom edges. The result spans both boxes.
+            // The overlap: the larger left and top edges and the smaller right and bottom edges.
             List<IBox> boxes = new List<IBox>() { this, box };
-            var l = boxes.Min(b => b.Left);
-            var t = boxes.Min(b => b.Top);
-            var r = boxes.Max(b => b.Right);
-            var b = boxes.Max(b => b.Bottom);
+            var l = boxes.Max(b => b.Left);
+            var t = boxes.Max(b => b.Top);
+            var r = boxes.Min(b => b.Right);
+            var b = boxes.Min(b => b.Bottom);
 
             return new BoundingBox(t, l, r, b);
         }

@@ -209,7 +209,7 @@ public class ColorFilteredBCGparameters : VisionPreprocessParameters
         // value throws, and nothing is assigned.
         ValidateParameterRange(nameof(brightness), brightness, BrightnessMinValue, BrightnessMaxValue);
         ValidateParameterRange(nameof(contrast), contrast, ContrastMinValue, ContrastMaxValue);
-        ValidateParameterRange(nameof(gamma), contrast, GammaMinValue, GammaMaxValue);
+        ValidateParameterRange(nameof(gamma), gamma, GammaMinValue, GammaMaxValue);
 
         // The properties are assigned only after every check has passed, so a failed construction
         // leaves no partial state.

@@ -143,14 +143,9 @@ namespace GALMEZA.Vision.Core.Models
             {
                 var point = vertices[i];
 
-                // Takes a vertex only when both X and Y are at least the current best. For some
-                // rotations no single vertex satisfies this for both axes, and the result depends
-                // on the order the vertices come in.
-                if (point.X >= left && point.Y >= bottom)
-                {
-                    left = (int)point.X;
-                    bottom = (int)point.Y;
-                }
+                // Each coordinate is its own maximum, so a turned rectangle gives its bounding corner.
+                left = Math.Max(left, (int)point.X);
+                bottom = Math.Max(bottom, (int)point.Y);
             }
 
             return new Point(left, bottom);
@@ -165,13 +160,9 @@ namespace GALMEZA.Vision.Core.Models
             {
                 var point = vertices[i];
 
-                // Same combined condition as GetBottomRight; if no vertex is at or below both
-                // current minima, the result stays at int.MaxValue.
-                if (point.X <= left && point.Y <= top)
-                {
-                    left = (int)point.X;
-                    top = (int)point.Y;
-                }
+                // Each coordinate is its own minimum, as in GetBottomRight.
+                left = Math.Min(left, (int)point.X);
+                top = Math.Min(top, (int)point.Y);
             }
 
             return new Point(left, top);

@@ -87,7 +87,7 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
         var result = GetComputableEdges(foundEdges, parameters);
         // The source is cloned even when not drawing, so the returned image never shares the ROI's
         // Mat.
-        var mat = drawEdges ? DrawAllEdges(source, result, edgeColor, arrowColor, lineThickness) : source.Clone();
+        var mat = drawEdges ? DrawAllEdges(source, result, foundEdges, edgeColor, arrowColor, lineThickness) : source.Clone();
         var processResult = GetEdgeWidthCenterProcessResult(mat, result, parameters.MinWidth, parameters.MaxWidth);
 
         var foundEdgesList = foundEdges.ToList();
@@ -137,18 +137,21 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
     }
 
     private static EmguMat DrawAllEdges(EmguMat source,
-        ComputedEdgeWidthDistance result,
+        ComputedEdgeWidthDistance result, IReadOnlyList<DetectedEdge> foundEdges,
         Color edgeColor, Color arrowColor, int thickness)
     {
-        // A set minus itself, so this is always empty and the last drawing step never runs.
-        var middleEdges = result.ComputableEdges.Except(result.ComputableEdges);
+        // The found edges other than the measured pair are drawn dashed.
+        var middleEdges = foundEdges.Except(result.ComputableEdges);
 
         var mat = source.Clone();
         mat = mat.DrawGenericEdges(result.ComputableEdges, edgeColor, thickness, false);
         mat = mat.DrawDistanceArrow(result.ComputableEdges, arrowColor, thickness);
-        // The marker's vertical position is the computed midpoint, so the value must stay in image
-        // pixel units.
-        GALMEZAImaging.DrawEllipse(ref mat, referencePoint: new Point(source.Width / 2, y: (int)result.Distance), new Size(3, 3), 0, edgeColor, 2);
+        // The marker stands at the computed midpoint along the scan axis and at the ROI's middle
+        // across it.
+        var center = result.ComputableEdges.FirstEdge.Projection == ImageProjection.Horizontal
+            ? new Point((int)result.Distance, source.Height / 2)
+            : new Point(source.Width / 2, (int)result.Distance);
+        GALMEZAImaging.DrawEllipse(ref mat, referencePoint: center, new Size(3, 3), 0, edgeColor, 2);
         mat = middleEdges.Any() ? mat.DrawGenericEdges(middleEdges, edgeColor, thickness, isDashedLine: true) : mat;
 
         return mat;

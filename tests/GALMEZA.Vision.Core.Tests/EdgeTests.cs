@@ -118,6 +118,19 @@ public class EdgeTests
 
         Assert.Equal(45.0, Assert.IsType<ProcessRangeResult<double>>(result).Value);
         Assert.False(result.Judge());
+        // The centre marker, a ring of radius 3 in the edge colour, stands at the middle along the scan (x=55) and at the
+        // ROI's middle across it (y=49).
+        Assert.Equal((new Bgr(0, 0, 200), new Bgr(0, 0, 200)), (result.Image[49, 52], result.Image[49, 58]));
+    }
+
+    [Fact]
+    public void EdgeWidthCenterDistance_DrawsTheEdgesBetweenThePairDashed()
+    {
+        var drawn = Inspect(ProcessType.EdgeWidthCenterDistance, Bars((40, 30), (100, 20)),
+            new() { ["edgeSelectionMode"] = EdgeWidthSelectionMode.OuterGap, ["drawEdges"] = true }, null, null, Scan).Image;
+
+        Assert.Contains(Enumerable.Range(10, 80), y => drawn[y, 70].Equals(new Bgr(0, 0, 200)));
+        Assert.Contains(Enumerable.Range(10, 80), y => drawn[y, 70].Equals(new Bgr(0, 0, 0)));
     }
 
     [Theory]

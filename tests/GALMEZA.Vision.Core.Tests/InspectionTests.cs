@@ -55,6 +55,20 @@ public class InspectionTests
     }
 
     [Fact]
+    public void BlobCount_MinAreaRectOfATurnedSquareSpansItsCorners()
+    {
+        var image = Filled(200, 200, Black);
+        using var square = new Emgu.CV.Util.VectorOfPoint([new(100, 55), new(145, 100), new(100, 145), new(55, 100)]);
+        CvInvoke.FillPoly(image, square, White);
+
+        var result = Inspect(ProcessType.BlobCount, image, new() { ["getMinAreaRect"] = true });
+
+        var rectangle = Assert.IsType<RectangleInfo>(Assert.Single(result.Objects).ShapeInfo);
+        // Its corners lie about 3 px out of the drawn ones: (52,100), (100,52), (148,100), (100,148).
+        Assert.Equal((new Point(52, 52), new Size(96, 96)), (rectangle.TopLeft, rectangle.Size));
+    }
+
+    [Fact]
     public void WatershedBlobCount_SplitsTouchingDiscsAndKeepsASmallerSeparateOne()
     {
         var image = Filled(240, 200, Black);

@@ -8,6 +8,7 @@ using GALMEZA.Vision.Core.Managers;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.Core.Processing.Distortion;
 using GALMEZA.Vision.Core.Processing.Process.VerticalDisparity;
+using GALMEZA.Vision.Core.Processing.Tracker;
 using GALMEZA.Vision.DB.Interfaces;
 using GALMEZA.Vision.Models;
 using GALMEZA.Vision.Models.ProcessResults;
@@ -177,5 +178,23 @@ public class MeasurementTests
 
         // The principal point is at sensor x 740, that is 370 binned, 330 past the current offset.
         Assert.Equal(new double[,] { { 500, 0, 330 }, { 0, 800, 480 }, { 0, 0, 1 } }, matrix);
+    }
+
+    [Fact]
+    public void CentroidTracker_MatchesNearestCentroidsRegistersNewOnesAndDropsLostOnes()
+    {
+        var tracker = new CentroidTracker(1);
+        Rectangle Box(int x, int y = 0) => new(x, y, 20, 20);
+        IEnumerable<(int, Point, int)> Tracked() => tracker.Objects.Select(o => (o.ID, o.Centroid, o.FramesDisappeared)).Order();
+
+        tracker.Update([Box(0), Box(100), Box(200)]);
+        tracker.Update([Box(103), Box(201), Box(5)]);
+        Assert.Equal([(0, new Point(15, 10), 0), (1, new Point(113, 10), 0), (2, new Point(211, 10), 0)], Tracked());
+
+        // #1 finds no box and ages; the box far from all gets the next ID
+        tracker.Update([Box(6), Box(202), Box(300, 100)]);
+        Assert.Equal([(0, new Point(16, 10), 0), (1, new Point(113, 10), 1), (2, new Point(212, 10), 0), (3, new Point(310, 110), 0)], Tracked());
+        tracker.Update([Box(6), Box(202), Box(300, 100)]);
+        Assert.Equal([0, 2, 3], Tracked().Select(o => o.Item1));
     }
 }

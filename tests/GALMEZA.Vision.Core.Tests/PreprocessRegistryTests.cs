@@ -46,6 +46,8 @@ public class PreprocessRegistryTests
         "operation", BitwiseOperation.AND, "Red", 255, "Green", 0, "Blue", 255)]
     [InlineData(PreprocessType.Bitwise, "scene", "47,47=0/0/0 25,25=0/0/0 70,25=0/0/0",
         "operation", BitwiseOperation.XOR, "UsePixelValue", false, "bitmap2", "file")]
+    [InlineData(PreprocessType.Bitwise, "grey", "47,47=50 25,25=220 70,25=76",
+        "operation", BitwiseOperation.AND, "UsePixelValue", false, "bitmap2", "file")]
     [InlineData(PreprocessType.Comparison, "scene", "47,47=0/50/50 25,25=220/220/220 70,25=0/0/255 72,72=0/200/0",
         "operation", ComparisonOperation.Less, "Red", 40, "Green", 40, "Blue", 60)]
     [InlineData(PreprocessType.MathOperation, "scene", "47,47=80/70/60 25,25=250/240/230 25,72=255/20/10",
@@ -61,11 +63,11 @@ public class PreprocessRegistryTests
     [InlineData(PreprocessType.EdgeDetection, "steps", "49,50=255 20,50=0 80,50=0")]
     [InlineData(PreprocessType.StatisticalCanny, "steps", "49,50=255 20,50=0 80,50=0")]
     [InlineData(PreprocessType.BCG, "steps", "20,50=160/160/160 80,50=235/235/235", "contrast", 1.5, "brightness", 10)]
-    [InlineData(PreprocessType.BCGperChannel, "steps", "20,50=50/100/140", "redBrightness", 40, "blueContrast", 0.5)]
+    [InlineData(PreprocessType.BCGperChannel, "steps", "20,50=50/100/255", "redBrightness", 40, "redContrast", 30, "blueContrast", 0.5)]
     [InlineData(PreprocessType.BrightnessAndContrastCorrection, "steps", "20,50=96/96/96 80,50=171/171/171", "contrast", 1.5, "brightness", 10)]
-    [InlineData(PreprocessType.BrightnessAndContrastCorrectionPerChannel, "steps", "20,50=114/100/140", "redBrightness", 40, "blueContrast", 0.5)]
+    [InlineData(PreprocessType.BrightnessAndContrastCorrectionPerChannel, "steps", "20,50=114/100/0 80,50=139/150/255", "redBrightness", 40, "redContrast", 30, "blueContrast", 0.5)]
     [InlineData(PreprocessType.ColorFilteredBCG, "scene", "47,47=50/50/50 70,25=30/30/255 72,72=0/200/0",
-        "HUELimits", "(0, 30, 50, 100, 50, 100)", "brightness", 30)]
+        "HUELimits", "(0, 30, 50, 100, 50, 100)", "brightness", 30, "contrast", 30)]
     [InlineData(PreprocessType.Kmeans, "levels", "20,50=0/0/0 60,50=248/248/248 90,50=248/248/248")]
     [InlineData(PreprocessType.ColorRange, "scene", "70,25=0/0/255 72,72=0/0/0 25,72=0/0/0")]
     [InlineData(PreprocessType.RoundnessFilter, "shapes", "25,25=255 75,25=0 50,65=0")]
@@ -175,6 +177,12 @@ public class PreprocessRegistryTests
                 CvInvoke.Circle(mat, new Point(70, 25), 15, new MCvScalar(0, 0, 255), -1);
                 CvInvoke.Rectangle(mat, new Rectangle(55, 55, 35, 35), new MCvScalar(0, 200, 0), -1);
                 CvInvoke.Rectangle(mat, new Rectangle(10, 55, 30, 35), new MCvScalar(255, 0, 0), -1);
+                return mat;
+            }
+            case "grey": // the scene in one channel
+            {
+                var mat = new Mat();
+                CvInvoke.CvtColor(Draw("scene"), mat, ColorConversion.Bgr2Gray);
                 return mat;
             }
             case "steps": // 100 on the left half, 150 on the right

@@ -108,6 +108,20 @@ public class RoiTests
     }
 
     [Fact]
+    public void MultiPreprocessorLeavesItsSourceAndRunsAgainAlike()
+    {
+        foreach (var rois in new[] { new[] { TestSupport.Rect(10, 10, 20, 20, 1) }, [TestSupport.Rect(10, 10, 20, 20, 1), TestSupport.Rect(60, 50, 30, 20, 2)] })
+        {
+            var preprocessor = new ImageMultiPreprocessor<Bgr, byte>();
+            preprocessor.Initialize(Gray50(), InvertChain, new RoiData(rois, DataOutsideRoiCondition.FullSize));
+            preprocessor.PreprocessImage(null!);
+            preprocessor.PreprocessImage(null!);
+            Assert.Equal(50, preprocessor.Source[15, 15].Blue);
+            Assert.Equal((205d, 50d), (preprocessor.ResultImage[15, 15].Blue, preprocessor.ResultImage[5, 5].Blue));
+        }
+    }
+
+    [Fact]
     public void ChainsAndMasksThatCannotRunAreRefused()
     {
         Assert.Throws<InvalidOperationException>(() => new ImageMultiPreprocessor<Bgr, byte>().PreprocessImage(null!));
@@ -270,11 +284,22 @@ public class RoiTests
     }
 
     [Fact]
-    public void EnclosingBoxOfSeveralBoxesSpansAllOfThem()
+    public void EnclosingBoxSpansTheBoxesAndIntersectionBoxIsTheirOverlap()
     {
         var boxes = new IBox[] { new BoundingBox(5, 10, 40, 20), new BoundingBox(25, 30, 70, 40) };
         var enclosing = BoxUtilities.GetEnclosingBoxCopy(boxes);
         Assert.Equal((5d, 10d, 70d, 40d), (enclosing.Top, enclosing.Left, enclosing.Right, enclosing.Bottom));
+        var overlap = new BoundingBox(0, 0, 10, 10).GetIntersectionBox(new BoundingBox(5, 5, 15, 15));
+        Assert.Equal((5d, 5d, 10d, 10d), (overlap.Top, overlap.Left, overlap.Right, overlap.Bottom));
+    }
+
+    [Theory]
+    [InlineData(10)]
+    [InlineData(-10)]
+    public void OffsetRotationTurnsTheRoiEitherWay(double rotation)
+    {
+        using var manager = new RoiMaskManager(new RectangularRoiDefinition(new Rectangle(20, 30, 60, 20), 1), new Size(100, 80), null, rotation);
+        Assert.Equal(new Rectangle(19, 25, 61, 29), manager.EquivalentRectangle);
     }
 
     private sealed class DraggableBox(BoundingBox box) : IDraggableBoxContainer

@@ -15,6 +15,11 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
         private readonly int MaxFramesDisappeared;
         private int NextTrackedID;
 
+        /// <summary>
+        /// The objects being tracked, each with its ID, last centroid and frames without a match.
+        /// </summary>
+        public IReadOnlyCollection<ObjectTracked> Objects => TrackedObjects.Values;
+
         public CentroidTracker(int maxFramesDisappeared = 50)
         {
             NextTrackedID = 0;
@@ -89,23 +94,24 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
                 return;
             }
 
-            double[,] D = GetEuclideanDistances(inputCentroids, TrackedObjects.Values.Select(x => x.Centroid));
+            double[,] D = GetEuclideanDistances(TrackedObjects.Values.Select(x => x.Centroid), inputCentroids);
 
-            // Rows are input centroids and columns are tracked objects, in dictionary enumeration
-            // order; the row index is later used to pick a tracked ID, so the roles are swapped
-            // relative to the matrix.
+            // Rows are tracked objects, in dictionary enumeration order, and columns are input
+            // centroids; rows are taken from the closest pair on, each with its nearest column.
             var rows = GetMinValuesIndicesPerRowSorted(D);
-            // Reorders the already sorted row list by the same row minima; it does not compute
-            // column minima.
-            var cols = GetMinValuesIndicesPerRowSorted(D, rows);
+            var cols = rows.Select(row => Enumerable.Range(0, D.GetLength(1)).MinBy(col => D[row, col])).ToList();
 
             HashSet<int> usedRows = [];
             HashSet<int> usedCols = [];
 
-            // Each pair below is (sorted row, its entry at the same position of the second sort),
-            // not a per-row nearest column; used row and column sets keep a row or centroid from
-            // being matched twice.
+            // Used row and column sets keep an object or a centroid from being matched twice.
             rows.IterateAction(cols, (row, col) => UpdateTrackedObject(row, col, usedRows, usedCols, inputCentroids));
+
+            // As on an empty frame, an unmatched object ages by one frame; an unmatched centroid is
+            // a new object.
+            var trackedObjectIDs = TrackedObjects.Keys.ToList();
+            Deregister(trackedObjectIDs.Where((id, row) => usedRows.Contains(row) == false && ++TrackedObjects[id].FramesDisappeared > MaxFramesDisappeared).ToList());
+            Register(inputCentroids.Where((centroid, col) => usedCols.Contains(col) == false));
         }
 
         private void UpdateTrackedObject(int row, int col, HashSet<int> usedRows, HashSet<int> usedCols, List<Point> inputCentroids)

@@ -6,6 +6,8 @@ namespace Emgu.CV.CvEnum;
 /// </summary>
 public enum ImreadModes
 {
+    /// <summary>Reads the image as 1-channel grey.</summary>
+    Grayscale = 0,
     /// <summary>Reads the image as 3-channel BGR.</summary>
     Color = 1
 }
