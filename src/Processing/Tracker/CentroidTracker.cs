@@ -67,18 +67,7 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
             // frames and is removed on the 51st.
             if (boundingBoxes.Any() == false)
             {
-                List<int> disappeared = [];
-
-                foreach (KeyValuePair<int, ObjectTracked> trackedObject in TrackedObjects)
-                {
-                    ObjectTracked trackedValue = trackedObject.Value;
-                    int framesDisappeared = ++trackedValue.FramesDisappeared;
-
-                    if (framesDisappeared > MaxFramesDisappeared)
-                        disappeared.Add(trackedObject.Key);
-                }
-
-                Deregister(disappeared);
+                AgeObjects(TrackedObjects.Keys);
                 return;
             }
 
@@ -109,9 +98,27 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
 
             // As on an empty frame, an unmatched object ages by one frame; an unmatched centroid is
             // a new object.
-            var trackedObjectIDs = TrackedObjects.Keys.ToList();
-            Deregister(trackedObjectIDs.Where((id, row) => usedRows.Contains(row) == false && ++TrackedObjects[id].FramesDisappeared > MaxFramesDisappeared).ToList());
+            AgeObjects(TrackedObjects.Keys.Where((id, row) => usedRows.Contains(row) == false));
             Register(inputCentroids.Where((centroid, col) => usedCols.Contains(col) == false));
+        }
+
+        /// <summary>
+        /// Ages each given object by one frame and drops those past the limit.
+        /// </summary>
+        private void AgeObjects(IEnumerable<int> ids)
+        {
+            List<int> disappeared = [];
+
+            foreach (int id in ids)
+            {
+                ObjectTracked trackedValue = TrackedObjects[id];
+                int framesDisappeared = ++trackedValue.FramesDisappeared;
+
+                if (framesDisappeared > MaxFramesDisappeared)
+                    disappeared.Add(id);
+            }
+
+            Deregister(disappeared);
         }
 
         private void UpdateTrackedObject(int row, int col, HashSet<int> usedRows, HashSet<int> usedCols, List<Point> inputCentroids)
