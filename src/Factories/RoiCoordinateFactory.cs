@@ -48,14 +48,14 @@ public static class RoiCoordinateFactory
 
     /// <summary>
     /// Takes the first two points as opposite corners of a box and fits the largest circle inside
-    /// it. Fewer than two points passes the Any check but then fails on coords[1]. Example: (0,0)
+    /// it. Fewer than two points is rejected by the count check. Example: (0,0)
     /// and (10,6) give centre (5,3) and R1 3.
     /// </summary>
     private static IEnumerable<Coordinate> CreateCircleCoordinates(List<PointD> coords)
     {
-        const int REQUIRED_POINTS = 1;
+        const int REQUIRED_POINTS = 2;
 
-        if (!coords.Any())
+        if (coords.Count < REQUIRED_POINTS)
             throw new InvalidOperationException($"Coords to create a Circle Coordinate needed: {REQUIRED_POINTS}, received: {coords.Count}");
 
         PointD middlePoint = GeometryUtilities.GetMiddlePoint(coords[0], coords[1]);
@@ -127,9 +127,9 @@ public static class RoiCoordinateFactory
     /// </summary>
     private static IEnumerable<Coordinate> CreateAnnulusCoordinates(List<PointD> coords)
     {
-        const int REQUIRED_POINTS = 1;
+        const int REQUIRED_POINTS = 2;
 
-        if (!coords.Any())
+        if (coords.Count < REQUIRED_POINTS)
             throw new InvalidOperationException($"Coords to create a Point Coordinate needed: {REQUIRED_POINTS}, received: {coords.Count}");
 
         PointD middlePoint = GeometryUtilities.GetMiddlePoint(coords[0], coords[1]);
