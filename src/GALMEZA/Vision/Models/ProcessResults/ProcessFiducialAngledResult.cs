@@ -38,10 +38,10 @@ public class ProcessFiducialAngledResult : ProcessSingleResult<FiducialAngledRes
     }
 
     /// <summary>
-    /// Value is read without a null check, unlike the accessors above, so this needs data present.
+    /// Value is read through the null-safe accessors above, so this also works with no data present.
     /// </summary>
     private string GetJudgeDetails()
     {
-        return $"Valid match: {Value.IsValidMatch}, Rotation: {Value.Rotation}, Offset: {Value.Offset.X},{Value.Offset.Y}";
+        return $"Valid match: {Value?.IsValidMatch ?? false}, Rotation: {Rotation}, Offset: {Offset.X},{Offset.Y}";
     }
 }
