@@ -658,12 +658,12 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 double x0 = rho * Math.Cos(theta);
                 double y0 = rho * Math.Sin(theta);
 
-                // Extending by the image width and height pushes both endpoints far enough out
+                // Extending by the sum of the image width and height pushes both endpoints far enough out
                 // that the drawn line crosses the whole image; OpenCV clips off-image parts.
-                P1.X = (int)Math.Round(x0 + source.Width * (-b));
-                P1.Y = (int)Math.Round(y0 + source.Height * (a));
-                P2.X = (int)Math.Round(x0 - source.Width * (-b));
-                P2.Y = (int)Math.Round(y0 - source.Height * (a));
+                P1.X = (int)Math.Round(x0 + (source.Width + source.Height) * (-b));
+                P1.Y = (int)Math.Round(y0 + (source.Width + source.Height) * (a));
+                P2.X = (int)Math.Round(x0 - (source.Width + source.Height) * (-b));
+                P2.Y = (int)Math.Round(y0 - (source.Width + source.Height) * (a));
 
                 DrawLine(ref results, P1, P2, lineColor, 2);
             }
@@ -900,7 +900,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 throw new ArgumentNullException(nameof(source));
             }
 
-            var outCornersPoints = new VectorOfPoint();
+            var outCornersPoints = new VectorOfPointF();
 
             // FilterQuads discards quads that do not fit the expected shape during detection; when
             // nothing is found, success is false.
@@ -909,7 +909,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             // Corners are returned as integer points, so subpixel positions from the detector are
             // not kept.
-            return outCornersPoints.ToArray();
+            return outCornersPoints.ToArray().Select(Point.Round).ToArray();
         }
     }
 }
