@@ -94,7 +94,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             Mat sum = new(source.Size, DepthType.Cv64F, 1);
             sum.SetTo(new MCvScalar(0));
             Mat[] channels = source.Split();
-            foreach (Mat channel in channels)
+            foreach (Mat channel in channels.Take(3))
             {
                 Mat temp = new(source.Size, DepthType.Cv64F, 1);
                 channel.ConvertTo(temp, DepthType.Cv64F);
@@ -233,7 +233,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             if (source.NumberOfChannels == 1)
             {
                 Log.Warning("BCG per channel is not possible on images with a single channel. Average values will be applied.");
-                return SetImageBCG(source, GetBCGaverageParameters(parameters));
+                return CorrectBrightnessAndContrast(source, GetBCGaverageParameters(parameters));
             }
             Mat[] channels = source.Split();
             using VectorOfMat vectorOfMat = [];

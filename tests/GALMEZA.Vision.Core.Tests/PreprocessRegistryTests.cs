@@ -66,6 +66,8 @@ public class PreprocessRegistryTests
     [InlineData(PreprocessType.BCGperChannel, "steps", "20,50=50/100/255", "redBrightness", 40, "redContrast", 30, "blueContrast", 0.5)]
     [InlineData(PreprocessType.BrightnessAndContrastCorrection, "steps", "20,50=96/96/96 80,50=171/171/171", "contrast", 1.5, "brightness", 10)]
     [InlineData(PreprocessType.BrightnessAndContrastCorrectionPerChannel, "steps", "20,50=114/100/0 80,50=139/150/255", "redBrightness", 40, "redContrast", 30, "blueContrast", 0.5)]
+    [InlineData(PreprocessType.BrightnessAndContrastCorrectionPerChannel, "grey", "47,47=21 70,25=60",
+        "redContrast", 1.5, "greenContrast", 1.5, "blueContrast", 1.5, "redBrightness", 10, "greenBrightness", 10, "blueBrightness", 10)]
     [InlineData(PreprocessType.ColorFilteredBCG, "scene", "47,47=50/50/50 70,25=30/30/255 72,72=0/200/0",
         "HUELimits", "(0, 30, 50, 100, 50, 100)", "brightness", 30, "contrast", 30)]
     [InlineData(PreprocessType.Kmeans, "levels", "20,50=0/0/0 60,50=248/248/248 90,50=248/248/248")]
