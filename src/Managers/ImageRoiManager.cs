@@ -276,7 +276,8 @@ namespace GALMEZA.Vision.Core.Managers
         /// <returns></returns>
         public Bitmap GetFullSizeBitmapCopy()
         {
-            return GetFullSizeCopy().AsBitmap();
+            using (var fullSizeImage = GetFullSizeCopy())
+                return fullSizeImage.ToBitmap();
         }
 
         /// <summary>
@@ -301,7 +302,8 @@ namespace GALMEZA.Vision.Core.Managers
         /// <returns></returns>
         public Bitmap GetRoiOnlyBitmapCopy()
         {
-            return GetRoiOnlyCopy().AsBitmap();
+            using (var roiOnlyImage = GetRoiOnlyCopy())
+                return roiOnlyImage.ToBitmap();
         }
 
         /// <summary>
@@ -365,7 +367,8 @@ namespace GALMEZA.Vision.Core.Managers
         /// <returns></returns>
         public Bitmap GetRoiOnlyFullSizeBitmapCopy()
         {
-            return GetRoiOnlyFullSizeCopy().AsBitmap();
+            using (var roiOnlyFullSizeImage = GetRoiOnlyFullSizeCopy())
+                return roiOnlyFullSizeImage.ToBitmap();
         }
 
 
@@ -373,19 +376,28 @@ namespace GALMEZA.Vision.Core.Managers
         {
             // The bitmap is converted to this manager's color and depth before being written into
             // the roi.
-            ReplaceRoiContent<TColor>(processedRoi.ToImage<TColor, TDepth>());
+            using (var image = processedRoi.ToImage<TColor, TDepth>())
+                ReplaceRoiContent<TColor>(image);
         }
 
         public void ReplaceRoiContent(IInputOutputArray processedRoi)
         {
-            // A non-matching type gives null from the cast.
-            ReplaceRoiContent<TColor>(processedRoi as Image<TColor, TDepth>);
+            // A non-matching type gives null from the cast, so such content is read through a Mat.
+            if (processedRoi is Image<TColor, TDepth> image)
+                ReplaceRoiContent<TColor>(image);
+            else
+            {
+                using (var inputArray = processedRoi.GetInputArray())
+                using (var mat = inputArray.GetMat())
+                    ReplaceRoiContent(mat);
+            }
         }
 
         public void ReplaceRoiContent(Mat processedRoi)
         {
             // Converts without sharing the Mat's memory before writing it into the roi.
-            ReplaceRoiContent<TColor>(processedRoi.ToImage<TColor, TDepth>(false));
+            using (var image = processedRoi.ToImage<TColor, TDepth>(false))
+                ReplaceRoiContent<TColor>(image);
         }
 
         /// <summary>
@@ -411,9 +423,9 @@ namespace GALMEZA.Vision.Core.Managers
             //----- Copies roi content back to the image
             convertedRoiContent.CopyTo(FullSizeImage);
 
-            // This disposes the passed image when no conversion happened, since both refer to the
-            // same instance.
-            convertedRoiContent?.Dispose();
+            // The passed image stays with the caller; only an instance created here is disposed.
+            if (!ReferenceEquals(convertedRoiContent, newRoiContent))
+                convertedRoiContent?.Dispose();
         }
 
         #endregion Method

@@ -21,6 +21,9 @@ public class Mat : DisposableObject, IInputOutputArray
         CvMat = cvMat;
     }
 
+    /// <summary>Wraps the Mat that an input array hands out (<c>GetInputArray().GetMat()</c>).</summary>
+    public static implicit operator Mat(OpenCvSharp.Mat cvMat) => new(cvMat);
+
     /// <summary>Creates an empty Mat.</summary>
     public Mat() : this(new OpenCvSharp.Mat())
     {

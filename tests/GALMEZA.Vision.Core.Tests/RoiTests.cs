@@ -149,6 +149,9 @@ public class RoiTests
         crops.AddModel(TestSupport.Rect(50, 60, 21, 11, 2), new Image<Bgr, byte>(20, 10));
         var result = BitmapMergeUtilities.GetResultingImage(Gray50(), crops, DataOutsideRoiCondition.FullSize, Point.Empty);
         Assert.Equal((0d, 0d, 50d), (result[11, 11].Blue, result[69, 69].Blue, result[10, 10].Blue));
+        // The crops stay with the caller: they paste again alike.
+        var again = BitmapMergeUtilities.GetResultingImage(Gray50(), crops, DataOutsideRoiCondition.FullSize, Point.Empty);
+        Assert.Equal((0d, 0d, 50d), (again[11, 11].Blue, again[69, 69].Blue, again[10, 10].Blue));
         Assert.Throws<ArgumentException>(() => BitmapMergeUtilities.GetResultingImage(Gray50(), crops, DataOutsideRoiCondition.RoiOnly, Point.Empty));
     }
 
