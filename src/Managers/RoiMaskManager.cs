@@ -349,7 +349,7 @@ public class RoiMaskManager : IDisposable
                 
             // The target starts at zero, so pixels where the mask is zero stay black after the
             // masked copy.
-            Mat filteredImageMat = Mat.Zeros(sourceMat.Rows, sourceMat.Cols, sourceMat.Depth, sourceMat.NumberOfChannels);
+            using Mat filteredImageMat = Mat.Zeros(sourceMat.Rows, sourceMat.Cols, sourceMat.Depth, sourceMat.NumberOfChannels);
             // CopyTo with a mask writes only where the mask is non-zero.
             sourceMat.CopyTo(filteredImageMat, maskMat);
                 
