@@ -294,6 +294,6 @@ namespace GALMEZA.Vision.Core.Models
     private static double GetDeltaPosition(
       double previousValue,
       double value,
-      double nextValue) => 0.5 * (previousValue - nextValue) / (nextValue - 2.0 * value + previousValue);
+      double nextValue) => (nextValue - 2.0 * value + previousValue) == 0.0 ? 0.0 : 0.5 * (previousValue - nextValue) / (nextValue - 2.0 * value + previousValue);
   }
 }
