@@ -359,7 +359,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        LineThicknessDefaultValue,
                                                                                                        1,
                                                                                                        5,
-                                                                                                       ParityType.Even,
+                                                                                                       ParityType.Odd,
                                                                                                        true,
                                                                                                        null,
                                                                                                        false,
