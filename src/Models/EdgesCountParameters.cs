@@ -249,7 +249,7 @@ namespace GALMEZA.Vision.Core.Models
                                                                                                        LineThicknessDefaultValue,
                                                                                                        1,
                                                                                                        5,
-                                                                                                       ParityType.Even,
+                                                                                                       ParityType.Odd,
                                                                                                        true,
                                                                                                        null,
                                                                                                        false,
