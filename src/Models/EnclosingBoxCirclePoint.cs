@@ -94,11 +94,11 @@ namespace GALMEZA.Vision.Core.Models {
         }
 
         private static void AdaptDeltaResults(ref PointD xyDelta, double angleInDegrees, bool invertYAxis) {
-            // For angles in the lower half, only X is negated and the method returns. invertYAxis
-            // therefore has no effect in that range.
+            // For angles in the lower half, both X and Y are negated to undo the 180° mirroring.
+            // invertYAxis is then applied as in the upper half.
             if (IsNegativeAngle(angleInDegrees)) {
                 xyDelta.X = -xyDelta.X;
-                return;
+                xyDelta.Y = -xyDelta.Y;
             }
 
             if (invertYAxis)
