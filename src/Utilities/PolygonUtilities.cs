@@ -109,15 +109,20 @@ namespace GALMEZA.Vision.Core.Utilities
                 {
                     // If the point 'p' is collinear with line 
                     // segment 'i-next', then check if it lies 
-                    // on segment. If it lies, return true, otherwise false 
+                    // on segment. If it lies, return true.
                     if (Orientation(polygon[i], testPoint, polygon[next]) == 0)
                     {
-                        return OnSegment(polygon[i], testPoint, polygon[next]);
+                        if (OnSegment(polygon[i], testPoint, polygon[next]))
+                        {
+                            return true;
+                        }
                     }
-
-                    // A ray passing exactly through a vertex can hit two edges and be counted
-                    // twice.
-                    count++;
+                    // An edge counts only when its endpoints lie on opposite sides of the ray,
+                    // so a vertex on the ray is counted once.
+                    else if ((polygon[i].Y > testPoint.Y) != (polygon[next].Y > testPoint.Y))
+                    {
+                        count++;
+                    }
                 }
 
                 i = next;
