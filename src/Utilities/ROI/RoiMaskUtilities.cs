@@ -78,10 +78,11 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
         /// </summary>
         public static Image<Gray, byte> CreateAnnulusMask(IAnnulusRoi annulusDefinition, Size size)
         {
-            var doubleCircleMask = GALMEZAImaging.CreateDoubleCircle(size, annulusDefinition.Center.ToIntegerPoint(), (int)annulusDefinition.InnerRadius, (int)annulusDefinition.OuterRadius);
+            using var doubleCircleMask = GALMEZAImaging.CreateDoubleCircle(size, annulusDefinition.Center.ToIntegerPoint(), (int)annulusDefinition.InnerRadius, (int)annulusDefinition.OuterRadius);
             var enclosedPolygonPoints = GetEnclosedPolygonPoints(annulusDefinition);
-            var rotatedMask = GALMEZAImaging.CreatePolygon(size, enclosedPolygonPoints);
-            return GALMEZAImaging.BitwiseAND(doubleCircleMask.Mat, rotatedMask.Mat).ToImage<Gray, byte>(false);
+            using var rotatedMask = GALMEZAImaging.CreatePolygon(size, enclosedPolygonPoints);
+            using var andResult = GALMEZAImaging.BitwiseAND(doubleCircleMask.Mat, rotatedMask.Mat);
+            return andResult.ToImage<Gray, byte>(false);
         }
 
         /// <summary>
