@@ -92,14 +92,16 @@ namespace GALMEZA.Mathematics
                 {
                     // If the point 'p' is collinear with line
                     // segment 'testPoint-extreme', then check
-                    // if it lies on segment. If it lies, return true,
-                    // otherwise false
+                    // if it lies on segment. If it lies, return true.
                     if (Orientation(polygon[i], testPoint, polygon[next]) == 0)
-                        return OnSegment(polygon[i], testPoint, polygon[next]);
-
-                    // An edge is counted once per crossing; an odd total after all edges means the
-                    // point is inside.
-                    count++;
+                    {
+                        if (OnSegment(polygon[i], testPoint, polygon[next]))
+                            return true;
+                    }
+                    // An edge counts only when its endpoints lie on opposite sides of the ray, so
+                    // a vertex on the ray is counted once; an odd total means the point is inside.
+                    else if ((polygon[i].Y > testPoint.Y) != (polygon[next].Y > testPoint.Y))
+                        count++;
                 }
 
                 // The loop ends when the index wraps back to 0, so every edge is visited exactly
