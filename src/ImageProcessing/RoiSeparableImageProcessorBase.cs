@@ -89,8 +89,7 @@ public abstract class RoiSeparableImageProcessorBase<TProcessParameters> : Image
         for (var i = 0; i < inputs.Count; i++)
         {
             roiObjects.RegisterRange(objectSets[i]);
-            // Copies are pasted, because pasting disposes the image it is given.
-            if (results[i].Image is { } image) roiImages.AddModel(inputs[i].SourceModel.Roi, image.Copy());
+            if (results[i].Image is { } image) roiImages.AddModel(inputs[i].SourceModel.Roi, image);
         }
 
         var resImage = PasteImageResults(Source.Copy(), roiImages, ExplicitDataOutsideRoiCondition ?? ProcessRoiCondition, offset);
