@@ -61,37 +61,37 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
                               int startX, int direction, int yLo, int yHi,
                               float threshold, int maxSearch, int minConsecutive = 15)
         {
-            int cMargin = 0;
-            int lastXWithZero = -1;  // último X con cero antes del margen
+            int gapLength = 0;
+            int gapStartX = -1;  // último X con cero antes del margen
 
             for (int i = 0; i < maxSearch; i++)
             {
                 int x = startX + direction * i;
                 if (x < 0 || x >= width) break;
 
-                int zeroCount = 0;
+                int nonZeroCount = 0;
                 for (int y = yLo; y <= yHi; y++)
                 {
                     if (y < 0 || y >= height) continue;
-                    if (data[y * stride + x] != 0) zeroCount++;
+                    if (data[y * stride + x] != 0) nonZeroCount++;
                 }
 
-                // The counter named zeroCount actually counts nonzero pixels; a column with at
-                // least threshold of them counts as border and cancels any gap in progress.
-                if (zeroCount >= threshold)
+                // A column with at least threshold nonzero pixels counts as border and cancels any
+                // gap in progress.
+                if (nonZeroCount >= threshold)
                 {
-                    cMargin = 0;
-                    lastXWithZero = -1;
+                    gapLength = 0;
+                    gapStartX = -1;
                 }
                 else
                 {
                     // The first x of a gap is remembered so the result is where the border
                     // stopped, not where the gap was confirmed; with minConsecutive 15 the
                     // returned x lies 14 steps before the confirming one.
-                    if (cMargin == 0) lastXWithZero = x;
-                    if (++cMargin >= minConsecutive)
+                    if (gapLength == 0) gapStartX = x;
+                    if (++gapLength >= minConsecutive)
                     {
-                        return lastXWithZero;
+                        return gapStartX;
                     }
                 }
             }
@@ -107,12 +107,12 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
         /// <param name="threshold">Cantidad mínima de píxeles distintos de 0 para seguir considerando borde</param>
         /// <param name="minConsecutive">Píxeles de margen para considerar que el borde se terminó </param>
         /// <returns>Valor X o Y dependiendo de la dirección</returns>
-        public static int FindBorderEndY(byte[] data, int stride, int W, int height,
+        public static int FindBorderEndY(byte[] data, int stride, int width, int height,
                               int startY, int direction, int xLo, int xHi,
                               float threshold, int maxSearch, int minConsecutive = 15)
         {
-            int cMargin = 0;
-            int lastYWithZero = -1;
+            int gapLength = 0;
+            int gapStartY = -1;
 
             for (int i = 0; i < maxSearch; i++)
             {
@@ -120,26 +120,26 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
                 if (y < 0 || y >= height) break;
 
                 // contamos cuántos píxeles son distintos de 0 en el rango xLo..xHi
-                int zeroCount = 0;
+                int nonZeroCount = 0;
                 for (int x = xLo; x <= xHi; x++)
                 {
-                    if (x < 0 || x >= W) continue;
+                    if (x < 0 || x >= width) continue;
 
-                    if (data[y * stride + x] != 0) zeroCount++;
+                    if (data[y * stride + x] != 0) nonZeroCount++;
                 }
 
                 // si los píxeles cumplen el umbral del threshold, reiniciamos el contador
-                if (zeroCount >= threshold)
+                if (nonZeroCount >= threshold)
                 {
-                    cMargin = 0;
-                    lastYWithZero = -1;
+                    gapLength = 0;
+                    gapStartY = -1;
                 }
                 else
                 {
-                    if (cMargin == 0) lastYWithZero = y;
-                    if (++cMargin >= minConsecutive)
+                    if (gapLength == 0) gapStartY = y;
+                    if (++gapLength >= minConsecutive)
                     {
-                        return lastYWithZero;
+                        return gapStartY;
                     }
                 }
             }
@@ -263,7 +263,7 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
         // ajuste cuadrático para que se ajuste más al borde
         public static Func<float, float>? FitParabola(List<PointF> points)
         {
-            if (points.Count < 5)
+            if (points.Count < MathDistortionConstants.MinRegressionLinePoints)
                 return null;
 
             // X is centred on its mean before forming powers up to u⁴, which keeps the normal
@@ -278,8 +278,7 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
                 var xi = p.X;
                 var yi = p.Y;
 
-                var dx = xi - meanX;
-                var u = dx;
+                var u = xi - meanX;
                 var u2 = u * u;
 
                 n++;
@@ -308,12 +307,11 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
                 return null;
 
             double a = sol[0], B = sol[1], c = sol[2];
-            double mx = meanX;
 
             return xq =>
             {
-                double vari = xq - mx;
-                return (float)(a * vari * vari + B * vari + c);
+                double u = xq - meanX;
+                return (float)(a * u * u + B * u + c);
             };
         }
 
@@ -436,7 +434,7 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
             var line = FitLine(pts);
             if (line is null) return null;
             // Fewer than five points are too few for the parabola, which requires at least five.
-            if (pts.Count < 5) return line;
+            if (pts.Count < MathDistortionConstants.MinRegressionLinePoints) return line;
 
             var parabola = FitParabola(pts);
             if (parabola is null) return line;
@@ -444,10 +442,9 @@ namespace GALMEZA.Vision.Core.Processing.Distortion
             double mseLine = GetMSE(pts, line);
 
             // usamos la parábola si su MSE es menor que ese porcentaje del de la recta, si no la recta
-            double factor = k;
             // k is a ratio: with k 0.8 the parabola must cut the line's mean squared error by more
             // than 20 percent to be chosen.
-            bool useParabola = GetMSE(pts, parabola) < (mseLine * factor);
+            bool useParabola = GetMSE(pts, parabola) < (mseLine * k);
 
             return useParabola ? parabola : line;
         }

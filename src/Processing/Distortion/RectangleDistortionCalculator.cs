@@ -42,9 +42,9 @@ public static class RectangleDistortionCalculator
         if (!MathDistortionUtilities.FindOuterCorners(preprocessMat, out var fineCorners))
             throw new InvalidOperationException("Could not find the four outer corners.");
 
-        using var preMat = new Mat();
-        CvInvoke.CvtColor(source, preMat, ColorConversion.Bgr2Gray);
-        fineCorners = MathDistortionUtilities.RefineOuterCorners(preMat, fineCorners);
+        using var grayMat = new Mat();
+        CvInvoke.CvtColor(source, grayMat, ColorConversion.Bgr2Gray);
+        fineCorners = MathDistortionUtilities.RefineOuterCorners(grayMat, fineCorners);
 
         // Order matters: the edge midpoints must exist before ComputeP5 reads P2 and P8, and the
         // angles read all nine points.
@@ -195,9 +195,9 @@ public static class RectangleDistortionCalculator
         float aboveX = float.MaxValue, aboveY = 0;
         foreach (var bp in bpoints)
         {
-            float by = bp.X, bx = bp.Y;
-            if (by <= queryCoord && by > belowX) { belowX = by; belowY = bx; }
-            if (by >= queryCoord && by < aboveX) { aboveX = by; aboveY = bx; }
+            float bx = bp.X, by = bp.Y;
+            if (bx <= queryCoord && bx > belowX) { belowX = bx; belowY = by; }
+            if (bx >= queryCoord && bx < aboveX) { aboveX = bx; aboveY = by; }
         }
 
         if (belowX > float.MinValue && aboveX < float.MaxValue && aboveX > belowX)
@@ -311,7 +311,7 @@ public static class RectangleDistortionCalculator
     /// Returns, in order, the divider x at the top edge, the divider x at the bottom edge, the left
     /// divider y and the right divider y.
     /// </summary>
-    private static (float cx7, float cx9, float cy5, float cy3) 
+    private static (float topCenterX, float bottomCenterX, float leftCenterY, float rightCenterY) 
         FindDividerAxes(byte[] data, int stride, int W, int H, PointF TL, PointF TR, PointF BR, PointF BL)
     {
         float edgeMinX = Math.Min(TL.X, BL.X);
@@ -345,32 +345,32 @@ public static class RectangleDistortionCalculator
         
         // These four calls find where the border stops along each side; the scans below start from
         // those ends so the thick outer frame is not sampled as a divider.
-        int borderXMinY = MathDistortionUtilities.FindBorderEndX
+        int leftBorderEndX = MathDistortionUtilities.FindBorderEndX
         ( 
             data, stride, W, H, (int)edgeMinX + xIntersectionBuffer, 1,  
             vVerticalMinY, vVerticalMaxY, singleLineMaxHeight, sliceWidth
         );
-        int borderXMaxY = MathDistortionUtilities.FindBorderEndX
+        int rightBorderEndX = MathDistortionUtilities.FindBorderEndX
         ( 
             data, stride, W, H, (int)edgeMaxX - xIntersectionBuffer, -1,  
             vVerticalMinY, vVerticalMaxY, singleLineMaxHeight, sliceWidth
         );
-        int borderYMinX = MathDistortionUtilities.FindBorderEndY
+        int topBorderEndY = MathDistortionUtilities.FindBorderEndY
         (
             data, stride, W, H, (int)edgeMinY + yIntersectionBuffer, 1,  
             vHorizontalMinX, vHorizontalMaxX, singleLineMaxWidth, sliceWidth
         );
-        int borderYMaxX = MathDistortionUtilities.FindBorderEndY
+        int bottomBorderEndY = MathDistortionUtilities.FindBorderEndY
         (
             data, stride, W, H, (int)edgeMaxY - yIntersectionBuffer, -1,  
             vHorizontalMinX, vHorizontalMaxX, singleLineMaxWidth, sliceWidth
         );
 
-        var pts5 = new List<(float ax, float cy)>();
+        var leftDividerPoints = new List<(float along, float across)>();
         // Left divider samples come from the border end to a quarter of the board width in from
         // the left edge.
         int scan1MaxX = (int)(edgeMinX + boardW * 0.25f);
-        for (int x = borderXMinY; x <= scan1MaxX; x += 1)
+        for (int x = leftBorderEndX; x <= scan1MaxX; x += 1)
         {
             if (x < 0 || x >= W) continue;
             var dist = new List<int>();
@@ -387,15 +387,15 @@ public static class RectangleDistortionCalculator
                 
             // If there are multiple distinct border segments, find the medial premark.
             float bestMidY = dist[dist.Count / 2];
-            pts5.Add((x, bestMidY));
+            leftDividerPoints.Add((x, bestMidY));
         }
         // The fit over (x, y) samples is extrapolated to the left board edge; with fewer than five
         // samples the left corners' mean y is used.
-        float cy5 = pts5.Count >= 5 ? MathDistortionUtilities.LinearFitEval(pts5, edgeMinX) : (TL.Y + BL.Y) * 0.5f;
+        float leftCenterY = leftDividerPoints.Count >= 5 ? MathDistortionUtilities.LinearFitEval(leftDividerPoints, edgeMinX) : (TL.Y + BL.Y) * 0.5f;
 
-        var pts3 = new List<(float ax, float cy)>();
+        var rightDividerPoints = new List<(float along, float across)>();
         int scan2MinX = (int)(edgeMaxX - boardW * 0.25f);
-        for (int x = scan2MinX; x <= borderXMaxY; x++)
+        for (int x = scan2MinX; x <= rightBorderEndX; x++)
         {
             if (x < 0 || x >= W) continue;
             var dist = new List<int>();
@@ -410,15 +410,15 @@ public static class RectangleDistortionCalculator
             
             // If there are multiple distinct border segments, find the medial premark.
             float bestMidY = dist[dist.Count / 2];
-            pts3.Add((x, bestMidY));
+            rightDividerPoints.Add((x, bestMidY));
         }
         // Extrapolated to the right board edge; fallback is the mean y of the right corners.
-        float cy3 = pts3.Count >= 5 ? MathDistortionUtilities.LinearFitEval(pts3, edgeMaxX) : (TR.Y + BR.Y) * 0.5f;
+        float rightCenterY = rightDividerPoints.Count >= 5 ? MathDistortionUtilities.LinearFitEval(rightDividerPoints, edgeMaxX) : (TR.Y + BR.Y) * 0.5f;
 
-        var pts7 = new List<(float cax, float cy)>();
+        var topDividerPoints = new List<(float along, float across)>();
         // Top divider rows run from the top border end to 20% of the board height down.
         int scan3MaxY = (int)(edgeMinY + boardH * 0.20f);
-        for (int y = borderYMinX; y <= scan3MaxY; y++)
+        for (int y = topBorderEndY; y <= scan3MaxY; y++)
         {
             if (y < 0 || y >= H) continue;
 
@@ -433,14 +433,14 @@ public static class RectangleDistortionCalculator
             if (dist.Count > vHorizontalWidth * 0.3f) continue; // reject center divider lines
 
             float bestMidX = MultipleClusterCenter(dist);
-            pts7.Add((y, bestMidX));
+            topDividerPoints.Add((y, bestMidX));
         }
         // Samples are (y, x), so the fit is evaluated at the top edge y to give an x.
-        float cx7 = pts7.Count >= 5 ? MathDistortionUtilities.LinearFitEval(pts7, edgeMinY) : (TL.X + TR.X) * 0.5f;
+        float topCenterX = topDividerPoints.Count >= 5 ? MathDistortionUtilities.LinearFitEval(topDividerPoints, edgeMinY) : (TL.X + TR.X) * 0.5f;
 
-        var pts9 = new List<(float cax, float cy)>();
+        var bottomDividerPoints = new List<(float along, float across)>();
         int scan4MinY = (int)(edgeMaxY - boardH * 0.20f);
-        for (int y = scan4MinY; y <= borderYMaxX; y++)
+        for (int y = scan4MinY; y <= bottomBorderEndY; y++)
         {
             if (y < 0 || y >= H) continue;
 
@@ -455,11 +455,11 @@ public static class RectangleDistortionCalculator
             if (dist.Count > vHorizontalWidth * 0.3f) continue; // reject center divider lines
 
             float bestMidX = MultipleClusterCenter(dist);
-            pts9.Add((y, bestMidX));
+            bottomDividerPoints.Add((y, bestMidX));
         }
-        float cx9 = pts9.Count >= 5 ? MathDistortionUtilities.LinearFitEval(pts9, edgeMaxY) : (BL.X + BR.X) * 0.5f;
+        float bottomCenterX = bottomDividerPoints.Count >= 5 ? MathDistortionUtilities.LinearFitEval(bottomDividerPoints, edgeMaxY) : (BL.X + BR.X) * 0.5f;
 
-        return (cx7, cx9, cy5, cy3);
+        return (topCenterX, bottomCenterX, leftCenterY, rightCenterY);
     }
 
     /// <summary>
@@ -483,32 +483,32 @@ public static class RectangleDistortionCalculator
     {
         // Drawing goes on a clone so the caller's source mat is left unchanged; the caller owns
         // and must dispose the returned mat.
-        var debug = src.Clone();
+        var resultImage = src.Clone();
         for (int r = 0; r < 3; r++)
         {
             for (int c = 0; c < 2; c++)
-                CvInvoke.Line(debug, ToPoint(g.P[r * 3 + c]), ToPoint(g.P[r * 3 + c + 1]), new MCvScalar(255, 255, 255), 1, LineType.AntiAlias);
+                CvInvoke.Line(resultImage, ToPoint(g.P[r * 3 + c]), ToPoint(g.P[r * 3 + c + 1]), new MCvScalar(255, 255, 255), 1, LineType.AntiAlias);
         }
         for (int c = 0; c < 3; c++)
         {
             for (int r = 0; r < 2; r++)
-                CvInvoke.Line(debug, ToPoint(g.P[r * 3 + c]), ToPoint(g.P[(r + 1) * 3 + c]), new MCvScalar(255, 255, 255), 1, LineType.AntiAlias);
+                CvInvoke.Line(resultImage, ToPoint(g.P[r * 3 + c]), ToPoint(g.P[(r + 1) * 3 + c]), new MCvScalar(255, 255, 255), 1, LineType.AntiAlias);
         }
         // Points are listed P1, P3, P9, P7 so the closed polyline follows the outline instead of
         // crossing its diagonal.
         using var outerPts = new Emgu.CV.Util.VectorOfPoint(new[] { ToPoint(g.P[0]), ToPoint(g.P[2]), ToPoint(g.P[8]), ToPoint(g.P[6]) });
         using var outerPtsVec = new Emgu.CV.Util.VectorOfVectorOfPoint(outerPts);
-        CvInvoke.Polylines(debug, outerPtsVec, true, new MCvScalar(0, 200, 255), 1, LineType.AntiAlias);
+        CvInvoke.Polylines(resultImage, outerPtsVec, true, new MCvScalar(0, 200, 255), 1, LineType.AntiAlias);
 
         for (int i = 0; i < 9; i++)
         {
             var color = new MCvScalar(0, 0, 255);
             var pt = ToPoint(g.P[i]);
 
-            CvInvoke.Circle(debug, pt, 3, color, -1, LineType.AntiAlias);
-            CvInvoke.PutText(debug, $"P{i+1}", new(pt.X + 5, pt.Y - 5), FontFace.HersheySimplex, 0.35, color, 1, LineType.AntiAlias);
+            CvInvoke.Circle(resultImage, pt, 3, color, -1, LineType.AntiAlias);
+            CvInvoke.PutText(resultImage, $"P{i+1}", new(pt.X + 5, pt.Y - 5), FontFace.HersheySimplex, 0.35, color, 1, LineType.AntiAlias);
         }
-        return debug;
+        return resultImage;
     }
     
     private static Point ToPoint(PointF p) => new((int)Math.Round(p.X), (int)Math.Round(p.Y));

@@ -42,9 +42,9 @@ public static class VerticalDisparityCalculator
         if (!MathDistortionUtilities.FindOuterCorners(preprocessMat, out var fineCorners))
             throw new InvalidOperationException("Could not find the four outer corners.");
 
-        using var preMat = new Mat();
-        CvInvoke.CvtColor(source, preMat, ColorConversion.Bgr2Gray);
-        fineCorners = MathDistortionUtilities.RefineOuterCorners(preMat, fineCorners);
+        using var grayMat = new Mat();
+        CvInvoke.CvtColor(source, grayMat, ColorConversion.Bgr2Gray);
+        fineCorners = MathDistortionUtilities.RefineOuterCorners(grayMat, fineCorners);
 
         // Extract corner coordinates: [0]=TL, [1]=TR, [2]=BR, [3]=BL
         var cTL = fineCorners[0];
@@ -109,12 +109,12 @@ public static class VerticalDisparityCalculator
         // otherwise break conditions will apply to lines that cross the bounds
         int xIntersectionBuffer = 15;
         
-        int borderXMinY = MathDistortionUtilities.FindBorderEndX
+        int leftBorderEndX = MathDistortionUtilities.FindBorderEndX
         ( 
             data, stride, W, H, (int)edgeMinX + xIntersectionBuffer, 1,  
             vVerticalMinY, vVerticalMaxY, singleLineMaxHeight, sliceWidth
         );
-        int borderXMaxY = MathDistortionUtilities.FindBorderEndX
+        int rightBorderEndX = MathDistortionUtilities.FindBorderEndX
         ( 
             data, stride, W, H, (int)edgeMaxX - xIntersectionBuffer, -1,  
             vVerticalMinY, vVerticalMaxY, singleLineMaxHeight, sliceWidth
@@ -122,7 +122,7 @@ public static class VerticalDisparityCalculator
 
         var pts4 = new List<(float ax, float cy)>();
         int scan1MaxX = (int)(edgeMinX + boardW * 0.25f);
-        for (int x = borderXMinY; x <= scan1MaxX; x += 1)
+        for (int x = leftBorderEndX; x <= scan1MaxX; x += 1)
         {
             if (x < 0 || x >= W) continue;
             var dist = new List<int>();
@@ -145,7 +145,7 @@ public static class VerticalDisparityCalculator
 
         var pts6 = new List<(float ax, float cy)>();
         int scan2MinX = (int)(edgeMaxX - boardW * 0.25f);
-        for (int x = scan2MinX; x <= borderXMaxY; x++)
+        for (int x = scan2MinX; x <= rightBorderEndX; x++)
         {
             if (x < 0 || x >= W) continue;
             var dist = new List<int>();
@@ -169,7 +169,7 @@ public static class VerticalDisparityCalculator
     
     private static Mat DrawResultImage(Mat src, List<PointF> corners, float p4y, float p6y)
     {
-        var debug = src.Clone();
+        var resultImage = src.Clone();
 
         // Draw board outline: TL -> TR -> BR -> BL
         using var outerPts = new VectorOfPoint(new[]
@@ -178,7 +178,7 @@ public static class VerticalDisparityCalculator
             ToPoint(corners[2]), ToPoint(corners[3])
         });
         using var outerPtsVec = new VectorOfVectorOfPoint(outerPts);
-        CvInvoke.Polylines(debug, outerPtsVec, true, new MCvScalar(0, 200, 255), 1, LineType.AntiAlias);
+        CvInvoke.Polylines(resultImage, outerPtsVec, true, new MCvScalar(0, 200, 255), 1, LineType.AntiAlias);
 
         // Labels P1..P4 here name the corners TL, TR, BR, BL, not the P4 and P6 divider points.
         for (int i = 0; i < 4; i++)
@@ -186,8 +186,8 @@ public static class VerticalDisparityCalculator
             var color = new MCvScalar(0, 0, 255);
             var pt = ToPoint(corners[i]);
 
-            CvInvoke.Circle(debug, pt, 3, color, -1, LineType.AntiAlias);
-            CvInvoke.PutText(debug, $"P{i + 1}", new(pt.X + 5, pt.Y - 5), FontFace.HersheySimplex, 0.35, color, 1, LineType.AntiAlias);
+            CvInvoke.Circle(resultImage, pt, 3, color, -1, LineType.AntiAlias);
+            CvInvoke.PutText(resultImage, $"P{i + 1}", new(pt.X + 5, pt.Y - 5), FontFace.HersheySimplex, 0.35, color, 1, LineType.AntiAlias);
         }
 
         // Draw horizontal divider lines at P4y and P6y
@@ -198,13 +198,13 @@ public static class VerticalDisparityCalculator
             var col   = new MCvScalar(0, 255, 0);
 
             // Lines span the full image width so the two levels can be compared by eye.
-            CvInvoke.Line(debug,  new(0, (int)Math.Round(yVal)), new(W, (int)Math.Round(yVal)), col, 1, LineType.AntiAlias);
+            CvInvoke.Line(resultImage,  new(0, (int)Math.Round(yVal)), new(W, (int)Math.Round(yVal)), col, 1, LineType.AntiAlias);
         }
 
         DrawHLine(p4y);
         DrawHLine(p6y);
 
-        return debug;
+        return resultImage;
     }
 
     private static Point ToPoint(PointF p) => new((int)Math.Round(p.X), (int)Math.Round(p.Y));
