@@ -73,8 +73,8 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
 
             List<Point> inputCentroids = [];
 
-            foreach (Rectangle boxes in boundingBoxes)
-                inputCentroids.Add(GetCentroid(boxes));
+            foreach (Rectangle box in boundingBoxes)
+                inputCentroids.Add(GetCentroid(box));
 
             // The first non-empty frame registers every detection with a fresh ID and no matching.
             if (TrackedObjects.Any() == false)
@@ -111,8 +111,8 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
 
             foreach (int id in ids)
             {
-                ObjectTracked trackedValue = TrackedObjects[id];
-                int framesDisappeared = ++trackedValue.FramesDisappeared;
+                ObjectTracked trackedObject = TrackedObjects[id];
+                int framesDisappeared = ++trackedObject.FramesDisappeared;
 
                 if (framesDisappeared > MaxFramesDisappeared)
                     disappeared.Add(id);
@@ -128,15 +128,15 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
 
             // Keys are listed again per call so the row index maps to the same enumeration order
             // used to build the distance matrix; rows beyond the tracked count are skipped.
-            var trackedObjetIDs = TrackedObjects.Keys.ToList();
+            var trackedObjectIds = TrackedObjects.Keys.ToList();
 
-            if (row >= trackedObjetIDs.Count)
+            if (row >= trackedObjectIds.Count)
             {
-                Console.WriteLine($"Error: row '{row}' > keys.Count '{trackedObjetIDs.Count}'");
+                Console.WriteLine($"Error: row '{row}' > keys.Count '{trackedObjectIds.Count}'");
                 return;
             }
 
-            int trackedObjectID = trackedObjetIDs[row];
+            int trackedObjectID = trackedObjectIds[row];
 
             if (TrackedObjects.ContainsKey(trackedObjectID) == false)
             {
@@ -171,18 +171,18 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
             if (rowIndices != null && rowIndices.Count >= nRow)
                 indices = rowIndices.ToArray();
 
-            List<double> rows = [];
+            List<double> rowValues = [];
             List<double> minValues = [];
 
             for (int i = 0; i < nRow; i++)
             {
                 for (int j = 0; j < nCol; j++)
-                    rows.Add(D[i, j]);
+                    rowValues.Add(D[i, j]);
 
-                minValues.Add(rows.Min());
+                minValues.Add(rowValues.Min());
                 indices[i] = rowIndices == null ? i : indices[i];
 
-                rows.Clear();
+                rowValues.Clear();
             }
 
             // Sorting a copy of the minima carries the indices along, so the result lists rows
@@ -192,10 +192,10 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
             return [.. indices];
         }
 
-        private static double[,] GetEuclideanDistances(IEnumerable<Point> inputCentroids, IEnumerable<Point> currentCentroids)
+        private static double[,] GetEuclideanDistances(IEnumerable<Point> trackedCentroids, IEnumerable<Point> inputCentroids)
         {
-            int rows = inputCentroids.Count();
-            int cols = currentCentroids.Count();
+            int rows = trackedCentroids.Count();
+            int cols = inputCentroids.Count();
 
             var distances = new double[rows, cols];
 
@@ -203,7 +203,7 @@ namespace GALMEZA.Vision.Core.Processing.Tracker
             {
                 for (int j = 0; j < cols; j++)
                 {
-                    double distance = GetEuclideanDistance(inputCentroids.ElementAt(i), currentCentroids.ElementAt(j));
+                    double distance = GetEuclideanDistance(trackedCentroids.ElementAt(i), inputCentroids.ElementAt(j));
                     distances[i, j] = distance;
                 }
             }
