@@ -1,9 +1,3 @@
-/***************************************************************************************************
-* SC001 | 2021-03-17 | -                                                                              *
-*--------------------------------------------------------------------------------------------------*
-*  - Añadida configuración ContourType.                                                            *
-***************************************************************************************************/
-
 namespace GALMEZA.Vision.Core.Models
 {
     #region Archivos de origen
@@ -42,7 +36,6 @@ namespace GALMEZA.Vision.Core.Models
 
         /// <summary>
         /// Indica si se deberán encontrar contornos externos o internos
-        /// - SC001
         /// </summary>
         public ContourType ContourType { get; set; }
 
@@ -52,7 +45,6 @@ namespace GALMEZA.Vision.Core.Models
 
         /// <summary>
         /// Crea los parámetros por defecto.
-        //  - SC001
         /// </summary>
         public AdvancedMorphSettings()
         {
@@ -71,7 +63,6 @@ namespace GALMEZA.Vision.Core.Models
 
         /// <summary>
         /// Crea los parámetros según los valores que se le envíen.
-        //  - SC001
         /// </summary>
         public AdvancedMorphSettings(bool applyCanny, int blobAreaLimit, int kernelSize, int cannyLowerThreshold, int cannyUpperThreshold, ContourType contourType)
         {
