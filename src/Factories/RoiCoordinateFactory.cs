@@ -41,8 +41,7 @@ public static class RoiCoordinateFactory
         var index = 0;
         foreach (var point in coords)
         {
-            var quadrilateralPoint = new Coordinate { X = point.X, Y = point.Y, Position = index++ };
-            yield return quadrilateralPoint;
+            yield return new Coordinate { X = point.X, Y = point.Y, Position = index++ };
         }
     }
 

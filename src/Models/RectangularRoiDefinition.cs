@@ -74,7 +74,7 @@ public class RectangularRoiDefinition : IRoiDefinition, ICloneable, IRotatableRo
 	}
 
 	public RectangularRoiDefinition(IRotatableBox rotatedBox, int id)
-		: this(rotatedBox as IBox, rotatedBox.Rotation, id)
+		: this(rotatedBox, rotatedBox.Rotation, id)
 	{ }
 
 	public RectangularRoiDefinition(IBox box, double rotation, int id)

@@ -180,17 +180,14 @@ public class EdgeWidthCenterDistanceProcessor : EdgeProcessorBase<EdgeWidthParam
 
     private static ComputedEdgeWidthDistance GetComputableEdges(IReadOnlyList<DetectedEdge> foundEdges, EdgeWidthParameters parameters)
     {
-        ComputedEdgeWidthDistance computed;
-
         // Unknown selection modes throw rather than falling back to a default pair.
-        computed = parameters.SelectionMode switch
+        return parameters.SelectionMode switch
         {
             EdgeWidthSelectionMode.OuterGap => GetOutermostEdges(foundEdges),
             EdgeWidthSelectionMode.InnerGap => GetInnermostEdges(foundEdges),
             EdgeWidthSelectionMode.UsingIndexes => GetCustomEdges(foundEdges, parameters.StartIndex, parameters.FinishIndex),
             _ => throw new InvalidOperationException($"Edge selection mode '{parameters.SelectionMode}' not supported."),
         };
-        return computed;
     }
 
     private static ComputedEdgeWidthDistance GetOutermostEdges(IReadOnlyList<DetectedEdge> edges)

@@ -34,15 +34,6 @@ public static class ImageDrawingUtilities
 
         foreach (RectangleInfo rectangleInfo in rectanglesCollection)
         {
-            for (var i = 0; i < rectangleInfo.Vertices.Count; i++)
-            {
-                rectangleInfo.Vertices[i] = new Point
-                {
-                    X = rectangleInfo.Vertices[i].X,
-                    Y = rectangleInfo.Vertices[i].Y
-                };
-            }
-
             GALMEZAImaging.DrawRotatedRectangle(ref image, rectangleInfo.Vertices, color, 2);
         }
     }

@@ -77,7 +77,6 @@ namespace GALMEZA.Vision.Core.Utilities
             }
 
             var lineDefinitions = GetLineDefinitions(lines);
-            var firstLineDefinition = lineDefinitions.First();
             var intersections = GetIntersections(lineDefinitions);
             // One null intersection (parallel lines) makes the whole result null.
             return intersections.Any(i => !i.HasValue)
