@@ -60,9 +60,9 @@ public static class ImageExtensions
             throw new ArgumentNullException(nameof(image));
         }
 
-        if (image is Image<Gray, byte> bgrImage)
+        if (image is Image<Gray, byte> grayImage)
         {
-            return bgrImage;
+            return grayImage;
         }
 
         return image.Convert<Gray, byte>();

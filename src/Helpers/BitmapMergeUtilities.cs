@@ -121,12 +121,12 @@ public static class BitmapMergeUtilities
         where TColor : struct, IColor
         where TDepth : new()
     {
-        var croprespList = new List<ICroppedRoiModel<TColor, TDepth>>();
+        var croppedRoiModels = new List<ICroppedRoiModel<TColor, TDepth>>();
         foreach (var model in pasteModels)
         {
-            croprespList.Add(new CroppedRoiModel<TColor, TDepth>(model.Image, model.Roi, originalImageSize ?? source.Size, offset));
+            croppedRoiModels.Add(new CroppedRoiModel<TColor, TDepth>(model.Image, model.Roi, originalImageSize ?? source.Size, offset));
         }
 
-        return MergeProcessedRoiResultsImage(croprespList, roiCondition, source);
+        return MergeProcessedRoiResultsImage(croppedRoiModels, roiCondition, source);
     }
 }

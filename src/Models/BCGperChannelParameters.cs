@@ -288,27 +288,27 @@ namespace GALMEZA.Vision.Core.Models
         {
             // The channel index runs blue, green, red, the reverse of the catalog's red-first
             // layout. For example, index 0 returns the values stored at positions 6 to 8.
-            BCGparameters bCGparameters;
+            BCGparameters channelParameters;
             switch (channelIdx)
             {
                 case 0:
                     // Each case builds a new BCGparameters through its checking constructor, so an
                     // out-of-range brightness or contrast throws here. Every call returns a fresh
                     // instance.
-                    bCGparameters = new BCGparameters(BlueBrightness, BlueContrast, BlueGamma);
+                    channelParameters = new BCGparameters(BlueBrightness, BlueContrast, BlueGamma);
                     break;
                 case 1:
-                    bCGparameters = new BCGparameters(GreenBrightness, GreenContrast, GreenGamma);
+                    channelParameters = new BCGparameters(GreenBrightness, GreenContrast, GreenGamma);
                     break;
                 case 2:
-                    bCGparameters = new BCGparameters(RedBrightness, RedContrast, RedGamma);
+                    channelParameters = new BCGparameters(RedBrightness, RedContrast, RedGamma);
                     break;
                 default:
                     // Any index other than 0, 1 or 2, including negative ones, throws instead of
                     // falling back to a channel.
                     throw new ArgumentOutOfRangeException(nameof(channelIdx), $"Channel index must be between 0 and 2.");
             }
-            return bCGparameters;
+            return channelParameters;
         }
     }
 }

@@ -451,12 +451,12 @@ namespace GALMEZA.Vision.Core.Models {
         public BoundingBox GetIntersectionBox(IBox box) {
             // The overlap: the larger left and top edges and the smaller right and bottom edges.
             List<IBox> boxes = new List<IBox>() { this, box };
-            var l = boxes.Max(b => b.Left);
-            var t = boxes.Max(b => b.Top);
-            var r = boxes.Min(b => b.Right);
-            var b = boxes.Min(b => b.Bottom);
+            var left = boxes.Max(b => b.Left);
+            var top = boxes.Max(b => b.Top);
+            var right = boxes.Min(b => b.Right);
+            var bottom = boxes.Min(b => b.Bottom);
 
-            return new BoundingBox(t, l, r, b);
+            return new BoundingBox(top, left, right, bottom);
         }
 
         public BoundingBox GetDifferenceBox(IBox box) {

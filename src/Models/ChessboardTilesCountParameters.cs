@@ -30,7 +30,7 @@ public class ChessboardTilesCountParameters : VisionProcessParameters
     
     public static readonly List<ParameterBase> ParameterCatalogStatic = new()
     {
-        new ("rowsExpected", DataType.Int32, ExpectedRowsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, position: ExpectedRowsPosition),
+        new ("rowsExpected", DataType.Int32, ExpectedRowsDefaultValue, ExpectedRowsDefaultValue, byte.MaxValue, position: ExpectedRowsPosition),
         new ("colsExpected", DataType.Int32, ExpectedColumnsDefaultValue, ExpectedColumnsDefaultValue, byte.MaxValue, position: ExpectedColumnsPosition),
         new ("circleRadius", DataType.Int32, CircleRadiusDefaultValue, 1, byte.MaxValue, position: CircleRadiusPosition),
     };

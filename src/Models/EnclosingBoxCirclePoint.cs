@@ -45,11 +45,11 @@ namespace GALMEZA.Vision.Core.Models {
         public PointD GetEnclosingBoxPoint(bool invertYAxis) {
             var formattedAngle = RelativeAngle.GetFormattedAngleTo360();
 
-            var enclosingBoxTopRightCorner = GetValidCornerDelta(Radius, formattedAngle, invertYAxis);
+            var cornerDelta = GetValidCornerDelta(Radius, formattedAngle, invertYAxis);
 
             return new PointD() {
-                X = Center.X + enclosingBoxTopRightCorner.X,
-                Y = Center.Y + enclosingBoxTopRightCorner.Y,
+                X = Center.X + cornerDelta.X,
+                Y = Center.Y + cornerDelta.Y,
             };
         }
 

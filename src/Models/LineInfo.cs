@@ -121,13 +121,13 @@ namespace GALMEZA.Vision.Core.Models
         private static Point GetLineCenter(Point p1, Point p2)
         {
             // The coordinates are summed before halving, so very large values can overflow int.
-            var centerX = p1.X + p2.X;
-            var centerY = p1.Y + p2.Y;
+            var sumX = p1.X + p2.X;
+            var sumY = p1.Y + p2.Y;
 
-            var x = centerX / 2;
-            var y = centerY / 2;
+            var centerX = sumX / 2;
+            var centerY = sumY / 2;
 
-            return new Point(x, y);
+            return new Point(centerX, centerY);
         }
     }
 }

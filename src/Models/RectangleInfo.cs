@@ -115,8 +115,8 @@ namespace GALMEZA.Vision.Core.Models
         {
             tolerance ??= new Size(0, 0);
 
-            var tolleted = new Size(Size.Width + tolerance.Value.Width, Size.Height + tolerance.Value.Height);
-            var rectangle = new Rectangle(TopLeft, tolleted);
+            var toleratedSize = new Size(Size.Width + tolerance.Value.Width, Size.Height + tolerance.Value.Height);
+            var rectangle = new Rectangle(TopLeft, toleratedSize);
 
             return rectangle.Contains(point);
         }
@@ -136,7 +136,7 @@ namespace GALMEZA.Vision.Core.Models
         {
             // The search starts at 0, so vertices with negative coordinates never update the
             // result.
-            var left = 0;
+            var right = 0;
             var bottom = 0;
 
             for (int i = 0; i < vertices.Length; i++)
@@ -144,11 +144,11 @@ namespace GALMEZA.Vision.Core.Models
                 var point = vertices[i];
 
                 // Each coordinate is its own maximum, so a turned rectangle gives its bounding corner.
-                left = Math.Max(left, (int)point.X);
+                right = Math.Max(right, (int)point.X);
                 bottom = Math.Max(bottom, (int)point.Y);
             }
 
-            return new Point(left, bottom);
+            return new Point(right, bottom);
         }
 
         private static Point GetTopLeft(PointF[] vertices)

@@ -77,19 +77,19 @@ public static class CenterLineUtilities
         // grouped.
         for (int i = 1; i < shapesInfo.Count; i++)
         {
-            LineInfo? secondLine = shapesInfo[i].ShapeInfo as LineInfo;
-            if (secondLine is null)
+            LineInfo? candidateLineInfo = shapesInfo[i].ShapeInfo as LineInfo;
+            if (candidateLineInfo is null)
             {
                 throw new InvalidOperationException("Blob info does not contain valid line information.");
             }
-            ILineSegment secondSideLine = new LineSegment(secondLine.P1, secondLine.P2);
-            bool areComplementaryLines = AreComplementaryLines(firstSideLine, secondSideLine, minPointerWidth);
+            ILineSegment candidateLine = new LineSegment(candidateLineInfo.P1, candidateLineInfo.P2);
+            bool areComplementaryLines = AreComplementaryLines(firstSideLine, candidateLine, minPointerWidth);
             if (areComplementaryLines)
             {
-                secondSideLineDefinitions.Add(new LineSegmentDefinition(secondSideLine));
+                secondSideLineDefinitions.Add(new LineSegmentDefinition(candidateLine));
                 continue;
             }
-            firstSideLineDefinitions.Add(new LineSegmentDefinition(secondSideLine));
+            firstSideLineDefinitions.Add(new LineSegmentDefinition(candidateLine));
         }
         // An empty second group means no line was at least minPointerWidth away from the
         // reference, so no center can be formed.

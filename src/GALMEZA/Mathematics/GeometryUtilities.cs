@@ -62,7 +62,7 @@ namespace GALMEZA.Mathematics
 
         #endregion Lines
 
-        #region Doom Intersection
+        #region Point in polygon
 
         /// <summary>
         /// Adapted from https://www.geeksforgeeks.org/how-to-check-if-a-given-point-lies-inside-a-polygon/
@@ -177,7 +177,7 @@ namespace GALMEZA.Mathematics
             return false; // Doesn't fall in any of the above cases  
         }
 
-        #endregion Doom Intersection
+        #endregion Point in polygon
 
         #region Specifics
 
@@ -456,7 +456,7 @@ namespace GALMEZA.Mathematics
                 return currentAngle;
 
             var rotationData = GetRotationData(currentAngle, newAngle, orientation);
-            RotationOrientation theOppositeIfPositive = rotationData.direction;
+            RotationOrientation shorterDirection = rotationData.direction;
             int maximum = rotationData.delta;
 
             if (IsValidArc(annulus, resizeModel, limits, boxMargin))
@@ -465,13 +465,13 @@ namespace GALMEZA.Mathematics
             double angle = currentAngle;
             // True when the shorter way round is the opposite direction, in which case the search
             // steps with negative degrees.
-            bool isPositiveNegative = !(theOppositeIfPositive == orientation);
+            bool stepsBackward = !(shorterDirection == orientation);
             for (int i = 0; i < maximum; i++)
             {
-                angle = currentAngle + (isPositiveNegative ? -i : i);
+                angle = currentAngle + (stepsBackward ? -i : i);
                 // Tests one degree beyond the angle being kept, so the returned angle is the last
                 // one whose next step was still valid.
-                AnnulusAngleResizeModel resizeModelCopy = new AnnulusAngleResizeModel(resizeModel.SelectedAngle, angle + (isPositiveNegative ? -1 : +1));
+                AnnulusAngleResizeModel resizeModelCopy = new AnnulusAngleResizeModel(resizeModel.SelectedAngle, angle + (stepsBackward ? -1 : +1));
                 if (!IsValidArc(annulus, resizeModelCopy, limits, boxMargin))
                     break;
             }
@@ -515,8 +515,8 @@ namespace GALMEZA.Mathematics
             int maximum = deltaInDegrees > HalfCircleCycleInDegrees ? HalfCircleCycleInDegrees : deltaInDegrees;
             for (int i = 0; i <= maximum; i++)
             {
-                int directionMultiplier = (orientation == positiveDirection ? i : -i);
-                if (!IsValidRotation(rectangle, limits, rotationStartInDegrees + directionMultiplier))
+                int signedStep = (orientation == positiveDirection ? i : -i);
+                if (!IsValidRotation(rectangle, limits, rotationStartInDegrees + signedStep))
                 {
                     // Failure at step 0 means the start rotation itself does not fit, so no delta
                     // is valid.

@@ -93,14 +93,14 @@ public static class ArcUtilities
 
         // The search walks backward when the short way round is opposite to CCW. With start 10 and
         // target 350 the delta is 20 clockwise, so the angle steps 10, 9, 8 and so on.
-        var increasesInDelta = orientation != rotOrientation;
+        var stepsBackward = orientation != rotOrientation;
         for (int i = 0; i < delta; i++)
         {
             // Each pass tests one degree beyond validAngle, so validAngle always holds the last
             // angle that passed. If the first step fails, the start angle is returned.
-            validAngle = startAngle + (increasesInDelta ? -i : +i);
+            validAngle = startAngle + (stepsBackward ? -i : +i);
             AnnulusAngleResizeModel validResizeModel = new AnnulusAngleResizeModel(resizeModel.SelectedAngle,
-                                                                                   validAngle + (increasesInDelta ? -1 : +1));
+                                                                                   validAngle + (stepsBackward ? -1 : +1));
             if (IsValidArc(annulus, validResizeModel, limits, boxMargin) == false)
             {
                 break;

@@ -48,8 +48,8 @@ namespace GALMEZA.Vision.Core.Utilities.ROI
             // An unrotated region returns null, so callers can use its plain rectangle instead.
             if (rotatableRoi.Rotation % 360 == 0)
                 return null;
-            var totationVertices = GetNormalizedRotatedVertices(rotatableRoi);
-            return GALMEZAImaging.CreatePolygon(size, totationVertices);
+            var rotatedVertices = GetNormalizedRotatedVertices(rotatableRoi);
+            return GALMEZAImaging.CreatePolygon(size, rotatedVertices);
         }
 
         /// <summary>
