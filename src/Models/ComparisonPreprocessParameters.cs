@@ -165,7 +165,7 @@ public class ComparisonPreprocessParameters : VisionPreprocessParameters, IPixel
         // The sum is divided as a double, so the byte addition cannot wrap. For example, 10+20+31
         // = 61, and 61/3 ≈ 20.33, which rounds to 20. The result is always 0–255, because the
         // average of bytes cannot leave that range.
-        return (byte)Math.Clamp(Math.Round((Blue + Green + Red) / 3d), 0d, 255d);
+        return (byte)Math.Clamp(Math.Round((Blue + Green + Red) / 3d), ChannelMinValue, ChannelMaxValue);
     }
     #endregion
 }

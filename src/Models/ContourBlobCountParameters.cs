@@ -67,12 +67,12 @@ public class ContourBlobCountParameters
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic =
             new List<ParameterBase>(BlobCatalogBase)
             {
-                new("applyCanny", DataType.Boolean, true, position: ApplyCannyPosition),
+                new("applyCanny", DataType.Boolean, ApplyCannyDefaultValue, position: ApplyCannyPosition),
                 new("kernelSize", DataType.Int32, 3, 3, 7, ParityType.Odd, position: KernelSizePosition),
                 new("cannyLowerThreshold", DataType.Int32, 50, 0, 500, position: CannyLowerThresholdPosition),
                 new("cannyUpperThreshold", DataType.Int32, 100, 0, 500, position: CannyUpperThresholdPosition),
                 new("cannyUseL2Gradient", DataType.Boolean, false, position: CannyUseL2GradientPosition),
-                new("lineThickness", DataType.Int32, 3, 1, 15, ParityType.Odd, position: LineThicknessPosition)
+                new("lineThickness", DataType.Int32, LineThicknessDefaultValue, 1, 15, ParityType.Odd, position: LineThicknessPosition)
             };
 
     /// <summary>

@@ -187,7 +187,7 @@ public class EdgeWidthParameters : VisionProcessParameters, IProjectedEdgeDetect
     /// </remarks>
     public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>
     {
-        new ParameterBase("scanDirection", DataType.Enum,EdgeScanDirection.LeftToRight,
+        new ParameterBase("scanDirection", DataType.Enum,OrientationDefaultValue,
             position: OrientationPosition, enumType: typeof(EdgeScanDirection)),
         new ParameterBase("windowSize", DataType.Int32, FilterWidthDefaultValue, minValue: 0,
             maxValue: 100, position: FilterWidthPosition),
@@ -197,13 +197,13 @@ public class EdgeWidthParameters : VisionProcessParameters, IProjectedEdgeDetect
             minValue: 1, maxValue: 255, position: LowerEdgeIntensityPosition),
         new ParameterBase("edgeDirection", DataType.Enum,DirectionDefaultValue,
             position: DirectionPosition, enumType: typeof(EdgeTransitionDirections)),
-        new ParameterBase("maxEdgeCount", DataType.Int32  , 100, 2, 50000,
+        new ParameterBase("maxEdgeCount", DataType.Int32  , MaxEdgesAllowedDefaultValue, 2, 50000,
             position: MaxEdgesAllowedPosition),
-        new ParameterBase("edgeSelectionMode", DataType.Enum  , EdgeWidthSelectionMode.OuterGap,
+        new ParameterBase("edgeSelectionMode", DataType.Enum  , EdgeSelectionModeDefaultValue,
             position: SelectionModePosition, enumType: typeof(EdgeWidthSelectionMode)),
-        new ParameterBase("startIndex", DataType.Int32  , 0, 0, 1000,
+        new ParameterBase("startIndex", DataType.Int32  , StartIndexDefaultValue, 0, 1000,
             position: StartIndexPosition),
-        new ParameterBase("finishIndex", DataType.Int32  , 1, 0, 1000,
+        new ParameterBase("finishIndex", DataType.Int32  , FinishIndexDefaultValue, 0, 1000,
             position: FinishIndexPosition),
         new ParameterBase("minWidth", DataType.Double, MinWidthDefaultValue, minValue: 0, maxValue: 50000,
             position: MinWidthPosition, specialCategory:IntervalEndPoint.MIN),

@@ -48,6 +48,6 @@ public class ExtractPlaneParameters : VisionPreprocessParameters
     /// </summary>
     protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
     {
-        Backplane = paramList[0].Value.Parse<BackplaneType>();
+        Backplane = paramList[BackplaneTypePosition].Value.Parse<BackplaneType>();
     }
 }

@@ -77,7 +77,7 @@ public class HysterisisThresholdParameters : VisionPreprocessParameters
     {
         // Slot 0 is the lower and slot 1 the upper threshold, matching the catalogue positions; a
         // shorter list throws on indexing.
-        LowerThreshold = paramList[0].Value.Parse<byte>();
-        UpperThreshold = paramList[1].Value.Parse<byte>();
+        LowerThreshold = paramList[LowerThresholdPosition].Value.Parse<byte>();
+        UpperThreshold = paramList[UpperThresholdPosition].Value.Parse<byte>();
     }
 }

@@ -112,13 +112,13 @@ public class ImageTransformParameters : VisionPreprocessParameters
     {
         // Values are parsed as stored with no range check, so an angle or scale outside the
         // catalogue bounds is kept.
-        FlipHorizontal = paramList[0].Value.Parse<bool>();
-        FlipVertical = paramList[1].Value.Parse<bool>();
-        AngleRotation = paramList[2].Value.Parse<double>();
-        Scale = paramList[3].Value.Parse<double>();
+        FlipHorizontal = paramList[FlipHorizontalPosition].Value.Parse<bool>();
+        FlipVertical = paramList[FlipVerticalPosition].Value.Parse<bool>();
+        AngleRotation = paramList[AngleRotationPosition].Value.Parse<double>();
+        Scale = paramList[ScalePosition].Value.Parse<double>();
         // Parsing as byte means a stored channel value above 255 cannot be loaded as a byte.
-        OutlierRedValue = paramList[4].Value.Parse<byte>();
-        OutlierGreenValue = paramList[5].Value.Parse<byte>();
-        OutlierBlueValue = paramList[6].Value.Parse<byte>();
+        OutlierRedValue = paramList[OutlierRedValuePosition].Value.Parse<byte>();
+        OutlierGreenValue = paramList[OutlierGreenValuePosition].Value.Parse<byte>();
+        OutlierBlueValue = paramList[OutlierBlueValuePosition].Value.Parse<byte>();
     }
 }

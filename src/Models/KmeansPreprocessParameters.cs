@@ -96,8 +96,8 @@ public class KmeansPreprocessParameters : VisionPreprocessParameters
     /// </summary>
     protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
     {
-        Centroids = paramList[0].Value.Parse<int>();
-        MaxIterations = paramList[1].Value.Parse<int>();
-        Epsilon = paramList[2].Value.Parse<double>();
+        Centroids = paramList[CentroidsPosition].Value.Parse<int>();
+        MaxIterations = paramList[MaxIterationsPosition].Value.Parse<int>();
+        Epsilon = paramList[EpsilonPosition].Value.Parse<double>();
     }
 }

@@ -87,13 +87,11 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         public ProjectedEdgeDetectionParameters()
         {
-            // Literals here equal the matching default constants; keep both in step if a default
-            // changes.
-            ScanDirection = EdgeScanDirection.LeftToRight;
-            FilterWidth = 5;
+            ScanDirection = OrientationDefaultValue;
+            FilterWidth = FilterWidthDefaultValue;
             EdgeSensitivity = EdgeSensitivityDefaultValue;
-            LowerEdgeIntensity = 5;
-            TransitionDirections = EdgeTransitionDirections.Both;
+            LowerEdgeIntensity = LowerEdgeIntensityDefaultValue;
+            TransitionDirections = DirectionDefaultValue;
             MaxEdgesAllowed = MaxEdgesAllowedDefaultValue;
         }
 

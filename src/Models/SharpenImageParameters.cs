@@ -50,9 +50,7 @@ namespace GALMEZA.Vision.Core.Models
 
         protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
         {
-            // Reads by index 0, which must line up with ConnectivityPosition and the single
-            // catalog entry.
-            Connectivity = paramList[0].Value.Parse<PixelConnectivity>();
+            Connectivity = paramList[ConnectivityPosition].Value.Parse<PixelConnectivity>();
         }
 
         #endregion

@@ -92,9 +92,9 @@ namespace GALMEZA.Vision.Core.Models
         /// </summary>
         protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
         {
-            ApplyDilatation = paramList[0].Value.Parse<bool>();
-            DilatationSize = paramList[1].Value.Parse<int>();
-            Invert = paramList[2].Value.Parse<bool>();
+            ApplyDilatation = paramList[ApplyDilatationPosition].Value.Parse<bool>();
+            DilatationSize = paramList[DilatationSizePosition].Value.Parse<int>();
+            Invert = paramList[InvertPosition].Value.Parse<bool>();
         }
         #endregion
     }

@@ -50,10 +50,9 @@ namespace GALMEZA.Vision.Core.Models
 
         protected override void LoadParameters(IList<ProcessParamValue> paramList)
         {
-            // Reads by fixed index, so entry 0 must be the match type and entry 1 the percentage,
-            // matching MatchTypePosition and PercentagePosition; a shorter list throws.
-            MatchType = paramList[0].Value.Parse<TemplateMatchNormedType>();
-            Percentage = paramList[1].Value.Parse<double>();
+            // A shorter list throws.
+            MatchType = paramList[MatchTypePosition].Value.Parse<TemplateMatchNormedType>();
+            Percentage = paramList[PercentagePosition].Value.Parse<double>();
         }
 
         /// <summary>

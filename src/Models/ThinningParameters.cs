@@ -50,8 +50,7 @@ namespace GALMEZA.Vision.Core.Models
 
         protected override void LoadParameters(IReadOnlyList<PreprocessParamValue> paramList)
         {
-            // Index 0 must match TypePosition, the only catalog entry.
-            Type = paramList[0].Value.Parse<ThinningTypes>();
+            Type = paramList[TypePosition].Value.Parse<ThinningTypes>();
         }
 
         #endregion

@@ -69,7 +69,7 @@ namespace GALMEZA.Vision.Core.Processing.Process.VerticalDisparity
                 dataType: DataType.Int32,
                 defaultValue: TotalHeightResolutionDefaultValue,
                 minValue: 0,
-                maxValue: 2147483647,
+                maxValue: int.MaxValue,
                 position: TotalHeightResolutionPosition),
             
             new (name: "verticalFOV", 
