@@ -30,11 +30,9 @@ namespace GALMEZA.Vision.Core.ImagePreprocessing
             // The angle is passed through GetFormattedAngleTo360 before the zero test below.
             double rotationAngle = GeometryUtilities.GetFormattedAngleTo360(parameters.AngleRotation);
 
-            // Fill colour values are clamped to the byte range, so 300 becomes 255 and -5 becomes
-            // 0.
-            byte outlierB = (byte)Math.Clamp((int)parameters.OutlierRedValue, 0, 255);
-            byte outlierG = (byte)Math.Clamp((int)parameters.OutlierGreenValue, 0, 255);
-            byte outlierR = (byte)Math.Clamp((int)parameters.OutlierBlueValue, 0, 255);
+            byte outlierRed = parameters.OutlierRedValue;
+            byte outlierGreen = parameters.OutlierGreenValue;
+            byte outlierBlue = parameters.OutlierBlueValue;
 
             // Only an angle of exactly 0 with a scale of exactly 1 skips resampling and returns
             // the source, flipped or not. A scale of 1.0001 still goes through ImageRotation.
@@ -42,7 +40,7 @@ namespace GALMEZA.Vision.Core.ImagePreprocessing
                 return source;
             return GALMEZAImaging.ImageRotation(source,
            rotationAngle, scale,
-           outlierB, outlierG, outlierR);
+           outlierRed, outlierGreen, outlierBlue);
         }
     }
 }

@@ -38,24 +38,22 @@ public class BlobColorProcessor : RoiSeparableImageProcessorBase<BlobColorParame
         // circle.
         if (parameters.InvertHueRange) ranges.InvertOnSingleRange();
         // Null means no exclusion range, and the filter then counts no excluded pixels.
-        var outputRange = parameters.ExcludeColorRangeEnabled ? parameters.ColorRangeToExclude.GetHSVranges() : null;
+        var excludeRange = parameters.ExcludeColorRangeEnabled ? parameters.ColorRangeToExclude.GetHSVranges() : null;
         var result = inputModel.Image.Mat.FilterImageByColor(ranges,
-            out var detectionResult, ColorValidRangeType.InsideRange, outputRange);
-        return GenerateResult(inputModel, parameters, ranges, result.ToImage<Bgr, byte>(), detectionResult as HSVDetectionResult);
+            out var detectionResult, ColorValidRangeType.InsideRange, excludeRange);
+        return GenerateResult(inputModel, parameters, ranges, result.ToImage<Bgr, byte>(), detectionResult);
     }
 
     private new ProcessColorResult GenerateResult(ImageRoiModel<Bgr, byte> inputModel,
         BlobColorParameters parameters, HSVRange ranges,
         Image<Bgr, byte> result, HSVDetectionResult detectionResult)
     {
-        // The result type is cast with "as", so a filter that returns another detection type gives
-        // null here.
         GetResultsFromHSVprocessing(inputModel, parameters, detectionResult, out var areaResult, out var details);
         // Read again from parameters rather than passed in; it must match the range used for
         // filtering.
-        var outputRange = parameters.ExcludeColorRangeEnabled ? parameters.ColorRangeToExclude.GetHSVranges() : null;
+        var excludeRange = parameters.ExcludeColorRangeEnabled ? parameters.ColorRangeToExclude.GetHSVranges() : null;
         return new PercentageProcessColorResult(ProcessType, result.ToBgrImage(),
-            ranges, areaResult, outputRange, details: details);
+            ranges, areaResult, excludeRange, details: details);
     }
 
     private static void GetResultsFromHSVprocessing(ImageRoiModel<Bgr, byte> inputModel,

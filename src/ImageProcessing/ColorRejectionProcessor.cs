@@ -32,17 +32,15 @@ public class ColorRejectionProcessor : RoiSeparableImageProcessorBase<ColorRejec
         // No exclusion range here; every pixel in range counts against the maximum.
         var result = inputModel.Image.Mat.FilterImageByColor(ranges,
             out var detectionResult).ToImage<Bgr, byte>();
-        return GenerateResult(parameters, ranges, result, detectionResult as HSVDetectionResult);
+        return GenerateResult(parameters, ranges, result, detectionResult);
     }
 
     private IProcessResult GenerateResult(ColorRejectionParameters parameters,
         HSVRange ranges, Image<Bgr, byte> result, HSVDetectionResult? detectionResult)
     {
-        // This is the allowed maximum from parameters, not a measured count.
-        var matchPixelCount = parameters.MaxPixelCount;
-        // A null detection result, when the filter returns another type, throws here.
+        var maxPixelCount = parameters.MaxPixelCount;
         var inspPixelCount = detectionResult.PixelsCount;
-        var pixelCountResult = new MaxPixelCountResult(inspPixelCount, matchPixelCount);
+        var pixelCountResult = new MaxPixelCountResult(inspPixelCount, maxPixelCount);
         var details = $"Matched pixel count: {inspPixelCount}";
         return new ColorRejectionProcessResult(ProcessType, result.ToBgrImage(), ranges, 
             pixelCountResult, details: details); 

@@ -48,7 +48,7 @@ public class LineCountProcessor : RoiSeparableImageProcessorBase<LineCountParame
         // registered.
         var mat = GALMEZAImaging.FastLineDetection(sourceModel.Image.Mat, parameters.LineColor, parameters, out var foundLines);
         visionObjects.RegisterRange(foundLines, sourceModel.Roi);
-        return new ProcessRangeResult<uint>(ProcessType, mat.ToImage<Bgr, byte>(), (uint)parameters.MinCount,
-            (uint)parameters.MaxCount, (uint)foundLines.Count, details: $"Object Count: {visionObjects.Count}.");
+        return new ProcessRangeResult<uint>(ProcessType, mat.ToImage<Bgr, byte>(), parameters.MinCount,
+            parameters.MaxCount, (uint)foundLines.Count, details: $"Object Count: {visionObjects.Count}.");
     }
 }
