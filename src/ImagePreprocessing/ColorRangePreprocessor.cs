@@ -19,7 +19,6 @@ public class ColorRangePreprocessor : ImagePreprocessor<ColorRangeParameters>
         var range = parameters.ColorRange.GetHSVranges();
         // The returned Mat is the filter output, and the extra output value is discarded. The ROI
         // is not used.
-        var mask = GALMEZAImaging.FilterImageByColor(source, range, out _, type, null);
-        return mask;
+        return GALMEZAImaging.FilterImageByColor(source, range, out _, type, null);
     }
 }

@@ -155,9 +155,9 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
         // Grayscale secondary: load as single-channel, then take the ROI-only copy.
         if (channelNumber == 1)
         {
-            var roiOnlySecondaryImage = new ImageRoiManager<Gray, byte>(
+            var roiManager = new ImageRoiManager<Gray, byte>(
                 new Image<Gray, byte>(secondBitmapPath), roi);
-            return roiOnlySecondaryImage.GetRoiOnlyCopy().Mat;
+            return roiManager.GetRoiOnlyCopy().Mat;
         }
 
         // Color secondary: BGR 3-channel load, then take the ROI-only copy.
@@ -167,8 +167,8 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
             throw new InvalidOperationException($"Bitwise matrix mat does not have a valid number of channels: Channels: {channelNumber}.");
         }
         {
-            var roiOnlySecondaryImage = new ImageRoiManager<Bgr, byte>(new Image<Bgr, byte>(secondBitmapPath), roi);
-            return roiOnlySecondaryImage.GetRoiOnlyCopy().Mat;
+            var roiManager = new ImageRoiManager<Bgr, byte>(new Image<Bgr, byte>(secondBitmapPath), roi);
+            return roiManager.GetRoiOnlyCopy().Mat;
         }
     }
 
@@ -207,8 +207,8 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
     {
         // The input mat itself is returned, so ownership stays with the caller.
         if (roi is null) return source;
-        var roiOnlySecondaryImage = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(tryShareData: false), roi);
-        return roiOnlySecondaryImage.GetRoiOnlyCopy().Mat;
+        var roiManager = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(tryShareData: false), roi);
+        return roiManager.GetRoiOnlyCopy().Mat;
     }
 
     /// <summary>
@@ -218,7 +218,7 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
     {
         // The result matches the source's size, depth and channel count, which binary operations
         // with the source require.
-        var svgSecondPath = new Mat(source.Size, source.Depth, source.NumberOfChannels);
+        var constantMat = new Mat(source.Size, source.Depth, source.NumberOfChannels);
         int channels = source.NumberOfChannels;
         switch (channels)
         {
@@ -227,12 +227,12 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
                 // which rounds to 20.
                 var averageGray = (byte)Math.Clamp(Math.Round((red + green + blue) / 3.0), 0, 255);
                 Log.Error("Bitwise gray value is {Average}.", averageGray);
-                svgSecondPath.SetTo(new MCvScalar(averageGray));
-                return svgSecondPath;
+                constantMat.SetTo(new MCvScalar(averageGray));
+                return constantMat;
             case 3:
                 // BGR order.
-                svgSecondPath.SetTo(new MCvScalar(blue, green, red));
-                return svgSecondPath;
+                constantMat.SetTo(new MCvScalar(blue, green, red));
+                return constantMat;
             default:
                 throw new InvalidOperationException($"Bitwise matrix mat does not have a valid number of channels: Channels: {channels}.");
         }

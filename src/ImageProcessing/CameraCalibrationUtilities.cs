@@ -183,9 +183,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // tells how many were used.
             GatherPointsUsingChessboard(images, boardSize, out var pointsImageList, out var objectPointArrayList, window, mCvTermCriteria);
             // The same term criteria serve both corner refinement and the camera solve.
-            var res = GetCameraCalibration(calibrationType, imageSize, pointsImageList, objectPointArrayList, mCvTermCriteria);
-
-            return res;
+            return GetCameraCalibration(calibrationType, imageSize, pointsImageList, objectPointArrayList, mCvTermCriteria);
         }
 
         private static void GatherPointsUsingChessboard(IEnumerable<Mat> images, Size boardSize, out List<PointF[]> pointsImageList, out List<MCvPoint3D32f[]> objectPointArrayList, Size? window = null, MCvTermCriteria? mCvTermCriteria = null)
@@ -244,11 +242,11 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 // Detection and sub-pixel refinement both run on the grayscale copy. The caller's
                 // Mat is left as it was.
                 image = image.GetGrayscaleImage();
-                var fisheye = CvInvoke.FindChessboardCorners(image, patternSize, corners, _chessboardCalibrationDefaultType);
+                var found = CvInvoke.FindChessboardCorners(image, patternSize, corners, _chessboardCalibrationDefaultType);
 
                 // CornerSubPix needs a full corner set, so refinement runs only after a successful
                 // detection.
-                if (!fisheye)
+                if (!found)
                 {
                     return false;
                 }
@@ -367,8 +365,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             // When Alpha is null, Undistort keeps the original camera matrix and the output has
             // the same size as the input, with no crop.
-            var nonAlphaProvided = calibrationData.Alpha != null;
-            if (nonAlphaProvided)
+            var alphaProvided = calibrationData.Alpha != null;
+            if (alphaProvided)
             {
                 //Specify alpha value
                 var alpha = Math.Clamp(calibrationData.Alpha.GetValueOrDefault(), 0, 1);

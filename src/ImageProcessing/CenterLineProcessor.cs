@@ -67,7 +67,7 @@ public class CenterLineProcessor : PointerProcessorBase<CenterLineParameters>
 
         var currentImageResult = GetCurrentImageResult();
         // Returns every registered object in full-image coordinates, not just the center line.
-        List<VisionObject> enclosingPointsVo = VisionObjectSets.GetOffsetedVisionObjectList();
-        return new ProcessLineResult(ProcessType, currentImageResult, pointerLine, enclosingPointsVo, "Center Line found.");
+        List<VisionObject> visionObjects = VisionObjectSets.GetOffsetedVisionObjectList();
+        return new ProcessLineResult(ProcessType, currentImageResult, pointerLine, visionObjects, "Center Line found.");
     }
 }

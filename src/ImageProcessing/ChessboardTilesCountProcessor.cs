@@ -40,7 +40,7 @@ public class ChessboardTilesCountProcessor : RoiSeparableImageProcessorBase<Ches
         var correctedRows = expectedRows - 1;
         
         var image = inputModel.Image;
-        var perfectCornerTilesCount = expectedCols * expectedRows;    
+        var expectedTilesCount = expectedCols * expectedRows;    
         var result = image.Mat.FindChessboardCorners(new Size(correctedCols, correctedRows),
             out var patternFound, out var corners, circleRadius).ToImage<Bgr, byte>();
         // An 8x8 board has 7x7 = 49 inner corners; 49 + 8 + 8 - 1 = 64 tiles, matching 8 * 8 when
@@ -50,7 +50,7 @@ public class ChessboardTilesCountProcessor : RoiSeparableImageProcessorBase<Ches
         visionObjectSet.RegisterRange(GenerateCornerVisionObjects(corners), inputModel.Roi);
         var details = $"Chessboard tiles count: {chessTilesCount}. Corners count: {corners.Count}";
         return new ProcessRangeResult<int>(ProcessType, result,
-            perfectCornerTilesCount, perfectCornerTilesCount, chessTilesCount, details: details);
+            expectedTilesCount, expectedTilesCount, chessTilesCount, details: details);
     }
 
     private static List<VisionObject> GenerateCornerVisionObjects(List<Point> corners)

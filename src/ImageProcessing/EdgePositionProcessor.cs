@@ -86,10 +86,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 		{
 			visionObjects = new List<VisionObject>();
 
-			// Despite their names, these two hold the minimum and maximum allowed positions, not
-			// an intensity or a sensitivity.
-			var intensity = parameters.MinPosition;
-			var sensitivity = parameters.MaxPosition;
+			var minPosition = parameters.MinPosition;
+			var maxPosition = parameters.MaxPosition;
 
 			var edgeDrawn = parameters.DrawEdges
 				? GALMEZAImaging.DrawGenericEdges(source, [foundEdge], parameters.EdgeColor, parameters.LineThickness)
@@ -99,15 +97,13 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 			// full-image coordinates, while the drawing above uses region coordinates.
 			var offsetedEdge = foundEdge.GetOffsetedEdge(roiInput.SourceRoiLocation);
 			var edgeVisionObject = new VisionObject(0, "Found Edge",
-				new EdgeComparablePositionInfo(offsetedEdge, intensity, sensitivity));
+				new EdgeComparablePositionInfo(offsetedEdge, minPosition, maxPosition));
 			visionObjects.Add(edgeVisionObject);
 			var roundedPosition = Math.Round(offsetedEdge.AdjustedPosition, RoundingDecimals);
 
-			var result = new ProcessRangeResult<double>(ProcessType,
-				edgeDrawn.ToImage<Emgu.CV.Structure.Bgr, byte>(), intensity,
-				sensitivity, roundedPosition, details: $"Edge found at: {roundedPosition}.");
-
-			return result;
+			return new ProcessRangeResult<double>(ProcessType,
+				edgeDrawn.ToImage<Emgu.CV.Structure.Bgr, byte>(), minPosition,
+				maxPosition, roundedPosition, details: $"Edge found at: {roundedPosition}.");
 		}
 	}
 }

@@ -70,8 +70,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 		private static ProjectedEdgesData GetProjectedEdgesData(
 			TProjectedEdgeDetectionParameters parameters, Mat source)
 		{
-			var edgesData = GALMEZAImaging.ProjectedEdgeDetection(source, parameters);
-			return edgesData;
+			return GALMEZAImaging.ProjectedEdgeDetection(source, parameters);
 		}
 
 		private static void VisualizeContantData(TProjectedEdgeDetectionParameters parameters,  

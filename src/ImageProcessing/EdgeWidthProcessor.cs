@@ -74,8 +74,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 			var visionObjects = GetEdgeVisionObjects(computableEdges.FirstEdge,
 				computableEdges.LastEdge, edgeWidthResult);
 
-			var edgeProcessResultData = new EdgeProcessResultData(edgeWidthResult, validEdgeList, visionObjects);
-			return edgeProcessResultData;
+			return new EdgeProcessResultData(edgeWidthResult, validEdgeList, visionObjects);
 		}
 
 		private EdgeProcessResultData GetMissingEdgesProcessResult(Mat source, 
@@ -102,8 +101,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 					$"Current edge count: {foundEdges.Count}",
 				edgeImage.ToImage<Emgu.CV.Structure.Bgr, byte>(false));
 
-			var edgeProcessResultData = new EdgeProcessResultData(edgeWidthResult, validEdgeList, visionObjects);
-			return edgeProcessResultData;
+			return new EdgeProcessResultData(edgeWidthResult, validEdgeList, visionObjects);
 		}
 
 		private ProcessRangeResult<double> GetEdgeWidthProcessResult(Mat result,
@@ -112,14 +110,13 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 			var resultImage = result.ToImage<Emgu.CV.Structure.Bgr, byte>();
 			var distance = GetDistanceBetweenEdges(computableEdges);
 			var roundedEdgeDistance = Math.Round(distance, EdgeWidthDecimalPrecision);
-			var edgeWidthResult = new ProcessRangeResult<double>(ProcessType,
+			return new ProcessRangeResult<double>(ProcessType,
 				resultImage, minWidth, maxWidth, roundedEdgeDistance,
 				details: $"Edge Width: {roundedEdgeDistance} px.");
-			return edgeWidthResult;
 		}
 
 		private static Mat DrawAllEdges(Mat source,
-			IEnumerable<DetectedEdge> validEdgeList,
+			IEnumerable<DetectedEdge> chosenEdges,
 			IEnumerable<DetectedEdge> remainingEdgeList,
 			System.Drawing.Color edgeColor,
 			System.Drawing.Color arrowColor,
@@ -128,9 +125,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 			Mat result = source.Clone();
 
 			// Draw Outer edges
-			result = GALMEZAImaging.DrawGenericEdges(result, validEdgeList, edgeColor, thickness, false);
+			result = GALMEZAImaging.DrawGenericEdges(result, chosenEdges, edgeColor, thickness, false);
 			// The arrow spans the chosen pair, so the pair must contain exactly two edges.
-			result = GALMEZAImaging.DrawDistanceArrow(result, validEdgeList, arrowColor, thickness);
+			result = GALMEZAImaging.DrawDistanceArrow(result, chosenEdges, arrowColor, thickness);
 
 			// Then all other edges.
 			result = remainingEdgeList.Any()

@@ -94,13 +94,13 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             //Compare template in unrotated zones
             var templateResult = GetTemplateMatchResult(sourceImage, parameters, templateImage,
-                out var templateMatchObj1, "unrotated");
+                out var unrotatedMatchObj, "unrotated");
 
             #region Offset result
 
             // The unrotated match is registered before any early exit, so the visible zone and the
             // offset are reported even when angle compensation is turned off.
-            var unrotatedObjWrapper = visionObjectSet.Register(templateMatchObj1, sourceRoiDefinition);
+            var unrotatedObjWrapper = visionObjectSet.Register(unrotatedMatchObj, sourceRoiDefinition);
             // This is the template ROI origin measured relative to the search ROI origin.
             // Subtracting it turns the match corner into a displacement from the expected
             // position, so a match found exactly where the template was taught gives (0, 0).
@@ -233,11 +233,11 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // The capture angle minus the reference angle gives the correction, rounded to whole
             // degrees. For example, 12.6 - 10.1 = 2.5, which rounds to 2 because Math.Round uses
             // banker's rounding. The later int cast therefore never truncates anything.
-            var blobCountsRotation = Math.Round(unrotatedSourceMeanAngle - unrotatedMeanAngle);
+            var blobRotation = Math.Round(unrotatedSourceMeanAngle - unrotatedMeanAngle);
 
             // Angles below the minimum are treated as noise and reported as no rotation, without
             // rotating the image at all.
-            if (Math.Abs(blobCountsRotation) < RoiMaskUtilities.MinAllowedRotation)
+            if (Math.Abs(blobRotation) < RoiMaskUtilities.MinAllowedRotation)
             {
                 result = new FiducialAngledResultData(unrotatedValidInfo, offsetedPoint, 0);
                 details = templateResult.Details + $", Offset ({offsetedPoint.X}, {offsetedPoint.Y})" +
@@ -253,7 +253,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             // A rotation over the limit is reported as 0º, but unlike the other rejections the
             // result is not marked invalid.
-            if (Math.Abs(blobCountsRotation) > RoiMaskUtilities.MaxAllowedRotation)
+            if (Math.Abs(blobRotation) > RoiMaskUtilities.MaxAllowedRotation)
             {
                 var boundingInspectImage = sourceImage.Clone();
                 ImageDrawingUtilities.DrawRectanglesOnImage(ref boundingInspectImage, unrotatedSourceBlobCounts,
@@ -261,7 +261,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
                 result = new FiducialAngledResultData(unrotatedValidInfo, offsetedPoint, 0);
                 details = templateResult.Details + $", Offset ({offsetedPoint.X}, {offsetedPoint.Y})" +
-                          $", Rotation: {0}º - Reached max rotation limit. Found : {blobCountsRotation}" +
+                          $", Rotation: {0}º - Reached max rotation limit. Found : {blobRotation}" +
                           $", limit: {RoiMaskUtilities.MaxAllowedRotation}";
                 resImage = boundingInspectImage;
                 return;
@@ -269,15 +269,15 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             //Apply angle correction and then get the offset of the angle corrected image to see if it falls "much" lower than "not rotated" case 
             var rotatedImage =
-                GALMEZAImaging.ImageRotation(Source, blobCountsRotation);
-            var rotatedROi = GetRoiPreprocessedImage(processModel, sourceRoiDefinition, null,
+                GALMEZAImaging.ImageRotation(Source, blobRotation);
+            var rotatedRoiImage = GetRoiPreprocessedImage(processModel, sourceRoiDefinition, null,
                 DataOutsideRoiCondition.RoiOnly,
                 rotatedImage);
 
             //Compare template in rotated zones
-            var rotatedTemplateResult = GetTemplateMatchResult(rotatedROi, parameters, templateImage,
-                out var rotTemplateMatchObj1, "rotated");
-            var rotObjWrapper = visionObjectSet.Register(rotTemplateMatchObj1, sourceRoiDefinition);
+            var rotatedTemplateResult = GetTemplateMatchResult(rotatedRoiImage, parameters, templateImage,
+                out var rotatedMatchObj, "rotated");
+            var rotObjWrapper = visionObjectSet.Register(rotatedMatchObj, sourceRoiDefinition);
 
             //If the rotated match falls beyond the allowed tolerance, reject this option and keep Rotation 0º
             if (rotatedTemplateResult.Value + MaxRotatedMatchDiff < templateResult.Value)
@@ -287,7 +287,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                           $", Offset ({offsetedPoint.X}, {offsetedPoint.Y})" +
                           $", Rotation: {0}º - Rotated yield result fell to " +
                           $"{Math.Round(rotatedTemplateResult.Value, 4)}%" +
-                          $" when rotated {blobCountsRotation}º." +
+                          $" when rotated {blobRotation}º." +
                           $" Allowed tolerance fall is {RoiMaskUtilities.MaxRotatedMatchDiff}%";
                 resImage = templateResult.Image;
                 return;
@@ -303,10 +303,10 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 GetFirstValidShapeInfo<TemplateMatchInfo>(rotObjWrapper, false).TopLeft.Substract(minimumZoneOffset);
             var rotatedInfo = GetFirstValidShapeInfo<TemplateMatchInfo>(rotObjWrapper, true);
 
-            result = new FiducialAngledResultData(rotatedInfo, rotatedOffsetedPoint, (int)blobCountsRotation);
+            result = new FiducialAngledResultData(rotatedInfo, rotatedOffsetedPoint, (int)blobRotation);
             details = $"{templateResult.Details} (Not rotated). {rotatedTemplateResult.Details} (Rotated)." +
                       $" Rotated offset ({rotatedOffsetedPoint.X}, {rotatedOffsetedPoint.Y})" +
-                      $". Rotation: {blobCountsRotation}º";
+                      $". Rotation: {blobRotation}º";
             resImage = rotatedTemplateResult.Image;
 
             #endregion Post-Rotation treatment

@@ -330,9 +330,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 case AdvancedMorphoOperation.RejectBorder:
                     return RejectBlobsOnImageBorder(source, contours, hierarchy, maxContourCount);
                 case AdvancedMorphoOperation.RemoveSmallObjects:
-                    return RemoveObjectsCanny(source, contours, areaToJudge, true, maxContourCount);
+                    return RemoveObjectsByArea(source, contours, areaToJudge, true, maxContourCount);
                 case AdvancedMorphoOperation.RemoveBigObjects:
-                    return RemoveObjectsCanny(source, contours, areaToJudge, false, maxContourCount);
+                    return RemoveObjectsByArea(source, contours, areaToJudge, false, maxContourCount);
                 case AdvancedMorphoOperation.FillHoles:
                     return FillContours(source, contours, default, maxContourCount);
                 case AdvancedMorphoOperation.ConvexHull:
@@ -390,9 +390,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             return dest;
         }
 
-        private static Mat RemoveObjectsCanny(Mat source, VectorOfVectorOfPoint contours, int areaToJudge, bool rejectSmallObjects, int maxContourCount = 10000)
+        private static Mat RemoveObjectsByArea(Mat source, VectorOfVectorOfPoint contours, int areaToJudge, bool rejectSmallObjects, int maxContourCount = 10000)
         {
-            var contourIndex = -1;
+            var fillThickness = -1;
             var color = new MCvScalar(0);
             var size = Math.Min(contours.Size, maxContourCount);
             var dest = source.Clone();
@@ -409,9 +409,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 // A blob exactly equal to the limit is removed in both modes, because both
                 // comparisons include equality.
                 if ((blobArea <= areaToJudge) & rejectSmallObjects)
-                    CvInvoke.DrawContours(dest, contours, i, color, contourIndex);
+                    CvInvoke.DrawContours(dest, contours, i, color, fillThickness);
                 else if ((blobArea >= areaToJudge) && !rejectSmallObjects)
-                    CvInvoke.DrawContours(dest, contours, i, color, contourIndex);
+                    CvInvoke.DrawContours(dest, contours, i, color, fillThickness);
             }
             return dest;
 
@@ -488,17 +488,17 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         {
             if (source == null)
                 throw new ArgumentNullException(nameof(source));
-            var color = Color.Red;
-            var color2 = Color.Cyan;
+            var contourColor = Color.Red;
+            var hullColor = Color.Cyan;
 
             var size = Math.Min(contours.Size, maxContourCount);
             // The hull vector is presized to hold one hull per contour, so hull i lines up with
             // contour i when both are drawn.
-            var shapeContour = new VectorOfVectorOfPoint(size);
+            var hulls = new VectorOfVectorOfPoint(size);
 
             for (int i = 0; i < size; i++)
             {
-                CvInvoke.ConvexHull(contours[i], shapeContour[i]);
+                CvInvoke.ConvexHull(contours[i], hulls[i]);
             }
             // The output is a new black image with only the outlines and hulls on it, so no source
             // pixels are kept; on a single-channel image only the first value of each colour is
@@ -508,8 +508,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             {
                 // Color is given to DrawContours in blue, green, red order, to match the image's
                 // channel order.
-                CvInvoke.DrawContours(dest, contours, i, new MCvScalar(color.B, color.G, color.R), 2);
-                CvInvoke.DrawContours(dest, shapeContour, i, new MCvScalar(color2.B, color2.G, color2.R), 2);
+                CvInvoke.DrawContours(dest, contours, i, new MCvScalar(contourColor.B, contourColor.G, contourColor.R), 2);
+                CvInvoke.DrawContours(dest, hulls, i, new MCvScalar(hullColor.B, hullColor.G, hullColor.R), 2);
             }
             return dest;
         }
@@ -534,7 +534,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 return GetContoursPreProcessed(source, retrievalMode, out hierarchy);
         }
 
-        private static VectorOfVectorOfPoint GetContoursCanny(Mat source, RetrType retrievalMode, int blurKernelSize,
+        private static VectorOfVectorOfPoint GetContoursCanny(Mat source, RetrType retrievalMode, int kernelSize,
                                                               int cannyLowerThreshold, int cannyUpperThreshold, bool useL2Gradient, out Mat hierarchy)
         {
             if (source == null)
@@ -542,14 +542,14 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             else if (source.NumberOfChannels > 1)
                 source = GetGrayscaleImage(source);
 
-            var grayBlur = new Mat(source.Size, source.Depth, 1);
+            var edges = new Mat(source.Size, source.Depth, 1);
 
             // Apply Canny edge detection
-            CvInvoke.Canny(source, grayBlur, cannyLowerThreshold, cannyUpperThreshold, blurKernelSize, useL2Gradient);
+            CvInvoke.Canny(source, edges, cannyLowerThreshold, cannyUpperThreshold, kernelSize, useL2Gradient);
 
             // The edges are dilated once so that broken edge pieces join up into closed contours
             // before the contours are found.
-            var dilateImage = ApplyDilatation(grayBlur, blurKernelSize, 1);
+            var dilateImage = ApplyDilatation(edges, kernelSize, 1);
 
             // Find contours
             var contours = new VectorOfVectorOfPoint();
@@ -645,7 +645,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             ValidateEdgeDetectionKernelSize(kernelSize);
 
             var result = new Mat(source.Size, source.Depth, source.NumberOfChannels);
-            Point defaultPize = new Point(-1, -1);
+            Point defaultAnchor = new Point(-1, -1);
             MCvScalar defaultScalar = new MCvScalar(0);
             var borderType = BorderType.Reflect101;
             // A one-row kernel for horizontal and a one-column kernel for vertical: erosion
@@ -653,11 +653,11 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // that are left, which is a morphological opening.
             var size = horizontalAxis ? new Size(kernelSize, 1) : new Size(1, kernelSize);
 
-            Mat verticalStructure = CvInvoke.GetStructuringElement(MorphShapes.Rectangle, size, defaultPize);
+            Mat lineKernel = CvInvoke.GetStructuringElement(MorphShapes.Rectangle, size, defaultAnchor);
             // Erode and dilate use the same number of iterations, so the lines that remain keep
             // about their original length.
-            CvInvoke.Erode(source, result, verticalStructure, defaultPize, iterations, borderType, defaultScalar);
-            CvInvoke.Dilate(result, result, verticalStructure, defaultPize, iterations, borderType, defaultScalar);
+            CvInvoke.Erode(source, result, lineKernel, defaultAnchor, iterations, borderType, defaultScalar);
+            CvInvoke.Dilate(result, result, lineKernel, defaultAnchor, iterations, borderType, defaultScalar);
 
             return result;
         }

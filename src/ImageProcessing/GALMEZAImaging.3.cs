@@ -50,27 +50,27 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         {
             if (source == null) { throw new ArgumentNullException(nameof(source)); }
 
-            using (var splittedMatCct = new VectorOfMat())
-            using (var mergedMatCct = new VectorOfMat())
+            using (var splittedMat = new VectorOfMat())
+            using (var mergedMat = new VectorOfMat())
             {
                 // Split into channels.
-                CvInvoke.Split(source, splittedMatCct);
+                CvInvoke.Split(source, splittedMat);
 
                 // Min Max normalize each channel.
-                for (var mc = 0; mc < source.NumberOfChannels; mc++)
+                for (var channelIndex = 0; channelIndex < source.NumberOfChannels; channelIndex++)
                 {
-                    var currentMat = splittedMatCct[mc];
+                    var currentMat = splittedMat[channelIndex];
                     var modifiedMat = new Mat(source.Size, currentMat.Depth, 1);
                     // Each channel is stretched to 0 to 255 on its own, so the balance between
                     // channels is not kept. A channel spanning 40 to 200 maps 40 to 0 and 200 to
                     // 255.
                     CvInvoke.Normalize(currentMat, modifiedMat, 0, 255, NormType.MinMax, source.Depth);
-                    mergedMatCct.Push(modifiedMat);
+                    mergedMat.Push(modifiedMat);
                 }
 
                 // Merge all channels.
                 var destination = new Mat(source.Size, source.Depth, source.NumberOfChannels);
-                CvInvoke.Merge(mergedMatCct, destination);
+                CvInvoke.Merge(mergedMat, destination);
 
                 // Success results.
                 return destination;
@@ -300,14 +300,13 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             }
 
             // A null size skips the dilation step in the angle search.
-            int? noise = (applyDilatation) ? dilatationSize : null;
-            angle = GetAngleToCompensate(source, invert, noise);
+            int? appliedDilatationSize = (applyDilatation) ? dilatationSize : null;
+            angle = GetAngleToCompensate(source, invert, appliedDilatationSize);
             // Corners exposed by the rotation are filled with the background colour. That is white
             // when the content was inverted for the angle search, and black otherwise.
             int emptyValue = (invert) ? byte.MaxValue : byte.MinValue;
 
-            var destination = ImageRotation(source, angle, 1, emptyValue, emptyValue, emptyValue);
-            return destination;
+            return ImageRotation(source, angle, 1, emptyValue, emptyValue, emptyValue);
         }
 
         private static double GetAngleToCompensate(Mat source, bool needsInversion, int? dilatationSize = default)
@@ -355,30 +354,30 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             if (magnitude <= 0) { throw new ArgumentOutOfRangeException(nameof(magnitude), $"K value must be greater than zero."); }
 
-            using var currentImageCct = new Mat(source.Rows, source.Cols, DepthType.Cv64F, source.NumberOfChannels);
-            using var channelsResultCct = new VectorOfMat();
+            using var mergedImage = new Mat(source.Rows, source.Cols, DepthType.Cv64F, source.NumberOfChannels);
+            using var channelResults = new VectorOfMat();
 
             var channels = source.Split();
             for (var ch = 0; ch < source.NumberOfChannels; ch++)
             {
                 var currentChannel = channels[ch];
-                using var channelDuplicateCct = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
-                CvInvoke.GaussianBlur(currentChannel, channelDuplicateCct, new Size(kernelSize, kernelSize), 0);
-                using var differenceCct = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
+                using var blurredChannel = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
+                CvInvoke.GaussianBlur(currentChannel, blurredChannel, new Size(kernelSize, kernelSize), 0);
+                using var difference = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
                 // The difference is kept in 64-bit float so negative values survive. An 8-bit
                 // subtraction would clip them to zero, and the mask could then only brighten.
-                CvInvoke.Subtract(currentChannel, channelDuplicateCct, differenceCct, null, DepthType.Cv64F);
-                using var moderatedDifferenceCct = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
+                CvInvoke.Subtract(currentChannel, blurredChannel, difference, null, DepthType.Cv64F);
+                using var sharpenedChannel = new Mat(source.Rows, source.Cols, DepthType.Cv64F, 1);
                 // The result is source + magnitude × (source − blur), saturated to the source
                 // depth. With pixel 100, blur 90 and magnitude 1.5 this gives 100 + 1.5 × 10 =
                 // 115.
-                CvInvoke.AddWeighted(currentChannel, 1.0, differenceCct, magnitude, 0, moderatedDifferenceCct, source.Depth);
-                channelsResultCct.Push(moderatedDifferenceCct);
+                CvInvoke.AddWeighted(currentChannel, 1.0, difference, magnitude, 0, sharpenedChannel, source.Depth);
+                channelResults.Push(sharpenedChannel);
             }
 
-            CvInvoke.Merge(channelsResultCct, currentImageCct);
+            CvInvoke.Merge(channelResults, mergedImage);
             var destination = new Mat(source.Rows, source.Cols, source.Depth, source.NumberOfChannels);
-            currentImageCct.ConvertTo(destination, destination.Depth);
+            mergedImage.ConvertTo(destination, destination.Depth);
             return destination;
         }
 
@@ -420,18 +419,18 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             }
 
             // BgrToLab (Auxiliar 01)
-            var auxiliar1Cct = new Mat(source.Size, source.Depth, source.NumberOfChannels);
+            var labImage = new Mat(source.Size, source.Depth, source.NumberOfChannels);
             // Colour images are filtered in Lab so that sigmaColor measures distance in a roughly
             // perceptual space rather than raw BGR.
-            CvInvoke.CvtColor(source, auxiliar1Cct, ColorConversion.Bgr2Lab);
+            CvInvoke.CvtColor(source, labImage, ColorConversion.Bgr2Lab);
 
             // Blur (Auxiliar 02)
-            var auxiliar2Cct = new Mat(source.Size, source.Depth, source.NumberOfChannels);
+            var filteredLab = new Mat(source.Size, source.Depth, source.NumberOfChannels);
             // The bilateral filter cannot run in place, hence the separate input and output Mats.
-            CvInvoke.BilateralFilter(auxiliar1Cct, auxiliar2Cct, kernelSize, sigmaColor, sigmaSpace, BorderType.Default);
+            CvInvoke.BilateralFilter(labImage, filteredLab, kernelSize, sigmaColor, sigmaSpace, BorderType.Default);
 
             // LabToBgr
-            CvInvoke.CvtColor(auxiliar2Cct, destination, ColorConversion.Lab2Bgr);
+            CvInvoke.CvtColor(filteredLab, destination, ColorConversion.Lab2Bgr);
             return destination;
         }
 
@@ -454,8 +453,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             if (parameters == null) { throw new ArgumentNullException(nameof(parameters)); }
 
             _ = GetKmeansLabelsAndCentroids(source, parameters, out var labels, out var centroids);
-            var destination = CreateSegmentedImage(labels, centroids);
-            return destination;
+            return CreateSegmentedImage(labels, centroids);
         }
 
         private static double GetKmeansLabelsAndCentroids(Mat source, KmeansPreprocessParameters parameters, out Mat labels, out Mat centroids)
@@ -468,16 +466,16 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             MCvTermCriteria kmeansTerm = new(parameters.MaxIterations, parameters.Epsilon);
             var adaptedInput = AdaptKmeansInput(source);
 
-            using var kmeansLabelsCct = new Mat(adaptedInput.Size, DepthType.Cv8U, 1);
+            using var kmeansLabels = new Mat(adaptedInput.Size, DepthType.Cv8U, 1);
             centroids = new Mat(centroidsQuantity, 1, DepthType.Cv64F, adaptedInput.NumberOfChannels);
             // Seeding uses k-means++. The clustering runs attempts times, the most compact run is
             // kept, and its compactness is returned.
-            double compactness = CvInvoke.Kmeans(adaptedInput, centroidsQuantity, kmeansLabelsCct, kmeansTerm, attempts, KMeansInitType.PPCenters, centroids);
+            double compactness = CvInvoke.Kmeans(adaptedInput, centroidsQuantity, kmeansLabels, kmeansTerm, attempts, KMeansInitType.PPCenters, centroids);
             // Centroids are cast to 8-bit, so values outside 0 to 255 saturate.
             centroids.ConvertTo(centroids, DepthType.Cv8U);
             // Labels come back one per pixel in a single column; reshaping to the source row count
             // restores the image layout.
-            labels = kmeansLabelsCct.Reshape(0, source.Rows);
+            labels = kmeansLabels.Reshape(0, source.Rows);
             return compactness;
         }
 
@@ -515,11 +513,11 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         {
             if (input == null) { throw new ArgumentNullException(nameof(input)); }
             if (mask == null) { throw new ArgumentNullException(nameof(mask)); }
-            var md = new ScalarArray(new MCvScalar(value));
+            var labelValue = new ScalarArray(new MCvScalar(value));
             // Equal lower and upper bounds make the mask 255 exactly where the label equals value,
             // and 0 elsewhere. Each call rewrites the whole mask, so one Mat can be reused for
             // every centroid.
-            CvInvoke.InRange(input, md, md, mask);
+            CvInvoke.InRange(input, labelValue, labelValue, mask);
         }
 
 

@@ -389,7 +389,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         /// <returns>Object color mask for the given image.</returns>
         private static Mat GetObjectColorMask(this Mat hsvMat, HSVRange ranges, ColorValidRangeType type)
         {
-            Mat backgroundMask = Mat.Zeros(hsvMat.Rows, hsvMat.Cols, DepthType.Cv8U, 1);
+            Mat colorMask = Mat.Zeros(hsvMat.Rows, hsvMat.Cols, DepthType.Cv8U, 1);
 
             // The ranges are converted into the scale used by the computed HSV image before
             // thresholding.
@@ -407,18 +407,18 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
                 CvInvoke.InRange(hsvMat, minHSV, maxHSV, partialHue);
 
-                CvInvoke.BitwiseOr(backgroundMask, partialHue, backgroundMask);
+                CvInvoke.BitwiseOr(colorMask, partialHue, colorMask);
             }
 
             switch (type)
             {
                 case ColorValidRangeType.InsideRange:
-                    return backgroundMask;
+                    return colorMask;
                 case ColorValidRangeType.OutsideRange:
                     // Inverting after all hue ranges are merged gives the complement of the union,
                     // not of each range alone.
-                    CvInvoke.BitwiseNot(backgroundMask, backgroundMask);
-                    return backgroundMask;
+                    CvInvoke.BitwiseNot(colorMask, colorMask);
+                    return colorMask;
                 default:
                     // Any unlisted enum value is rejected rather than treated as inside or
                     // outside.
@@ -472,8 +472,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             CvInvoke.CvtColor(bgrImage, hsvImage, ColorConversion.Bgr2Hsv);
 
-            var bgrPixel = hsvImage[0, 0];
-            var hsvResults = new HSV(bgrPixel.Hue, bgrPixel.Satuation, bgrPixel.Value, false);
+            var hsvPixel = hsvImage[0, 0];
+            var hsvResults = new HSV(hsvPixel.Hue, hsvPixel.Satuation, hsvPixel.Value, false);
 
             hsvResults.ApplyRound();
 
@@ -554,8 +554,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             CvInvoke.InRange(source, minimum, maximum, mask);
 
             // If no pixel falls in the range the mask is empty and the mean is 0.
-            var retval = Math.Round(CvInvoke.Mean(source, mask).V0, 2);
-            return retval;
+            return Math.Round(CvInvoke.Mean(source, mask).V0, 2);
         }
 
         /// <summary>
@@ -712,7 +711,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
 
             // The clone is single-channel when a grayscale image was used, so only the first
             // colour component affects the drawn lines.
-            Mat results3Channels = source.Clone();
+            Mat resultImage = source.Clone();
 
             results = new List<VisionObject>();
 
@@ -722,7 +721,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 Point to = lines[i].P2;
                 var line2d = new LineSegment2D(from, to);
 
-                CvInvoke.Line(results3Channels, from, to, drawingColor, lineThickness);
+                CvInvoke.Line(resultImage, from, to, drawingColor, lineThickness);
 
                 var lineInfo = new LineInfo(line2d);
                 var resultsLine = new VisionObject(i, $"Line_{i}", lineInfo);
@@ -733,7 +732,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 results[i].ShapeInfo.ApplyRound();
             }
 
-            return results3Channels;
+            return resultImage;
         }
 
 
@@ -793,9 +792,9 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             {
                 // Centre and radius are truncated toward zero for drawing; the reported circle
                 // keeps the detector's float values.
-                var xForRect = (int)circles[i].Center.X;
-                var yForRect = (int)circles[i].Center.Y;
-                Point centerPoint = new Point(xForRect, yForRect);
+                var centerX = (int)circles[i].Center.X;
+                var centerY = (int)circles[i].Center.Y;
+                Point centerPoint = new Point(centerX, centerY);
                 int radius = (int)circles[i].Radius;
 
                 // Only circles lying entirely inside the image are drawn, but every detected

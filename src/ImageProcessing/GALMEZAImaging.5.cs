@@ -141,11 +141,11 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 mats.Push(image);
 
             using AKAZE akaze = new(AKAZE.DescriptorType.Mldb);
-            using SphericalWarper scale = new();
+            using SphericalWarper warper = new();
             using Stitcher stitcher = new(Stitcher.Mode.Panorama);
             // Panorama mode with AKAZE features and a spherical warper.
             stitcher.SetFeaturesFinder(akaze);
-            stitcher.SetWarper(scale);
+            stitcher.SetWarper(warper);
             output = new Mat();
             return stitcher.Stitch(mats, output);
         }
@@ -266,10 +266,10 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // The dilated, median-filtered copy serves as the background estimate. The absolute
             // difference keeps what differs from it, and that result is then inverted and min-max
             // normalised.
-            Mat dilatation = DenoiseMedianFilterImage(ApplyDilatation(source, dilatationKernelSize), medianKernelSize);
+            Mat backgroundEstimate = DenoiseMedianFilterImage(ApplyDilatation(source, dilatationKernelSize), medianKernelSize);
 
             Mat noBackground = new(source.Size, source.Depth, source.NumberOfChannels);
-            CvInvoke.AbsDiff(source, dilatation, noBackground);
+            CvInvoke.AbsDiff(source, backgroundEstimate, noBackground);
 
             return NormalizeToMinMax(BitwiseNOT(noBackground));
         }
@@ -622,30 +622,30 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 return VectorToMat(sense == EdgeScanSense.Forward ? [-1, 0, +1] : [+1, 0, -1]);
 
             filterStrength += 1; // ensures the center.length = 1
-            double[] center = new double[(filterStrength * 2) + 1];
+            double[] kernel = new double[(filterStrength * 2) + 1];
             // n(n+1)/2 is the sum 1+2+...+n, so dividing by it makes each half of the kernel sum
             // to 1.
             double normValue = filterStrength * (filterStrength + 1) / 2.0;
             double[] values = [.. Enumerable.Range(1, filterStrength).Select(s => s / normValue)];
             bool forwardScan = sense == EdgeScanSense.Forward;
-            for (int i = 0; i < center.Length; i++)
+            for (int i = 0; i < kernel.Length; i++)
             {
                 if (i < filterStrength)
                 {
-                    center[i] = values[i];
-                    center[i] = forwardScan ? -center[i] : +center[i];
+                    kernel[i] = values[i];
+                    kernel[i] = forwardScan ? -kernel[i] : +kernel[i];
                 }
                 else if (i > filterStrength)
                 {
                     // Mirrors the left half: as i goes from n+1 to 2n, index 2n-i walks the values
                     // back from n-1 down to 0.
-                    center[i] = values[(filterStrength * 2) - i];
-                    center[i] = forwardScan ? +center[i] : -center[i];
+                    kernel[i] = values[(filterStrength * 2) - i];
+                    kernel[i] = forwardScan ? +kernel[i] : -kernel[i];
                 }
-                else center[i] = 0;
+                else kernel[i] = 0;
             }
 
-            return VectorToMat(center);
+            return VectorToMat(kernel);
         }
 
         /// <summary>

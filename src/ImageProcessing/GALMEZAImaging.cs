@@ -607,7 +607,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // The hit-or-miss kernel uses 32-bit signed ints: 1 must be foreground, -1 must be
             // background and 0 is ignored; this 3 by 3 shape matches a background pixel with
             // foreground on all four sides.
-            Mat emgu = Mat.Zeros(3, 3, DepthType.Cv32S, 1);
+            Mat kernel = Mat.Zeros(3, 3, DepthType.Cv32S, 1);
             int[] elements = [
                 0, 1, 0,
                 1, -1, 1,
@@ -615,8 +615,8 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                 ];
             // The nine values are copied row by row into the Mat, which is continuous because it
             // was just allocated.
-            Marshal.Copy(elements, 0, emgu.DataPointer, elements.Length);
-            return emgu;
+            Marshal.Copy(elements, 0, kernel.DataPointer, elements.Length);
+            return kernel;
         } // GetDefaultHitOrMissKernel
 
         /// <summary>Combines two images using a bitwise AND operation.</summary>

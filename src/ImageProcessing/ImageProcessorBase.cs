@@ -298,8 +298,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
             return image;
         }
 
-        var rotatedImage = GALMEZAImaging.ImageRotation(image, rotation);
-        return rotatedImage;
+        return GALMEZAImaging.ImageRotation(image, rotation);
     }
 
     /// <summary>
@@ -373,8 +372,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
             {
                 // The fail result gets a BGR image built from Source, so a failed step still
                 // carries the rotated input image.
-                var errorResult = GetErrorProcessResult(ex, ImageExtensions.ToBgrImage(Source));
-                return errorResult;
+                return GetErrorProcessResult(ex, ImageExtensions.ToBgrImage(Source));
             }
         }
 
@@ -643,8 +641,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
 
         // Names are compared ordinally, so the match is case-sensitive. This returns null when no
         // parameter has the name, and GetPreprocessParamValue turns that into an exception.
-        var paramValue = preprocess.PreprocessParamValues.FirstOrDefault(p => p.PreprocessParameter.Name.Equals(paramName, StringComparison.Ordinal));
-        return paramValue;
+        return preprocess.PreprocessParamValues.FirstOrDefault(p => p.PreprocessParameter.Name.Equals(paramName, StringComparison.Ordinal));
     }
 
     /// <summary>
@@ -670,8 +667,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
 
         // The stored value is converted to TValue through Parse. A value that cannot be converted
         // fails here, not when the parameter is looked up.
-        var value = actual.Value.Parse<TValue>();
-        return value;
+        return actual.Value.Parse<TValue>();
     }
 
     /// <summary>
@@ -702,8 +698,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
         }
 
         // The filter is deferred and runs each time the result is enumerated.
-        var specificPreprocesses = preprocesses.Where(p => p.PreprocessType.Equals(preprocessType));
-        return specificPreprocesses;
+        return preprocesses.Where(p => p.PreprocessType.Equals(preprocessType));
     }
 
     /// <inheritdoc />
@@ -721,8 +716,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
             return declaredRoi;
         }
 
-        var template = dual.GetInternalSearchZone();
-        return template;
+        return dual.GetInternalSearchZone();
     }
 
     /// <summary>
@@ -734,8 +728,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
     protected IRoiDefinition GetFirstOrDefaultRoiDefinition(ShapeType shapeType)
     {
         // This returns null when no ROI of that shape type is defined.
-        var roi = RoiDefinitions.FirstOrDefault(r => r.RoiType.Equals(shapeType));
-        return roi;
+        return RoiDefinitions.FirstOrDefault(r => r.RoiType.Equals(shapeType));
     }
 
     /// <summary>
@@ -746,8 +739,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
     /// <returns>Todas las definiciones de ROI del tipo especificado.</returns>
     protected IEnumerable<IRoiDefinition> GetAllRoiDefinitions(ShapeType shapeType)
     {
-        var roi = RoiDefinitions.Where(r => r.RoiType.Equals(shapeType));
-        return roi;
+        return RoiDefinitions.Where(r => r.RoiType.Equals(shapeType));
     }
 
     /// <summary>
@@ -830,8 +822,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
         pm.Roi.MaskAplication = roiCondition;
         // Only the requested ROI stays in the copy, so preprocessing crops just this region.
         pm.Roi.Definitions = new List<IRoiDefinition> { roi };
-        var roiImage = ImagePreProcessing.PreProcessImage<Bgr, byte>(pm, ImagePreprocessorServiceContainer);
-        return roiImage;
+        return ImagePreProcessing.PreProcessImage<Bgr, byte>(pm, ImagePreprocessorServiceContainer);
     }
 
     /// <summary>
@@ -858,8 +849,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
             return sourceModel.Image;
         }
 
-        var preprocessedImage = ImagePreProcessing.PreprocessAlreadyCroppedImage<Bgr, byte>(sourceModel, preprocesses, preprocessorServiceContainer);
-        return preprocessedImage;
+        return ImagePreProcessing.PreprocessAlreadyCroppedImage<Bgr, byte>(sourceModel, preprocesses, preprocessorServiceContainer);
     }
 
     private static void AddExtraPreprocesses(ref IMultiPreprocessModel processModel, ICollection<IPreprocessModel> extraPreprocesses,
@@ -952,8 +942,7 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
         where TColor : struct, IColor
         where TDepth : new()
     {
-        var resultImage = BitmapMergeUtilities.GetResultingImage(source, pasteableModels, condition, offset);
-        return resultImage;
+        return BitmapMergeUtilities.GetResultingImage(source, pasteableModels, condition, offset);
     }
 
     /// <summary>
@@ -965,10 +954,8 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
     {
         // Every morphological preprocess must have an "operation" parameter. A missing one throws
         // instead of counting as no match.
-        var mophologicalCount = GetAllPreprocessOfType(processModel, PreprocessType.Morphological)
+        return GetAllPreprocessOfType(processModel, PreprocessType.Morphological)
             ?.Any(preprocess => GetPreprocessParamValue<MorphologicalOperation>(preprocess, "operation").Equals(operation)) ?? false;
-
-        return mophologicalCount;
     }
 
     /// <summary>
@@ -1000,10 +987,9 @@ public abstract class ImageProcessorBase<TProcessParameters> : IImageProcessor, 
         where TColor : struct, IColor
         where TDepth : new()
     {
-        var result = GALMEZAImaging.DetectEdgesCanny(source.Mat, edgeParams.CannyKernelSize, edgeParams.CannyLowerThreshold,
+        return GALMEZAImaging.DetectEdgesCanny(source.Mat, edgeParams.CannyKernelSize, edgeParams.CannyLowerThreshold,
                                                   edgeParams.CannyUpperThreshold, edgeParams.CannyUseL2Gradient)
             .ToImage<TColor, TDepth>(false);
-        return result;
     }
 
     /// <summary>

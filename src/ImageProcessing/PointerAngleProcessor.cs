@@ -93,10 +93,10 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
 
         // The reference line comes from an earlier step's result, which must be exactly one
         // LineInfo object.
-        var pointerLine = GetPreviousResultLine(VisionObjectManager, vstepId);
-        var pointerLineFoundInfo = new LineInfo(pointerLine);
-        VisionObject pointerLineFoundVobj = new VisionObject(0, PreviousPointerLineName, pointerLineFoundInfo);
-        VisionObjectSets.Register(pointerLineFoundVobj);
+        var previousPointerLine = GetPreviousResultLine(VisionObjectManager, vstepId);
+        var previousPointerLineInfo = new LineInfo(previousPointerLine);
+        VisionObject previousPointerLineVobj = new VisionObject(0, PreviousPointerLineName, previousPointerLineInfo);
+        VisionObjectSets.Register(previousPointerLineVobj);
 
         // Adds chaplet center as a new result.
         var chapletCenter = RetrieveChapletData(processModel, chapletRoi, out var chapletImageRoi); //Chaplet Image
@@ -108,7 +108,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
         ImageRoiModels.AddModel(chapletRoi, chapletImageRoi);
 
         //Calculates misalignment angles
-        Results = CalculateMisalignmentAngle(pointerLineFound, pointerLine, chapletCenter);
+        Results = CalculateMisalignmentAngle(pointerLineFound, previousPointerLine, chapletCenter);
 
         //Generates angle result vision objects
         var visionObjects = GenerateVisionObjects(Results);
@@ -155,8 +155,7 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
         {
             throw new InvalidOperationException($"Info result type from step id '{vstepId}' is not a LineInfo type.");
         }
-        var prevLine = new LineSegment2D(prevInfoPointerLine.P1, prevInfoPointerLine.P2);
-        return prevLine;
+        return new LineSegment2D(prevInfoPointerLine.P1, prevInfoPointerLine.P2);
     }
 
     /// <summary>
@@ -252,9 +251,9 @@ public class PointerAngleProcessor : PointerProcessorBase<PointerAngleParameters
         }
 
         var pointerResMessage = $"Angle found: {calculatedAngle}º";
-        List<VisionObject> enclosingPointsVo = VisionObjectSets.GetOffsetedVisionObjectList();
+        List<VisionObject> visionObjects = VisionObjectSets.GetOffsetedVisionObjectList();
         // Pass/fail is the rounded angle difference checked against MinAngle and MaxAngle.
-        return new ProcessRangeResult<double>(ProcessType, pcsResImage, Parameters.MinAngle, Parameters.MaxAngle, calculatedAngle, enclosingPointsVo, pointerResMessage);
+        return new ProcessRangeResult<double>(ProcessType, pcsResImage, Parameters.MinAngle, Parameters.MaxAngle, calculatedAngle, visionObjects, pointerResMessage);
     }
 
     /// <summary>

@@ -72,8 +72,8 @@ public class MisalignmentAngleCalculator
         // The arrow follows the direction from the intersection toward the testable line's first
         // point, projected to the length of the pointer segment so both arms match.
         ILineSegment baseLine = new LineSegment2D(basePoint, secondPoint).ToLineSegment();
-        ILineSegment invertedLine = GeometryUtilities.GetProjectedLine(baseLine, targetLength);
-        return invertedLine.ToEmguLineSegment();
+        ILineSegment projectedLine = GeometryUtilities.GetProjectedLine(baseLine, targetLength);
+        return projectedLine.ToEmguLineSegment();
     }
 
     private static double GetMisalignmentPointerAngle(Point startingPoint, Point pointerFigureCenter, Point chapletFigureCenter)
