@@ -23,9 +23,7 @@ public class ColorRejectionProcessResult : ProcessColorResult, IProcessResult
 
     public override bool Judge()
     {
-        bool isValid = true;
-        isValid &= RangeResult.IsValidCount;
-        return isValid;
+        return RangeResult.IsValidCount;
     }
 
     /// <summary>

@@ -26,9 +26,7 @@ public class PercentageProcessColorResult : ProcessColorResult, IProcessResult
 
     public override bool Judge()
     {
-        bool isValid = true;
-        isValid &= AreaResult.IsValidPercentage;
-        return isValid;
+        return AreaResult.IsValidPercentage;
     }
 
     /// <summary>
@@ -81,21 +79,20 @@ public class PercentageProcessColorResult : ProcessColorResult, IProcessResult
 
     protected override IEnumerable<RowColumnValueSet> GetSpecificNonShapePresentableData()
     {
-        var areaResult = AreaResult;
         var results = new List<RowColumnValue>()
         {
-            new("Matched Area %", Math.Round(areaResult.MatchedPercentage, PresentableRoundingDecimals)),
-            new("Minimum Area %", Math.Round(areaResult.MinimumPercentage, PresentableRoundingDecimals)),
-            new("Is Valid Percentage", areaResult.IsValidPercentage)
+            new("Matched Area %", Math.Round(AreaResult.MatchedPercentage, PresentableRoundingDecimals)),
+            new("Minimum Area %", Math.Round(AreaResult.MinimumPercentage, PresentableRoundingDecimals)),
+            new("Is Valid Percentage", AreaResult.IsValidPercentage)
         };
 
         // The no-rejection and rejected figures are listed only when rejection was attempted;
         // GetValueOrDefault shows 0 if either is still null.
-        if(areaResult.AttemptedColorRejection)
+        if(AreaResult.AttemptedColorRejection)
         {
             // Rounded to 4 decimals, for example 12.345678 becomes 12.3457.
-            results.Add(new("Matched Area (No rejection) %", Math.Round(areaResult.MatchedPercentageNoRejection.GetValueOrDefault(), PresentableRoundingDecimals)));
-            results.Add(new("Rejected Area %", Math.Round(areaResult.MatchedRejectionPercentage.GetValueOrDefault(), PresentableRoundingDecimals)));
+            results.Add(new("Matched Area (No rejection) %", Math.Round(AreaResult.MatchedPercentageNoRejection.GetValueOrDefault(), PresentableRoundingDecimals)));
+            results.Add(new("Rejected Area %", Math.Round(AreaResult.MatchedRejectionPercentage.GetValueOrDefault(), PresentableRoundingDecimals)));
         }
 
         var rejectionRelatedResults = RowColumnValueSet.GetNonIndexableSet("Area Percentage", results);
