@@ -143,8 +143,8 @@ public class DatabaseTests : IDisposable
         }
 
         using var read = new VDatabaseService();
-        var names = read.Set<Preprocess>().Include(p => p.PreprocessMethod).OrderBy(p => p.Position).Select(p => p.PreprocessMethod.Type).ToList();
-        var letters = names.Select(t => t switch { PreprocessType.GrayScale => "A", PreprocessType.BinarizeOTSU => "B", _ => "C" });
+        var types = read.Set<Preprocess>().Include(p => p.PreprocessMethod).OrderBy(p => p.Position).Select(p => p.PreprocessMethod.Type).ToList();
+        var letters = types.Select(t => t switch { PreprocessType.GrayScale => "A", PreprocessType.BinarizeOTSU => "B", _ => "C" });
         Assert.Equal(order, string.Join(",", letters));
     }
 

@@ -20,21 +20,21 @@ namespace GALMEZA.Vision.Core.Tests;
 /// </summary>
 public class MatchingTests
 {
-    private static readonly MCvScalar Gray = new(128, 128, 128);
+    private static readonly MCvScalar MidGray = new(128, 128, 128);
 
     [Fact]
     public void TemplateMatch_FindsTheTemplateWhereItWasDrawn()
     {
-        var reference = Filled(200, 200, Gray);
+        var reference = Filled(200, 200, MidGray);
         DrawPatch(reference, new Rectangle(60, 60, 60, 60), 1);
-        var captured = Filled(200, 200, Gray);
+        var captured = Filled(200, 200, MidGray);
         DrawPatch(captured, new Rectangle(90, 80, 60, 60), 1);
         var model = CreateProcessModel(ProcessType.TemplateMatch, captured, null, reference,
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60)));
 
         var result = ImageProcessing.ImageProcessing.ProcessImage(model, null!);
         var missed = ImageProcessing.ImageProcessing.ProcessImage(CreateProcessModel(ProcessType.TemplateMatch,
-            Filled(200, 200, Gray), null, reference, Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60))), null!);
+            Filled(200, 200, MidGray), null, reference, Dual(new Rectangle(20, 20, 160, 160), new Rectangle(60, 60, 60, 60))), null!);
 
         var range = Assert.IsType<ProcessRangeResult<double>>(result);
         Assert.True(range.Judge());
@@ -46,9 +46,9 @@ public class MatchingTests
     [Fact]
     public void TemplateMatchAngled_FindsTheFiducialShiftedAndRotated()
     {
-        var reference = Filled(200, 200, default);
+        var reference = Filled(200, 200, Black);
         DrawFiducial(reference, new PointF(100, 100), 0);
-        var captured = Filled(200, 200, default);
+        var captured = Filled(200, 200, Black);
         DrawFiducial(captured, new PointF(112, 93), -5);
         var model = CreateProcessModel(ProcessType.TemplateMatchAngled, captured, null, reference,
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(65, 70, 70, 60)));
@@ -66,9 +66,9 @@ public class MatchingTests
     [Fact]
     public void TemplateMatchAngled_WithoutTheFiducial_IsNotValid()
     {
-        var reference = Filled(200, 200, default);
+        var reference = Filled(200, 200, Black);
         DrawFiducial(reference, new PointF(100, 100), 0);
-        var model = CreateProcessModel(ProcessType.TemplateMatchAngled, Filled(200, 200, default), null, reference,
+        var model = CreateProcessModel(ProcessType.TemplateMatchAngled, Filled(200, 200, Black), null, reference,
             Dual(new Rectangle(20, 20, 160, 160), new Rectangle(65, 70, 70, 60)));
 
         var result = ImageProcessing.ImageProcessing.ProcessImage(model, null!);
@@ -86,11 +86,11 @@ public class MatchingTests
     [InlineData(ProcessType.BriskFeatureMatch)]
     public void FeatureMatch_FindsTheTemplateWhereItWasDrawn(ProcessType type, AKAZEDescriptorType? descriptor = null)
     {
-        var reference = Filled(300, 300, Gray);
+        var reference = Filled(300, 300, MidGray);
         DrawPatch(reference, new Rectangle(50, 50, 120, 120), 2);
-        var captured = Filled(300, 300, Gray);
+        var captured = Filled(300, 300, MidGray);
         DrawPatch(captured, new Rectangle(110, 90, 120, 120), 2);
-        var other = Filled(300, 300, Gray);
+        var other = Filled(300, 300, MidGray);
         DrawPatch(other, new Rectangle(110, 90, 120, 120), 3);
 
         var values = new Dictionary<string, object> { ["minKeyPointsCount"] = 10 };

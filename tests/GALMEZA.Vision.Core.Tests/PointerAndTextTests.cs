@@ -124,7 +124,7 @@ public class PointerAndTextTests
     private static ProcessModel TextModel(string text, Dictionary<string, object> values)
     {
         var image = Filled(300, 100, White);
-        CvInvoke.PutText(image, text, new Point(20, 70), FontFace.HersheySimplex, 2, new MCvScalar(0, 0, 0), 4);
+        CvInvoke.PutText(image, text, new Point(20, 70), FontFace.HersheySimplex, 2, Black, 4);
         return CreateProcessModel(ProcessType.TextRecognition, image, values, rois: Rect(0, 0, 300, 100));
     }
 }

@@ -169,7 +169,6 @@ public class PreprocessRegistryTests
     /// <summary>The BGR test images, 100x100 unless said otherwise.</summary>
     private static Mat Draw(string image)
     {
-        var white = new MCvScalar(255, 255, 255);
         switch (image)
         {
             case "scene": // gray 50 ground; white square, red disk, green and blue rectangles
@@ -195,9 +194,9 @@ public class PreprocessRegistryTests
             }
             case "levels": // 0, 240 and 255 side by side
             {
-                var mat = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
+                var mat = TestSupport.Filled(100, 100, TestSupport.Black);
                 CvInvoke.Rectangle(mat, new Rectangle(50, 0, 25, 100), new MCvScalar(240, 240, 240), -1);
-                CvInvoke.Rectangle(mat, new Rectangle(75, 0, 25, 100), white, -1);
+                CvInvoke.Rectangle(mat, new Rectangle(75, 0, 25, 100), TestSupport.White, -1);
                 return mat;
             }
             case "salt": // gray 100 with single 160 pixels every 10
@@ -210,7 +209,7 @@ public class PreprocessRegistryTests
             }
             case "bars": // strong bar, weak bar touching it, lone weak bar
             {
-                var mat = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
+                var mat = TestSupport.Filled(100, 100, TestSupport.Black);
                 CvInvoke.Rectangle(mat, new Rectangle(10, 0, 10, 100), new MCvScalar(250, 250, 250), -1);
                 CvInvoke.Rectangle(mat, new Rectangle(20, 0, 10, 100), new MCvScalar(150, 150, 150), -1);
                 CvInvoke.Rectangle(mat, new Rectangle(60, 0, 10, 100), new MCvScalar(150, 150, 150), -1);
@@ -218,7 +217,7 @@ public class PreprocessRegistryTests
             }
             case "gradient": // ground 40 + x, with a square 40 brighter than the ground around it
             {
-                var mat = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
+                var mat = TestSupport.Filled(100, 100, TestSupport.Black);
                 for (var x = 0; x < 100; x++)
                 {
                     var bright = x is >= 10 and < 30 ? 40 : 0;
@@ -236,28 +235,28 @@ public class PreprocessRegistryTests
             }
             case "shapes": // 120x120 black: disk, square, long horizontal bar, vertical bar, 2x2 dot
             {
-                var mat = TestSupport.Filled(120, 120, new MCvScalar(0, 0, 0));
-                CvInvoke.Circle(mat, new Point(25, 25), 15, white, -1);
-                CvInvoke.Rectangle(mat, new Rectangle(60, 10, 30, 30), white, -1);
-                CvInvoke.Rectangle(mat, new Rectangle(10, 60, 80, 10), white, -1);
-                CvInvoke.Rectangle(mat, new Rectangle(105, 50, 8, 61), white, -1);
-                CvInvoke.Rectangle(mat, new Rectangle(50, 90, 2, 2), white, -1);
+                var mat = TestSupport.Filled(120, 120, TestSupport.Black);
+                CvInvoke.Circle(mat, new Point(25, 25), 15, TestSupport.White, -1);
+                CvInvoke.Rectangle(mat, new Rectangle(60, 10, 30, 30), TestSupport.White, -1);
+                CvInvoke.Rectangle(mat, new Rectangle(10, 60, 80, 10), TestSupport.White, -1);
+                CvInvoke.Rectangle(mat, new Rectangle(105, 50, 8, 61), TestSupport.White, -1);
+                CvInvoke.Rectangle(mat, new Rectangle(50, 90, 2, 2), TestSupport.White, -1);
                 return mat;
             }
             case "border": // black: a square on the top left corner, a disk inside
             {
-                var mat = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
-                CvInvoke.Rectangle(mat, new Rectangle(0, 0, 20, 20), white, -1);
-                CvInvoke.Circle(mat, new Point(60, 60), 15, white, -1);
+                var mat = TestSupport.Filled(100, 100, TestSupport.Black);
+                CvInvoke.Rectangle(mat, new Rectangle(0, 0, 20, 20), TestSupport.White, -1);
+                CvInvoke.Circle(mat, new Point(60, 60), 15, TestSupport.White, -1);
                 return mat;
             }
             case "tilted": // 200x200 black with a 120x30 bar turned 10 degrees about the centre
             {
-                var mat = TestSupport.Filled(200, 200, new MCvScalar(0, 0, 0));
+                var mat = TestSupport.Filled(200, 200, TestSupport.Black);
                 var t = 10 * Math.PI / 180;
                 Point Turn(double x, double y) => new((int)Math.Round(100 + x * Math.Cos(t) - y * Math.Sin(t)), (int)Math.Round(100 + x * Math.Sin(t) + y * Math.Cos(t)));
                 using var bar = new VectorOfPoint([Turn(-60, -15), Turn(60, -15), Turn(60, 15), Turn(-60, 15)]);
-                CvInvoke.FillPoly(mat, bar, white);
+                CvInvoke.FillPoly(mat, bar, TestSupport.White);
                 return mat;
             }
             default:

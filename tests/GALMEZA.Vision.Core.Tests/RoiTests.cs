@@ -66,8 +66,8 @@ public class RoiTests
     [Fact]
     public void ChainRotatesTheImageByTheRoiRotation()
     {
-        var image = TestSupport.Filled(100, 100, new MCvScalar(0, 0, 0));
-        new Mat(image, new Rectangle(70, 0, 30, 30)).SetTo(new MCvScalar(255, 255, 255));
+        var image = TestSupport.Filled(100, 100, TestSupport.Black);
+        new Mat(image, new Rectangle(70, 0, 30, 30)).SetTo(TestSupport.White);
         var model = TestSupport.CreateProcessModel(ProcessType.BrightnessRejection, image);
         // 90 degrees counter-clockwise: the top-right block moves to the top left
         model.Roi = new RoiData([], DataOutsideRoiCondition.FullSize, rotation: 90);
