@@ -120,8 +120,8 @@ public class ImageMultiPreprocessor<TColor, TDepth>
         IImagePreprocessorServiceContainer preprocessorServiceContainer,
         IRoiDefinition associatedRoi = null)
     {
-        var nullRoiSourceModel = new ImageRoiModel<TColor, TDepth>(associatedRoi, source);
-        return RoiMethodPreprocess(nullRoiSourceModel, preprocesses, preprocessorServiceContainer);
+        var wholeImageModel = new ImageRoiModel<TColor, TDepth>(associatedRoi, source);
+        return RoiMethodPreprocess(wholeImageModel, preprocesses, preprocessorServiceContainer);
     }
 
     /// <summary>

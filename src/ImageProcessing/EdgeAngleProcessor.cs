@@ -68,7 +68,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             // Edges come only from per-region results of the nested EdgeProcessResult type; other
             // result types and regions with no edge found are skipped, so the count below is the
             // number of regions that actually found an edge.
-            IReadOnlyList<DetectedEdge> edges = SelectEdgeProcessResults(procResults);
+            IReadOnlyList<DetectedEdge> edges = SelectDetectedEdges(procResults);
             // The angle needs exactly two points, so one edge or none fails the whole step rather
             // than producing a degenerate line.
             if (edges.Count < 2)
@@ -148,19 +148,19 @@ namespace GALMEZA.Vision.Core.ImageProcessing
         }
 
         /// <summary>
-        /// The SelectEdgeProcessResults.
+        /// The SelectDetectedEdges.
         /// </summary>
         /// <param name="procResults">The procResults<see cref="ICollection{IProcessResult}"/>.</param>
         /// <returns>The <see cref="IReadOnlyList{DetectedEdge}"/>.</returns>
-        private static IReadOnlyList<DetectedEdge> SelectEdgeProcessResults(ICollection<IProcessResult> procResults)
+        private static IReadOnlyList<DetectedEdge> SelectDetectedEdges(ICollection<IProcessResult> procResults)
         {
             List<DetectedEdge> edges = new List<DetectedEdge>();
             foreach (IProcessResult process in procResults)
             {
-                if (process is not EdgeProcessResult edge)
+                if (process is not EdgeProcessResult edgeResult)
                     continue;
 
-                DetectedEdge? detEdge = edge.Edge;
+                DetectedEdge? detEdge = edgeResult.Edge;
                 if (detEdge != null)
                     edges.Add(detEdge);
             }
