@@ -294,6 +294,11 @@ namespace GALMEZA.Vision.Core.Models
     private static double GetDeltaPosition(
       double previousValue,
       double value,
-      double nextValue) => (nextValue - 2.0 * value + previousValue) == 0.0 ? 0.0 : 0.5 * (previousValue - nextValue) / (nextValue - 2.0 * value + previousValue);
+      double nextValue)
+    {
+      // Three equal values have no curvature and the peak stays at the sample.
+      double curvature = nextValue - 2.0 * value + previousValue;
+      return curvature == 0.0 ? 0.0 : 0.5 * (previousValue - nextValue) / curvature;
+    }
   }
 }
