@@ -30,17 +30,13 @@ namespace GALMEZA.Vision.Core.ImagePreprocessing
             // The angle is passed through GetFormattedAngleTo360 before the zero test below.
             double rotationAngle = GeometryUtilities.GetFormattedAngleTo360(parameters.AngleRotation);
 
-            byte outlierRed = parameters.OutlierRedValue;
-            byte outlierGreen = parameters.OutlierGreenValue;
-            byte outlierBlue = parameters.OutlierBlueValue;
-
             // Only an angle of exactly 0 with a scale of exactly 1 skips resampling and returns
             // the source, flipped or not. A scale of 1.0001 still goes through ImageRotation.
             if (rotationAngle == 0 && scale == 1)
                 return source;
             return GALMEZAImaging.ImageRotation(source,
            rotationAngle, scale,
-           outlierRed, outlierGreen, outlierBlue);
+           parameters.OutlierRedValue, parameters.OutlierGreenValue, parameters.OutlierBlueValue);
         }
     }
 }
