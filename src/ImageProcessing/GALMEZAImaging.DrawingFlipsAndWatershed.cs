@@ -4,6 +4,8 @@ using Emgu.CV.CvEnum;
 using Emgu.CV.Features2D;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
+using GALMEZA.Mathematics;
+using GALMEZA.Vision.Core.Extensions;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.Models;
 
@@ -98,7 +100,7 @@ public static partial class GALMEZAImaging
     private static MCvScalar ToScalar(Color color) => new(color.B, color.G, color.R);
 
     private static double GetDistanceBetweenPoints(Point first, Point second) =>
-        Math.Sqrt(Math.Pow(second.X - first.X, 2) + Math.Pow(second.Y - first.Y, 2));
+        GeometryUtilities.GetDistanceBetweenPoints(first.ToFloatPoint(), second.ToFloatPoint());
 
     private static Point GetPointAlong(Point first, Point second, double ratio) =>
         new((int)Math.Round(first.X + ((second.X - first.X) * ratio)), (int)Math.Round(first.Y + ((second.Y - first.Y) * ratio)));
