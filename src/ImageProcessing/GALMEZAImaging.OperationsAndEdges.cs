@@ -251,16 +251,18 @@ namespace GALMEZA.Vision.Core.ImageProcessing
                     break;
                 case MathOperation.Logarithmic:
                     CvInvoke.Log(tempResult, tempResult);
+                    // ln(0) is minus infinity; it is raised to 0, as ln(1), so the range stays finite.
+                    CvInvoke.Threshold(tempResult, tempResult, 0, 0, ThresholdType.ToZero);
                     break;
                 default:
                     throw new InvalidOperationException($"Operation '{operation}' is not a valid power math processing.");
             }
 
             //normalize the image (to range 0-255) so visualization is an easier task
-            tempResult.ConvertTo(tempResult, DepthType.Cv8U);
-            // Min-max stretches the darkest remaining value to 0 and the brightest to 255; an
-            // image with one uniform value gives no usable range.
+            // Min-max stretches the darkest value to 0 and the brightest to 255 while still in
+            // 64-bit float; an image with one uniform value gives no usable range.
             CvInvoke.Normalize(tempResult, tempResult, 0, 255, NormType.MinMax, DepthType.Default);
+            tempResult.ConvertTo(tempResult, DepthType.Cv8U);
             tempResult.CopyTo(result);
 
             return result;

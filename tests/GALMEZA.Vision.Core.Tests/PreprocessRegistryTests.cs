@@ -52,7 +52,7 @@ public class PreprocessRegistryTests
         "operation", ComparisonOperation.Less, "Red", 40, "Green", 40, "Blue", 60)]
     [InlineData(PreprocessType.MathOperation, "scene", "47,47=80/70/60 25,25=250/240/230 25,72=255/20/10",
         "operation", MathOperation.Add, "Red", 10, "Green", 20, "Blue", 30)]
-    [InlineData(PreprocessType.MathOperation, "scene", "47,47=170/170/170 25,25=213/213/213 70,25=0/0/255",
+    [InlineData(PreprocessType.MathOperation, "scene", "47,47=180/180/180 25,25=248/248/248 70,25=0/0/255",
         "operation", MathOperation.Logarithmic)]
     [InlineData(PreprocessType.Morphological, "shapes", "59,25=255/255/255 57,25=0/0/0 75,25=255/255/255")]
     [InlineData(PreprocessType.AdvancedMorphological, "shapes", "50,90=0/0/0 75,25=255/255/255")]

@@ -10,6 +10,8 @@ public enum ThresholdType
     Binary = 0,
     /// <summary>0 above the threshold, else maxValue.</summary>
     BinaryInv = 1,
+    /// <summary>The value itself above the threshold, else 0.</summary>
+    ToZero = 3,
     /// <summary>Picks the threshold with Otsu's method.</summary>
     Otsu = 8
 }
