@@ -576,7 +576,7 @@ namespace GALMEZA.Vision.Core.ImageProcessing
             {
                 throw new ArgumentOutOfRangeException(nameof(threshold), threshold, "Threshold must be between 0.0 and 1.0.");
             }
-            if (source.Depth != DepthType.Cv8U && source.Depth != DepthType.Cv8S && source.Depth != DepthType.Cv64F)
+            if (source.Depth != DepthType.Cv8U && source.Depth != DepthType.Cv32F)
             {
                 throw new ArgumentException($"Depth type '{Enum.GetName(typeof(DepthType), source.Depth)}' for source image not supported for pattern matching.");
             }

@@ -108,12 +108,11 @@ namespace GALMEZA.Vision.Core.Models
 
         /// <summary>
         /// Starts from the shared catalog entries and appends the BRISK entries, so the editor
-        /// lists base settings first. The range for threshold is 1 to 10 while its default is 30,
-        /// so the default lies outside that range.
+        /// lists base settings first. The threshold is an intensity difference, from 1 to 255.
         /// </summary>
         public static readonly IReadOnlyCollection<ParameterBase> ParameterCatalogStatic = new List<ParameterBase>(ParametersCatalogBase)
         {
-            new ParameterBase("threshold",DataType.Int32, defaultValue: ThresholdDefaultValue, minValue: 1, maxValue: 10, position: ThresholdPosition),
+            new ParameterBase("threshold",DataType.Int32, defaultValue: ThresholdDefaultValue, minValue: 1, maxValue: 255, position: ThresholdPosition),
             new ParameterBase("octaves",DataType.Int32, defaultValue: OctavesDefaultValue, minValue: 1, maxValue: 10, position: OctavesPosition),
             new ParameterBase("patternScale",DataType.Int32, defaultValue: PatternScaleDefaultValue, minValue: 1, maxValue: 10, position: PatternScalePosition)
         };

@@ -1,8 +1,11 @@
 using System.Drawing;
 using Emgu.CV;
+using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using GALMEZA.CommonModels.Geometry;
+using GALMEZA.Vision.Core.Catalog;
+using GALMEZA.Vision.Core.ImageProcessing;
 using GALMEZA.Vision.Core.Models;
 using GALMEZA.Vision.Core.Utilities.ROI;
 using GALMEZA.Vision.DB;
@@ -41,6 +44,23 @@ public class MatchingTests
         Assert.Equal(80, range.Min);
         Assert.Equal(new Point(120, 110), Assert.Single(result.Objects).ShapeInfo.Center);
         Assert.False(missed.Judge(), missed.Details);
+    }
+
+    [Fact]
+    public void PatternMatch_TakesFloatImagesAndRefusesDepthsThatMatchingLacks()
+    {
+        var drawn = Filled(200, 200, MidGray);
+        DrawPatch(drawn, new Rectangle(90, 80, 60, 60), 1);
+        using var source = new Mat();
+        drawn.ConvertTo(source, DepthType.Cv32F);
+        using var template = new Mat(source, new Rectangle(90, 80, 60, 60));
+        using var doubleSource = new Mat();
+        drawn.ConvertTo(doubleSource, DepthType.Cv64F);
+
+        source.FindPatternMatch(template, 0.8, out var match);
+
+        Assert.Equal(new Rectangle(90, 80, 60, 60), match.MatchZone);
+        Assert.Throws<ArgumentException>(() => doubleSource.FindPatternMatch(doubleSource, 0.8, out _));
     }
 
     [Fact]
@@ -108,6 +128,13 @@ public class MatchingTests
         Assert.InRange(corner.X, 78, 82);
         Assert.InRange(corner.Y, 58, 62);
         Assert.False(missed.Judge(), missed.Details);
+    }
+
+    [Fact]
+    public void BriskThresholdDefaultLiesInItsCatalogRange()
+    {
+        var threshold = ProcessVisionDbCatalog.GetProcessModel(ProcessType.BriskFeatureMatch).ParameterCatalog.Single(p => p.Name == "threshold");
+        Assert.InRange(Convert.ToInt32(threshold.DefaultValue), Convert.ToInt32(threshold.MinValue), Convert.ToInt32(threshold.MaxValue));
     }
 
     /// <summary>Random coloured rectangles and discs inside the area, the same for the same seed.</summary>
