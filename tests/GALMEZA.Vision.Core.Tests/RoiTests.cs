@@ -2,6 +2,7 @@ using System.Drawing;
 using Emgu.CV;
 using Emgu.CV.Structure;
 using GALMEZA.CommonModels.Geometry;
+using GALMEZA.Mathematics;
 using GALMEZA.Vision.Core.Catalog;
 using GALMEZA.Vision.Core.Factories;
 using GALMEZA.Vision.Core.Helpers;
@@ -294,6 +295,14 @@ public class RoiTests
         Assert.Equal((5d, 10d, 70d, 40d), (enclosing.Top, enclosing.Left, enclosing.Right, enclosing.Bottom));
         var overlap = new BoundingBox(0, 0, 10, 10).GetIntersectionBox(new BoundingBox(5, 5, 15, 15));
         Assert.Equal((5d, 5d, 10d, 10d), (overlap.Top, overlap.Left, overlap.Right, overlap.Bottom));
+    }
+
+    [Theory]
+    [InlineData(-1, 0, 180)]
+    [InlineData(0, -1, 270)]
+    public void PositiveAngleOnAnAxisIsThatHalfAxisAngle(double x, double y, double expected)
+    {
+        Assert.Equal(expected, GeometryUtilities.GetAngle(new PointD(0, 0), new PointD(x, y)), 9);
     }
 
     [Theory]

@@ -406,21 +406,20 @@ namespace GALMEZA.Mathematics
 
         private static double GetPositiveAngle(double xdiff, double ydiff)
         {
-            // Builds a result in [0, 2*pi) from the first-quadrant angle by quadrant; when either
-            // difference is exactly zero no branch applies and the first-quadrant value is kept,
-            // so (-1, 0) gives 0, not pi.
+            // Builds a result in [0, 2*pi) from the first-quadrant angle by quadrant; a zero
+            // difference goes with the half-axis it lies on, so (-1, 0) gives pi and (0, -1) 3*pi/2.
             double theta = Math.Atan2(Math.Abs(ydiff), Math.Abs(xdiff));
             if (ydiff > 0 && xdiff > 0)
             {
                 // Do not change
             }
-            else if (ydiff > 0 && xdiff < 0)
+            else if (ydiff >= 0 && xdiff < 0)
             {
                 // First move up, from x-axis to y-axis
                 // Then move down, from y-axis to x-axis
                 theta = (Math.PI / 2) - theta + (Math.PI / 2);
             }
-            else if (ydiff < 0 && xdiff < 0)
+            else if (ydiff < 0 && xdiff <= 0)
             {
                 // Just add 180 degrees
                 theta += Math.PI;
