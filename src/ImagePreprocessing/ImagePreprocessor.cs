@@ -152,11 +152,12 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
         // Without an ROI the file is loaded full-frame, as grey for a 1-channel source, else as colour.
         if (roi is null) return new Mat(secondBitmapPath, channelNumber == 1 ? ImreadModes.Grayscale : ImreadModes.Color);
 
-        // Grayscale secondary: load as single-channel, then take the ROI-only copy.
+        // Grayscale secondary: load as single-channel, then take the ROI-only copy. The manager
+        // owns the loaded image and releases it with itself.
         if (channelNumber == 1)
         {
-            var roiManager = new ImageRoiManager<Gray, byte>(
-                new Image<Gray, byte>(secondBitmapPath), roi);
+            using var roiManager = new ImageRoiManager<Gray, byte>(
+                new Image<Gray, byte>(secondBitmapPath), roi, generateCopy: false);
             return roiManager.GetRoiOnlyCopy().Mat;
         }
 
@@ -167,7 +168,7 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
             throw new InvalidOperationException($"Bitwise matrix mat does not have a valid number of channels: Channels: {channelNumber}.");
         }
         {
-            var roiManager = new ImageRoiManager<Bgr, byte>(new Image<Bgr, byte>(secondBitmapPath), roi);
+            using var roiManager = new ImageRoiManager<Bgr, byte>(new Image<Bgr, byte>(secondBitmapPath), roi, generateCopy: false);
             return roiManager.GetRoiOnlyCopy().Mat;
         }
     }
@@ -205,9 +206,11 @@ public abstract class ImagePreprocessor<TPreprocessParameters> : IImagePreproces
         where TColor : struct, IColor
         where TDepth : new()
     {
-        // The input mat itself is returned, so ownership stays with the caller.
+        // The input mat itself is returned, so ownership stays with the caller. With an ROI the
+        // source is used up by the crop, and it and the manager's image are released here.
         if (roi is null) return source;
-        var roiManager = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(tryShareData: false), roi);
+        using var roiManager = new ImageRoiManager<TColor, TDepth>(source.ToImage<TColor, TDepth>(tryShareData: false), roi, generateCopy: false);
+        source.Dispose();
         return roiManager.GetRoiOnlyCopy().Mat;
     }
 

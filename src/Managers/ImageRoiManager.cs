@@ -162,13 +162,14 @@ namespace GALMEZA.Vision.Core.Managers
         {
             if (bitmap is null) throw new ArgumentNullException(nameof(bitmap));
 
-            // Cloning keeps the caller's bitmap independent of the image held here, so the
-            // conversion below can share memory with the clone.
+            // Cloning keeps the caller's bitmap independent of the image held here. The conversion
+            // below copies the pixels, so the clone is released once it is done.
             if (generateCopy) bitmap = bitmap.Clone() as Bitmap;
 
             // A copy was already made above when requested, so the converted image is stored
             // without copying again.
             SetNewImage(bitmap.ToImage<TColor, TDepth>(), false);
+            if (generateCopy) bitmap.Dispose();
         }
 
         /// <summary>
