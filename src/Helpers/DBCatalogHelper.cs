@@ -181,7 +181,7 @@ namespace GALMEZA.Vision.Core.Helpers
                             {
                                 // Histogram is the only process method whose stored rows are
                                 // checked. A method whose parameter count is not 3 is treated as
-                                // an old layout, and its parameters are replaced.
+                                // an old layout, and it is created again with the current parameters.
                                 if (pmethod is null)
                                 {
                                     paramList.Add(new ParameterBase("Min", DataType.UInt32, 50, 0, 255, ParityType.None, true, null, false, false, null, 0));
@@ -190,14 +190,15 @@ namespace GALMEZA.Vision.Core.Helpers
                                 }
                                 else if (pmethod.ProcessParameters.Count != 3)
                                 {
-                                    // All stored Histogram parameters are marked for deletion.
-                                    // They are removed by the SaveChanges at the end.
+                                    // The stored Histogram method and its parameters are marked
+                                    // for deletion. They are removed by the SaveChanges at the end,
+                                    // and the method is created again below.
                                     vds.ProcessParameters.RemoveRange(pmethod.ProcessParameters);
+                                    vds.ProcessMethods.Remove(pmethod);
 
                                     paramList.Add(new ParameterBase("Min", DataType.UInt32, 50, 0, 255, ParityType.None, true, null, false, false, null, 0));
                                     paramList.Add(new ParameterBase("Max", DataType.UInt32, 200, 0, 255, ParityType.None, true, null, false, false, null, 1));
                                     paramList.Add(new ParameterBase("Use Background", DataType.Bit, true, null, null, ParityType.None, true, null, false, false, null, 2));
-                                    continue;
                                 }
 
                                 break;
@@ -297,8 +298,8 @@ namespace GALMEZA.Vision.Core.Helpers
                             }
                     }
 
-                    // Existing methods leave the list empty, so only missing method types are
-                    // created.
+                    // Existing methods leave the list empty, so only missing method types, and a
+                    // Histogram method of an old layout, are created.
                     if (paramList.Count > 0)
                     {
                         vds.CreateProcessMethod((ProcessMethodType)(byte)i, paramList);
